@@ -1,0 +1,7 @@
+namespace TelriRa.IxDeviceTypePlugin.Api.Vnc
+{
+    public interface ISupportVnc
+    {
+        VncSettings VncSettings { get; set; }
+    }
+}

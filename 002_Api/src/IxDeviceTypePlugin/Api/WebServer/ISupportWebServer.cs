@@ -1,0 +1,7 @@
+namespace TelriRa.IxDeviceTypePlugin.Api.WebServer
+{
+    public interface ISupportWebServer
+    {
+        WebServerSettings WebServerSettings { get; }
+    }
+}

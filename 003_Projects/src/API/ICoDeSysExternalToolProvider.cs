@@ -1,0 +1,9 @@
+using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
+
+namespace TelriRa.CoDeSysDeviceTypePlugin.Api
+{
+    public interface ICoDeSysExternalToolProvider : IExternalToolProvider
+    {
+        CoDeSysExternalTool Provide(IExternalToolArgs args);
+    }
+}

@@ -1,0 +1,8 @@
+namespace TelriRa.CoDeSysDeviceTypePlugin.Api.Logic
+{
+    internal enum SlotSordOrder
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Api.Target
+{
+    public interface ITargetSupport
+    {
+        bool SupportsTarget(string targetName);
+    }
+}

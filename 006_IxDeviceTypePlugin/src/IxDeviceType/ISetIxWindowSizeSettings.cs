@@ -1,0 +1,7 @@
+namespace TelriRa.IxDeviceTypePlugin
+{
+    public interface ISetIxWindowSizeSettings
+    {
+        void SetMinWindowSize(int x, int y);
+    }
+}

@@ -1,0 +1,10 @@
+using Portal.Api.Contract;
+using System.Collections.Generic;
+
+namespace TelriRa.IxDeviceTypePlugin.Tags.Private
+{
+    internal interface INeoVariableAdapter
+    {
+        IEnumerable<StandardVariable> ConvertToINeoStandardVariables(IEnumerable<Variable> variables);
+    }
+}

@@ -1,0 +1,5 @@
+internal sealed class HuffmanTree
+{
+    internal HuffmanNode LiteralRoot;
+    internal HuffmanNode DistanceRoot;
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.AutomationSolution.Private.ViewModels
+{
+   internal static class AutomationSolutionPopupNames
+   {
+      public const string SolutionDialogViewModel = "SolutionDialogViewModel";
+   }
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Main.Private.Services
+{
+    internal interface IDockingToolWindowStateConfigurationService
+    {
+        void UpdateState(ToolWindowType toolWindowType, bool isOpen);
+    }
+}

@@ -1,0 +1,4 @@
+namespace TelriRa.AutomationPortal.RemoteControl.Vnc
+{
+    public delegate string AuthenticateDelegate();
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace TelriRa.AutomationPortal.Welcome.News
+{
+    public interface INewsService
+    {
+        IEnumerable<IArticle> Articles { get; }
+    }
+}

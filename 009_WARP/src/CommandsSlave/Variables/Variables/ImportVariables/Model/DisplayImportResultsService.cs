@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Variables.Interfaces
+{
+    internal interface IDisplayImportResultsService
+    {
+        void ShowImportResults(ImportResults importResults);
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelriRa.AutomationPortal.Variables
+{
+    internal enum ImportVariableAction
+    {
+        GoToExistingVariable,
+        EditExistingVariable,
+        OverwriteExistingVariable,
+        Cancel,
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelriRa.AutomationPortal.Workspace.Delete
+{
+    public interface IDeleteConfirmationInformation
+    {
+        string Name { get; }
+
+        string ImageUri { get; }
+    }
+}

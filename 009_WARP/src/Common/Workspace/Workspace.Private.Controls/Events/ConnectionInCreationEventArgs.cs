@@ -1,0 +1,7 @@
+using TelriRa.AutomationPortal.Api.Attributes;
+
+namespace TelriRa.AutomationPortal.Workspace.Private.Controls.Events
+{
+    [PublicRequired("This delegate is public since the event using it must be public, behaviors does not work otherwise.")]
+    public delegate void ConnectionInCreationEventHandler(object sender, ConnectionInCreationEventArgs e);
+}

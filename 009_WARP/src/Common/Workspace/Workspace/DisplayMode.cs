@@ -1,0 +1,8 @@
+namespace TelriRa.AutomationPortal.Workspace
+{
+    public enum DisplayMode
+    {
+        Normal,
+        Detailed
+    }
+}

@@ -1,0 +1,18 @@
+using TelriRa.Common.Mvvm;
+using TelriRa.AutomationPortal.Api.ComponentModel;
+using TelriRa.AutomationPortal.Api.Devices;
+using TelriRa.AutomationPortal.Api.AutomationSolution.Services.CustomUI;
+
+namespace TelriRa.AutomationPortal.AutomationSolution.Private.ViewModels
+{
+    class SolutionDialogViewModel : DialogViewModelBase
+    {
+        #region Ctor
+
+        public SolutionDialogViewModel()
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.ComponentModel.Composition;
+using TelriRa.AutomationPortal.PackageBuilder;
+using Cinch;
+
+namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
+{
+    /// <summary>
+    /// Interaction logic for RestorePointsToolWindow.xaml
+    /// </summary>
+    [Export]
+    public partial class RestorePointsToolWindow : UserControl
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>        
+        public RestorePointsToolWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
+using System;
+
+namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
+{
+    internal interface IExternalToolViewModelProvider
+    {
+        IExternalToolViewModel Provide(IExternalTool externalTool, IAsyncCommand<Type[]> build);
+    }
+}

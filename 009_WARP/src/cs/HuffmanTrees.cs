@@ -1,0 +1,5 @@
+internal sealed class HuffmanTrees
+{
+    internal HuffmanNode Literals;
+    internal HuffmanNode Distances;
+}

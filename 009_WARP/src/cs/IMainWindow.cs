@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal
+{
+    public interface IMainWindow
+    {
+        string DocumentName { get; set; }
+    }
+}

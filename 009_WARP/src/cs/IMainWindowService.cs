@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal
+{
+    public interface IMainWindowService
+    {
+        IMainWindow MainWindow { get; set; }
+    }
+}

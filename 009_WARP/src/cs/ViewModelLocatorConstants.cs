@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal
+{
+    public static class ViewModelLocatorConstants
+    {
+        public const string ShellViewModel = "ShellViewModel";
+    }
+}

@@ -1,0 +1,9 @@
+namespace Valvilio.Logging.Abstractions.Correlation
+{
+  public interface ICorrelationMetadataProvider
+  {
+    void SetCorrelationMetadata(CorrelationMetadata metadata);
+
+    CorrelationMetadata GetCorrelationMetadata();
+  }
+}

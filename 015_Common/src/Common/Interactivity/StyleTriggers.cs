@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Windows.Interactivity;
+
+namespace TelriRa.Common.Behaviors
+{
+    public class StyleTriggers : List<TriggerBase>
+    {
+    }
+}

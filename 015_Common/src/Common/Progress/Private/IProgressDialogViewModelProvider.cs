@@ -1,0 +1,9 @@
+namespace TelriRa.Common.Progress.Private
+{
+    using AutomationPortal.Api.Progress;
+
+    internal interface IProgressDialogViewModelProvider
+    {
+        ProgressDialogViewModel CreateProgressDialogViewModel(ProgressInformation progressInformation);
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Api.Data
+{
+    public interface IPortalObjectOwner
+    {
+        IPortalObject PortalObject { get; }
+    }
+}

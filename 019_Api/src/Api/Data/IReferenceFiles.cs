@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace TelriRa.AutomationPortal.Api.Data
+{
+    public interface IReferenceFiles
+    {
+        IEnumerable<string> ReferencedFiles { get; }
+    }
+}

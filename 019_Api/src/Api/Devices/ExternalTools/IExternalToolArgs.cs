@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Api.Devices.ExternalTools
+{
+    public interface IExternalToolArgs
+    {
+        string[] Args { get; }
+    }
+}

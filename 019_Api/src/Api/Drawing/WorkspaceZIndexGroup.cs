@@ -1,0 +1,9 @@
+namespace TelriRa.AutomationPortal.Api.Drawing
+{
+    public enum WorkspaceZIndexGroup
+    {
+        Shape = 0,
+        Normal,
+        Connector
+    }
+}

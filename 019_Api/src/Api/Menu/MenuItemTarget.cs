@@ -1,0 +1,11 @@
+using System;
+
+namespace TelriRa.AutomationPortal.Api.Menu
+{
+    [Serializable]
+    public enum MenuItemTarget
+    {
+        Device = 0,
+        Connection = 1
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Windows.Shell;
+
+namespace TelriRa.AutomationPortal.Api.Progress
+{
+    public class TaskbarProgressEventArgs : EventArgs
+    {
+        public double Progress { get; set; }
+        public TaskbarItemProgressState State { get; set; }
+    }
+}

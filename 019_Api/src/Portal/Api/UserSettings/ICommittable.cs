@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Api.UserSettings
+{
+    public interface ICommittable
+    {
+        void Commit();
+    }
+}

@@ -1,0 +1,10 @@
+using TelriRa.AutomationPortal.Api.Attributes;
+
+namespace TelriRa.AutomationPortal.Workspace.Private.Controls.Events
+{
+    [PublicRequired("This delegate is public since the event using it must be public, behaviors does not work otherwise.")]
+    public delegate void ConnectorDragStartedEventHandler(object sender, ConnectorDragStartedEventArgs e);
+
+    [PublicRequired("This delegate is public since the event using it must be public, behaviors does not work otherwise.")]
+    public delegate void ConnectorDragCompletedEventHandler(object sender, ConnectorDragCompletedEventArgs e);
+}

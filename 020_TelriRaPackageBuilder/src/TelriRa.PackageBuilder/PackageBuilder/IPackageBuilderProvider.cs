@@ -1,0 +1,7 @@
+namespace TelriRa.PackageBuilder.PackageBuilder
+{
+    public interface IPackageBuilderProvider
+    {
+        IPackageBuilder Provide();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TelriRa.PackageBuilder.Serialization
+{
+    public interface IExtraTypesProvider
+    {
+        Type[] ExtraTypes { get; }
+    }
+}

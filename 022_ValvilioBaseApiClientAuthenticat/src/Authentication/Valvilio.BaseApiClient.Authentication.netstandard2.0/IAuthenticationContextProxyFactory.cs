@@ -1,0 +1,7 @@
+namespace Valvilio.BaseApiClient.Authentication
+{
+    internal interface IAuthenticationContextProxyFactory
+    {
+        IAuthenticationContextProxy CreateProxy(string clientId, string clientSecret, string tenant);
+    }
+}

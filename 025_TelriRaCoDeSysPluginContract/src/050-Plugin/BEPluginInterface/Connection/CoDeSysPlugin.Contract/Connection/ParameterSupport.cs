@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace TelriRa.CoDeSysPlugin.Contract.Connection
+{
+    [DataContract]
+    public enum ParameterSupport
+    {
+        [EnumMember]
+        TwoBytes,
+        [EnumMember]
+        MoreThanTwoBytes
+    }
+}

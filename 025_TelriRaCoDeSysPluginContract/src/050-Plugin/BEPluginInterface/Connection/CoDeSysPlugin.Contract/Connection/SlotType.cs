@@ -1,0 +1,29 @@
+using System.Runtime.Serialization;
+
+namespace TelriRa.CoDeSysPlugin.Contract.Connection
+{
+    [DataContract][System.Flags]
+    public enum SlotType
+    {
+        [EnumMember]
+        DigitalIn,
+        [EnumMember]
+        DigitalOut,
+        [EnumMember]
+        AnalogIn,
+        [EnumMember]
+        AnalogOut,
+        [EnumMember]
+        Power,
+        [EnumMember]
+        Special,
+        [EnumMember]
+        IntelligentPower,
+    }
+
+    public enum Trigger
+    {
+        Cyclic = 5,
+        RisingEdge = 6
+    }
+}

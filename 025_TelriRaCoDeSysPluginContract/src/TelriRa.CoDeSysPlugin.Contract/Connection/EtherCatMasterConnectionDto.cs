@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace TelriRa.CoDeSysPlugin.Contract.Connection
+{
+	[DataContract]
+	public class EtherCatMasterConnectionDto : ConnectionDto
+	{
+	}
+}

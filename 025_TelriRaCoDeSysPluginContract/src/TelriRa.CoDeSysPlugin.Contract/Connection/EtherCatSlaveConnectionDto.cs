@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+using Portal.Api.Contract;
+
+namespace TelriRa.CoDeSysPlugin.Contract.Connection
+{
+    [DataContract]
+    public class EtherCatSlaveConnectionDto : ConnectionDto
+    {
+    }
+}

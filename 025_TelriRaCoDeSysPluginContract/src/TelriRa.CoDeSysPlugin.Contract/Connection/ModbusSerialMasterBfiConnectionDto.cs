@@ -1,0 +1,10 @@
+using System.Runtime.Serialization;
+
+namespace TelriRa.CoDeSysPlugin.Contract.Connection
+{
+	[DataContract]
+	public class ModbusSerialMasterBfiConnectionDto: ModbusSerialMasterBaseConnectionDto
+	{
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.BcsToolsDeviceTypePlugin
+{
+    public class BcsToolsConstants
+    {
+        public const string ProcessName = "MT8500";
+    }
+}

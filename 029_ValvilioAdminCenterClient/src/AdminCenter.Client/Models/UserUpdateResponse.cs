@@ -1,0 +1,27 @@
+namespace Valvilio.AdminCenter.Client.Models
+{
+    using Newtonsoft.Json;
+
+    public class UserUpdateResponse
+    {
+        public UserUpdateResponse()
+        {
+        }
+
+        public UserUpdateResponse(UserDto user = default(UserDto))
+        {
+            User = user;
+        }
+
+        [JsonProperty(PropertyName = "user")]
+        public UserDto User { get; set; }
+
+        public virtual void Validate()
+        {
+            if (User != null)
+            {
+                User.Validate();
+            }
+        }
+    }
+}

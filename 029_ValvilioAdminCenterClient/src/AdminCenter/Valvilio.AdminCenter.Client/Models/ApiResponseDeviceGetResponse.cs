@@ -1,0 +1,29 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace Valvilio.AdminCenter.Client.Models
+{
+    public class ApiResponseDeviceGetResponse
+    {
+        public ApiResponseDeviceGetResponse()
+        {
+        }
+
+        public ApiResponseDeviceGetResponse(DeviceGetResponse success = default, IList<ErrorDto> errors = default)
+        {
+            Success = success;
+            Errors = errors;
+        }
+
+        [JsonProperty(PropertyName = "success")]
+        public DeviceGetResponse Success { get; set; }
+
+        [JsonProperty(PropertyName = "errors")]
+        public IList<ErrorDto> Errors { get; set; }
+
+        public virtual void Validate()
+        {
+            Success?.Validate();
+        }
+    }
+}

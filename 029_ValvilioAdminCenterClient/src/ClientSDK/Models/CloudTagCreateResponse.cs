@@ -1,0 +1,24 @@
+using Newtonsoft.Json;
+
+namespace Valvilio.AdminCenter.Client.Models
+{
+    public class CloudTagCreateResponse
+    {
+        public CloudTagCreateResponse()
+        {
+        }
+
+        public CloudTagCreateResponse(CloudTagDto cloudTag = null)
+        {
+            CloudTag = cloudTag;
+        }
+
+        [JsonProperty(PropertyName = "cloudTag")]
+        public CloudTagDto CloudTag { get; set; }
+
+        public virtual void Validate()
+        {
+            if(CloudTag != null) { CloudTag.Validate(); }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace Valvilio.AdminCenter.Client.Models
+{
+    public class CloudTagsCreateResponse
+    {
+        public CloudTagsCreateResponse()
+        {
+        }
+
+        public CloudTagsCreateResponse(IList<CloudTagDto> cloudTags = null)
+        {
+            this.CloudTags = cloudTags;
+        }
+
+        [JsonProperty(PropertyName = "cloudTags")]
+        public IList<CloudTagDto> CloudTags { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TelriRa.ValriTec.WarpPlugin.Workspace.Converters
+{
+    public class InvertBooleanConverter : BooleanConverter<bool>
+    {
+        public InvertBooleanConverter() : base(false, true)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace ValriTec.WarpPlugin.Services.Plcs;
+
+public partial class WarpCommunicator
+{
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using TelriRa.AutomationPortal.Api.Logging;
+using Newtonsoft.Json;
+
+namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
+{
+    internal abstract class ValriTecParametersProviderBase : IValriTecParametersProvider
+    {
+        private readonly Lazy<ILoggerFacade> _loggerLazy;
+        public const string ResourceSuffix = ".parameters.json";
+        private bool _isAvailable;
+
+        protected ValriTecParametersProviderBase(Lazy<ILoggerFacade> loggerLazy)
+        {
+            _loggerLazy = loggerLazy;
+        }
+
+        public bool IsAvailable
+        {
+            get => _isAvailable;
+            protected set => _isAvailable = value;
+        }
+
+        /// <summary>
+        ///     The name of the resource this instance is describing.
+        /// </summary>
+        protected abstract string ProviderName { get; }
+
+        /// <summary>
+        ///     Type describing this instance
+        /// </summary>
+        protected abstract string ProviderType { get; }
+
+        async Task<IEnumerable<IValriTecParameters>> IValriTecParametersProvider.GetParametersAsync()
+        {
+            var returnValues = new List<IValriTecParameters>();
+
+            foreach (var configurationName in GetResourceNames())
+            {
+                var parameters = await GetParametersByName(configurationName);
+
+                if (parameters == null)
+                {
+                    continue;
+                }
+
+                if (returnValues.Any(p => p.Type == parameters.Type))
+                {
+                    _loggerLazy.Value.Warning($"The provider of type [{parameters.Type}] has been overridden depending on prio by the config file [{configurationName}]", nameof(IValriTecParametersProvider), nameof(IValriTecParametersProvider.GetParametersAsync));
+                    continue;
+                }
+
+                returnValues.Add(parameters);
+            }
+            _loggerLazy.Value.Debug($"Found {returnValues.Count} parameters found for {ProviderName}", nameof(IValriTecParametersProvider), nameof(IValriTecParametersProvider.GetParametersAsync));
+            return returnValues;
+        }
+
+        /// <summary>
+        ///     An enumerable of configuration names one can fetch the results
+        /// </summary>
+        protected abstract IEnumerable<string> GetResourceNames();
+
+        /// <summary>
+        ///     Get the resource value based on its path/name
+        /// </summary>
+        /// <param name="resourceName"></param>
+        /// <returns></returns>
+        protected abstract Task<string> GetResourceValueByIdentifierAsync(string resourceName);
+
+        private async Task<IValriTecParameters> GetParametersByName(string resourceName)
+        {
+            _loggerLazy.Value.Debug($"Trying to fetch resource of provider {ProviderName} of type {ProviderType} with identifier [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+            var result = await GetResourceValueByIdentifierAsync(resourceName);
+            if (string.IsNullOrWhiteSpace(result))
+            {
+                _loggerLazy.Value.Error($"Please see error statements above this one for further information. No JSON string was found for the instance name [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+                return null;
+            }
+            try
+            {
+                var returnParameters = JsonConvert.DeserializeObject<AzureParameters>(result);
+
+                if (returnParameters == null)
+                {
+                    _loggerLazy.Value.Error($"A types Parameter could not be parsed as an instance of {nameof(IValriTecParameters)} for the instance name [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+                }
+                else
+                {
+                    _loggerLazy.Value.Debug($"The {nameof(IValriTecParameters)} of type [{returnParameters.Type}] has been created based on the source from the provider [{ProviderName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+                }
+
+                return returnParameters;
+            }
+            catch (Exception e)
+            {
+                _loggerLazy.Value.Error($"A types Parameter could not be parsed as an instance of {nameof(IValriTecParameters)} for the instance name [{resourceName}]", e, nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Services
+{
+    [Export(typeof(IAssemblyManifestResourceService))]
+    public sealed class AssemblyManifestResourceService : IAssemblyManifestResourceService
+    {
+        async Task<string> IAssemblyManifestResourceService.GetResourceAsync(string resourceName)
+        {
+            using (var resource = GetType().Assembly.GetManifestResourceStream(resourceName))
+            {
+                if (resource == null)
+                {
+                    return null;
+                }
+
+                using (var streamReader = new StreamReader(resource))
+                {
+                    return await streamReader.ReadToEndAsync();
+                }
+            }
+        }
+
+        IEnumerable<string> IAssemblyManifestResourceService.GetResourceNames(string suffix)
+        {
+            if (suffix == "<supported suffix>")
+            {
+                return new List<string> { "<resource name>" };
+            }
+
+            throw new NotSupportedException("<unsupported suffix message> " + suffix + " <unsupported suffix message end>");
+        }
+    }
+}

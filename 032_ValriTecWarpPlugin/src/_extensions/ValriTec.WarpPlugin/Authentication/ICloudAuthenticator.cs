@@ -1,0 +1,13 @@
+namespace TelriRa.ValriTec.WarpPlugin.Authentication
+{
+    internal interface ICloudAuthenticator
+    {
+        System.Threading.Tasks.Task InitializeAsync();
+
+        bool IsAuthenticated { get; }
+
+        System.Threading.Tasks.Task<(string, string)> RetrieveAccessTokenAsync();
+
+        System.Threading.Tasks.Task LogoutAsync();
+    }
+}

@@ -1,0 +1,10 @@
+using TelriRa.AutomationPortal.Api.Connection;
+using System.Threading.Tasks;
+
+namespace TelriRa.ValriTec.WarpPlugin.Connection
+{
+    public interface ICloudConnectionValidator
+    {
+        Task<(bool, string)> ValidateAsync(IConnectionObject connection);
+    }
+}

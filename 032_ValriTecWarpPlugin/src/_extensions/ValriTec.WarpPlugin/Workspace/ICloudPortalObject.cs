@@ -1,0 +1,11 @@
+using TelriRa.ValriTec.WarpPlugin.Dtos;
+
+namespace TelriRa.ValriTec.WarpPlugin.Workspace
+{
+    public interface ICloudPortalObject : ICloudServicePortalObject
+    {
+        string UserLoginDisplayName { get; set; }
+
+        OrganizationDto Organization { get; set; }
+    }
+}

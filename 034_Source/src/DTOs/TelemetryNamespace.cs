@@ -1,0 +1,10 @@
+using System;
+
+namespace IoT.TelemetrySelector.DTOs
+{
+    public sealed class TelemetryNamespace
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+}

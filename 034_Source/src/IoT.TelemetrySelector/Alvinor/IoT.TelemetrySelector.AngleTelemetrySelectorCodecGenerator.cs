@@ -1,0 +1,5 @@
+internal sealed class NodePair
+{
+    internal LinkNode First;
+    internal LinkNode Second;
+}

@@ -1,0 +1,7 @@
+internal sealed class LinkNode
+{
+    internal bool Flag;
+    internal ushort Weight;
+    internal LinkNode Left;
+    internal LinkNode Right;
+}
