@@ -17,6 +17,7 @@ using Microsoft.Practices.Prism.Regions;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
@@ -81,7 +82,7 @@ namespace TelriRa.AutomationPortal
 
 		protected override void ConfigureAggregateCatalog()
 		{
-			foreach (Assembly asm in this.AssembliesWithViewsAndViewModels)
+			foreach (Assembly asm in this.AssembliesWithViewsAndViewModels.Distinct())
 			{
 				this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(asm));
 			}

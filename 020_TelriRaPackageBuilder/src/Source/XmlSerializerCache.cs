@@ -1,13 +1,14 @@
 namespace TelriRa.PackageBuilder.Serialization {
 	using System;
 	using System.Collections.Concurrent;
+	using System.Linq;
 	using System.Xml.Serialization;
 
 	internal class XmlSerializerCache {
-		private readonly ConcurrentDictionary<Type, Lazy<XmlSerializer>> m_Serializers;
+		private readonly ConcurrentDictionary<string, Lazy<XmlSerializer>> m_Serializers;
 
 		public XmlSerializerCache() {
-			m_Serializers = new ConcurrentDictionary<Type, Lazy<XmlSerializer>>();
+			m_Serializers = new ConcurrentDictionary<string, Lazy<XmlSerializer>>();
 		}
 
 		public XmlSerializer Get<T>(Type[] extraTypes = null) {
@@ -16,7 +17,8 @@ namespace TelriRa.PackageBuilder.Serialization {
 		
 		public XmlSerializer Get(Type type, Type[] extraTypes) {
 			return m_Serializers
-				.GetOrAdd(type, t => new Lazy<XmlSerializer>(() => new XmlSerializer(t, extraTypes)))
+				.GetOrAdd(string.Join(";", new[] { type }.Concat(extraTypes ?? Type.EmptyTypes).Select(t => t.AssemblyQualifiedName)),
+					key => new Lazy<XmlSerializer>(() => new XmlSerializer(type, extraTypes)))
 				.Value;
 		}
 	}

@@ -60,7 +60,7 @@ namespace TelriRa.PackageBuilder.Devices
                 return string.Empty;
             }
 
-            return $"{name}-{version}";
+            return $"{name}|{version}";
         }
     }
 }

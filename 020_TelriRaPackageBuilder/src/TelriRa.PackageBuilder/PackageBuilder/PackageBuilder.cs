@@ -59,7 +59,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
             m_DevicesDir = Path.Combine(m_BuilderDir, "Devices");
             m_PluginsDir = Path.Combine(m_BuilderDir, "Plugins");
             m_PackageSetupTemplateDir = Path.Combine(m_BuilderDir, "PackageSetupTemplate");
-            m_PackageSetupTemplateOutputDir = Path.Combine(m_PackageSetupTemplateDir, "Bin", "Debug");
+            m_PackageSetupTemplateOutputDir = Path.Combine(m_PackageSetupTemplateDir, "bin", "Debug");
             m_IntermediatePackageOutputDir = Path.Combine(tempDir, "Intermediate");
 
             // Copy package setup template files to builder directory
@@ -89,6 +89,11 @@ namespace TelriRa.PackageBuilder.PackageBuilder
             AddDisclaimerToFiles(disclaimerContent, deviceFileDir);
 
             string packageFilePath = await Build(package, packageFileExtension, packageOutputDir, wixToolPath).ConfigureAwait(false);
+            if (packageFilePath == null)
+            {
+                return null;
+            }
+
             await SetPackageProductCode(packageFilePath).ConfigureAwait(false);
             return packageFilePath;
         }
@@ -297,7 +302,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
             // Delete temp dir
             await Task.Run(() =>
             {
-                while (true)
+                for (int attempt = 0; attempt < 20; attempt++)
                 {
                     try
                     {
@@ -306,7 +311,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
                     }
                     catch (IOException)
                     {
-                        continue;
+                        System.Threading.Thread.Sleep(100);
                     }
                 }
             }).ConfigureAwait(false);
@@ -333,7 +338,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
                 throw new ArgumentException("Zip archive path cannot be empty.");
             }
 
-            if (string.IsNullOrWhiteSpace(zipArchivePath))
+            if (string.IsNullOrWhiteSpace(destinationDirectory))
             {
                 throw new ArgumentException("Destination path cannot be empty.");
             }

@@ -15,9 +15,12 @@ namespace TelriRa.CommonSystemServices.Registry
         /// <param name="registryView">Register view</param>
         /// <param name="defaultValue">If the default value can't be retrieved from the specified location</param>
         /// <returns>Value in specified hive and key</returns>
-        T GetValue<T>(RegistryHive hive, RegistryKey key, RegistryView registryView = RegistryView.Registry32, T defaultValue = default(T));
+        T GetValue<T>(IO.RegistryHive hive, RegistryKey key, IO.RegistryView registryView = IO.RegistryView.Registry32, T defaultValue = default(T));
     }
+}
 
+namespace TelriRa.CommonSystemServices.IO
+{
     /// <summary>
     /// RegistryHive enum is a subset of the Microsoft.Win32.RegistryHive enum
     /// </summary>

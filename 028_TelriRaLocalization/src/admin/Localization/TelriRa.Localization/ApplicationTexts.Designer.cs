@@ -1567,5 +1567,215 @@ namespace TelriRa.Localization {
                 return ResourceManager.GetString(EmbeddedStrings.GetString(17577), resourceCulture);
             }
         }
+        
+        public static string AppStore {
+            get {
+                return ResourceManager.GetString("AppStore", resourceCulture);
+            }
+        }
+        
+        public static string AutomationPortalWillCreateAnIsolatedVersionOfThisTool {
+            get {
+                return ResourceManager.GetString("AutomationPortalWillCreateAnIsolatedVersionOfThisTool", resourceCulture);
+            }
+        }
+        
+        public static string BeforeDeployTaskStartsMessage {
+            get {
+                return ResourceManager.GetString("BeforeDeployTaskStartsMessage", resourceCulture);
+            }
+        }
+        
+        public static string CategoryBuild {
+            get {
+                return ResourceManager.GetString("CategoryBuild", resourceCulture);
+            }
+        }
+        
+        public static string ClickToInstallTheRequiredPackageVersion {
+            get {
+                return ResourceManager.GetString("ClickToInstallTheRequiredPackageVersion", resourceCulture);
+            }
+        }
+        
+        public static string ConnectionIsNotAMasterSlaveConnectionErrorFormat1 {
+            get {
+                return ResourceManager.GetString("ConnectionIsNotAMasterSlaveConnectionErrorFormat1", resourceCulture);
+            }
+        }
+        
+        public static string ConnectionIsNotAMasterSlaveConnectionErrorFormat2 {
+            get {
+                return ResourceManager.GetString("ConnectionIsNotAMasterSlaveConnectionErrorFormat2", resourceCulture);
+            }
+        }
+        
+        public static string ConnectionIsNotAMasterSlaveConnectionErrorFormat3 {
+            get {
+                return ResourceManager.GetString("ConnectionIsNotAMasterSlaveConnectionErrorFormat3", resourceCulture);
+            }
+        }
+        
+        public static string ConnectionTypeErrorFormat {
+            get {
+                return ResourceManager.GetString("ConnectionTypeErrorFormat", resourceCulture);
+            }
+        }
+        
+        public static string CreateArchiveFileExsists {
+            get {
+                return ResourceManager.GetString("CreateArchiveFileExsists", resourceCulture);
+            }
+        }
+        
+        public static string CreateRestorePointDialogNameCanNotContain {
+            get {
+                return ResourceManager.GetString("CreateRestorePointDialogNameCanNotContain", resourceCulture);
+            }
+        }
+        
+        public static string CreateRestorePointDialogTitle {
+            get {
+                return ResourceManager.GetString("CreateRestorePointDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string DefaultProjectName {
+            get {
+                return ResourceManager.GetString("DefaultProjectName", resourceCulture);
+            }
+        }
+        
+        public static string DeployNoRuntimeFoundCaption {
+            get {
+                return ResourceManager.GetString("DeployNoRuntimeFoundCaption", resourceCulture);
+            }
+        }
+        
+        public static string DeployNoRuntimeFoundMessage {
+            get {
+                return ResourceManager.GetString("DeployNoRuntimeFoundMessage", resourceCulture);
+            }
+        }
+        
+        public static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+        
+        public static string EtherCatConnectorIsNotAlreadyInUseErrorFormat {
+            get {
+                return ResourceManager.GetString("EtherCatConnectorIsNotAlreadyInUseErrorFormat", resourceCulture);
+            }
+        }
+        
+        public static string EtherCatIsNotSupportedErrorFormat1 {
+            get {
+                return ResourceManager.GetString("EtherCatIsNotSupportedErrorFormat1", resourceCulture);
+            }
+        }
+        
+        public static string EtherCatIsNotSupportedErrorFormat2 {
+            get {
+                return ResourceManager.GetString("EtherCatIsNotSupportedErrorFormat2", resourceCulture);
+            }
+        }
+        
+        public static string EtherCatIsNotSupportedErrorFormat3 {
+            get {
+                return ResourceManager.GetString("EtherCatIsNotSupportedErrorFormat3", resourceCulture);
+            }
+        }
+        
+        public static string GenerateProject {
+            get {
+                return ResourceManager.GetString("GenerateProject", resourceCulture);
+            }
+        }
+        
+        public static string LayoutAreasObscured {
+            get {
+                return ResourceManager.GetString("LayoutAreasObscured", resourceCulture);
+            }
+        }
+        
+        public static string MessageBuildProjectStart {
+            get {
+                return ResourceManager.GetString("MessageBuildProjectStart", resourceCulture);
+            }
+        }
+        
+        public static string NewProjectAction {
+            get {
+                return ResourceManager.GetString("NewProjectAction", resourceCulture);
+            }
+        }
+        
+        public static string OpenArchiveLoadFailed {
+            get {
+                return ResourceManager.GetString("OpenArchiveLoadFailed", resourceCulture);
+            }
+        }
+        
+        public static string OpenProjectLoadFailed {
+            get {
+                return ResourceManager.GetString("OpenProjectLoadFailed", resourceCulture);
+            }
+        }
+        
+        public static string OpenProjectSettings {
+            get {
+                return ResourceManager.GetString("OpenProjectSettings", resourceCulture);
+            }
+        }
+        
+        public static string OpenRecentFileInvalid {
+            get {
+                return ResourceManager.GetString("OpenRecentFileInvalid", resourceCulture);
+            }
+        }
+        
+        public static string PlugInsView {
+            get {
+                return ResourceManager.GetString("PlugInsView", resourceCulture);
+            }
+        }
+        
+        public static string RecentProjectItemCollectionWasCleared {
+            get {
+                return ResourceManager.GetString("RecentProjectItemCollectionWasCleared", resourceCulture);
+            }
+        }
+        
+        public static string RestoreDeployMessage {
+            get {
+                return ResourceManager.GetString("RestoreDeployMessage", resourceCulture);
+            }
+        }
+        
+        public static string SelectWhereToExtractDescription {
+            get {
+                return ResourceManager.GetString("SelectWhereToExtractDescription", resourceCulture);
+            }
+        }
+        
+        public static string SoftwarePackageNotInstalledTemplate {
+            get {
+                return ResourceManager.GetString("SoftwarePackageNotInstalledTemplate", resourceCulture);
+            }
+        }
+        
+        public static string TheSelectedDirectoryIsNotEmpty {
+            get {
+                return ResourceManager.GetString("TheSelectedDirectoryIsNotEmpty", resourceCulture);
+            }
+        }
+        
+        public static string TitleBuild {
+            get {
+                return ResourceManager.GetString("TitleBuild", resourceCulture);
+            }
+        }
     }
 }

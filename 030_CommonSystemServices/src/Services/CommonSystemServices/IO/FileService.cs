@@ -340,11 +340,6 @@ namespace TelriRa.CommonSystemServices.IO
             var relativePath = Uri.UnescapeDataString(baseUri.MakeRelativeUri(new Uri(path)).ToString())
                 .Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
 
-            if (!relativePath.Contains(Path.DirectorySeparatorChar.ToString(InvariantCulture)))
-            {
-                relativePath = $"file://{Path.DirectorySeparatorChar}{relativePath}";
-            }
-
             if (relativePath.StartsWith("file:", StringComparison.OrdinalIgnoreCase) && relativePath.Length > 5)
             {
                 relativePath = relativePath.Substring(5);
