@@ -46,12 +46,12 @@ namespace CommunicationServer.Protocols
 
         protected void SelfRegister()
         {
-            RegistryHelper.RegisterComObjects(m_ModuleHandle, m_FilePath, true);
+            RegistryHelper.RegUpdate(m_ModuleHandle, m_FilePath, true);
         }
 
         protected void SelfUnregister()
         {
-            RegistryHelper.RegisterComObjects(m_ModuleHandle, m_FilePath, false);
+            RegistryHelper.RegUpdate(m_ModuleHandle, m_FilePath, false);
         }
 
         protected bool ShouldSelfRegister()

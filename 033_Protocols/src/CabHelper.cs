@@ -25,7 +25,7 @@ namespace CommunicationServer.Protocols
                     installProcess.WaitForExit();
                 }
 
-                RegistryHelper.FlushDeviceRegistry();
+                RegistryHelper.RegFlush();
             }
         }
 
@@ -50,7 +50,22 @@ namespace CommunicationServer.Protocols
                 installProcess.WaitForExit();
             }
 
-            RegistryHelper.FlushDeviceRegistry();
+            RegistryHelper.RegFlush();
+        }
+
+        public static void Uninstall(string installPath, string cabName)
+        {
+            if (System.Environment.OSVersion.Platform != PlatformID.WinCE)
+            {
+                return;
+            }
+
+            using (var uninstallProcess = Process.Start(@"\windows\unload.exe", String.Format("\"{0}\"", cabName)))
+            {
+                uninstallProcess.WaitForExit();
+            }
+
+            RegistryHelper.RegFlush();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
+using System.IO.Ports;
 using System.Threading.Tasks;
 using Neo.ApplicationFramework.AutomationExtensions.Automation.Data;
 using Neo.ApplicationFramework.AutomationExtensions.Automation.Data.Alarm;

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using BeHwApiProvider.Commands;
 
 namespace CommunicationServer.Protocols
 {

@@ -48,7 +48,7 @@ namespace CommunicationServer.Protocols
 				{
 					var element = m_XmlDocument.DocumentElement;
 					if (element != null)
-						return element.GetAttribute("Cmd");
+						return element.GetAttribute(HeaderParams.CommandType);
 				}
 				return "";
 			}

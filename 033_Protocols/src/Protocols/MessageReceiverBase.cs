@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using CommunicationServer.Protocols.Interfaces;
 using CommunicationServer.Protocols.Interfaces.Events;
+using ErrorEventArgs = CommunicationServer.Protocols.Interfaces.Events.ErrorEventArgs;
 
 namespace CommunicationServer.Protocols
 {
@@ -157,7 +158,7 @@ namespace CommunicationServer.Protocols
 				{
 					// receiving and converting the data in one step
 					ITransferObject convertedMessage =
-						MessageObjectFactory.CreateMessageObjectByType((MessageType)m_BinaryReader.ReadInt32());
+						MessageObjectFactory.Create((MessageType)m_BinaryReader.ReadInt32());
 
 					convertedMessage.MessageReceiving += MessageReceivingHandler;
 					convertedMessage.Receive(m_BinaryReader);

@@ -140,6 +140,9 @@ namespace CommunicationServer.Protocols
         [DllImport("coredll.dll")]
         private static extern int RegFlushKey(uint hKey);
 
+        [DllImport("coredll.dll")]
+        private static extern int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+
         #region Private Utility methods
 
         private static bool IsWinCE
@@ -152,6 +155,8 @@ namespace CommunicationServer.Protocols
 
         internal static void RegFlush()
         {
+            if (!IsWinCE)
+                return;
             //Flushing keys
             RegFlushKey(HKEY_CLASSES_ROOT);
             RegFlushKey(HKEY_CURRENT_USER);
@@ -225,6 +230,16 @@ namespace CommunicationServer.Protocols
 
             RegFlush();
         }
+
+        internal static string GetCabInstallPath(string cabName)
+        {
+            return GetStringValueOrDefault(Registry.LocalMachine, CabUnInstallerInfo + cabName, "InstallDir");
+        }
+
+        internal static string GetCabInstallType(string cabName)
+        {
+            return GetStringValueOrDefault(Registry.LocalMachine, CabUnInstallerInfo + cabName, "InstallType");
+        }
         #endregion
 
         #region FactoryReset
@@ -245,6 +260,36 @@ namespace CommunicationServer.Protocols
         }
 
 
+
+        /// <summary>
+        /// Tells the running programs (WM_SETTINGCHANGE broadcast) that the terminal settings changed.
+        /// </summary>
+        internal static void NotifySettingsChanged()
+        {
+            if (IsWinCE)
+                SendMessage((IntPtr)0xFFFF, 0x001A, 0, 0);
+        }
+
+        internal static void ClearFontLinks()
+        {
+            if (!IsWinCE)
+                return;
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(RegistryFontLinkSubstitutePath, true))
+            {
+                if (key != null)
+                {
+                    foreach (string font in key.GetValueNames())
+                    {
+                        key.DeleteValue(font, false);
+                    }
+                }
+            }
+        }
+
+        internal static void SetFontLink(string font, string link)
+        {
+            RegistrySetValue(Registry.LocalMachine, RegistryFontLinkSubstitutePath, font, link);
+        }
 
         internal static void SetUnloadFile(string fileName, string filePath)
         {

@@ -316,7 +316,7 @@ namespace TelriRa.AutomationPortal.Api.Data
         private void Device_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Fire generic property changed
-            FirePropertyChanged(() => Image);
+            FirePropertyChanged(() => ImageUri);
         }
 
         private void ValidateEthernetPorts()

@@ -19,7 +19,7 @@ namespace TelriRa.AutomationPortal.Api.Script
             var portalObject = context as PortalObject;
             if (portalObject == null)
                 return;
-            var command = portalObject.Device.Commands.FirstOrDefault(c => c.Trigger.ToUpper() == triggerName.ToUpper());
+            var command = portalObject.Device.Commands.FirstOrDefault(c => string.Equals(c.Trigger, triggerName, System.StringComparison.OrdinalIgnoreCase));
             command?.Execute(portalObject);
         }
 

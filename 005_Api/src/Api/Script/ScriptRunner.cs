@@ -88,7 +88,7 @@ namespace TelriRa.AutomationPortal.Api.Script
 
         #region Private Methods
 
-        private async void RunScriptAsync(IEnumerable<string> scripts, bool containsMethods)
+        private void RunScriptAsync(IEnumerable<string> scripts, bool containsMethods)
         {
             try
             {
@@ -102,7 +102,7 @@ namespace TelriRa.AutomationPortal.Api.Script
                     CompilerOptions = "/optimize"
                 };
 
-                var referenced = new[] { "System.dll", "System.Core.dll", "Common.dll", "TelriRa.Automationportal.Api.Contract.dll", Assembly.GetExecutingAssembly().Location };
+                var referenced = new[] { "System.dll", "System.Core.dll", "Microsoft.CSharp.dll", "Common.dll", "TelriRa.AutomationPortal.Api.Contract.dll", Assembly.GetExecutingAssembly().Location };
                 compilerParams.ReferencedAssemblies.AddRange(referenced);
                 var csProvider = new CSharpCodeProvider(
                     new Dictionary<String, String>
@@ -160,16 +160,21 @@ namespace TelriRa.AutomationPortal.Api.Script
                 this.m_logger.Error("Failed to execute script.", ex.InnerException, "Script", "Failed to execute script");
                 this.m_messageService.AddMessage("Execution error: " + ex.InnerException, LogLevel.Warning);
             }
+            catch (Exception ex)
+            {
+                this.m_logger.Error("Failed to run script.", ex);
+                this.m_messageService.AddMessage("Script error: " + ex.Message, LogLevel.Warning);
+            }
         }
 
         /// <summary>
-        /// Get the using statements needed for the script to work.
+        /// Declares each script object and property as a (dynamic) property of the script class.
         /// </summary>
         private string GetUsingStatements()
         {
             var usingStatements = new StringBuilder();
             foreach (var scriptObjectName in this.m_objects.Keys)
-                usingStatements.AppendFormat("using {0}\n", scriptObjectName);
+                usingStatements.AppendFormat("public dynamic {0} {{ get; set; }}\n", scriptObjectName);
             return usingStatements.ToString();
         }
 
@@ -182,9 +187,9 @@ namespace TelriRa.AutomationPortal.Api.Script
 
         private static class Templates
         {
-            public const string UsingTag = @"%SCRIPT%";
+            public const string UsingTag = @"%SCRIPTOBJECTS%";
 
-            public const string UserScriptTag = @"%SCRIPTOBJECTS%";
+            public const string UserScriptTag = @"%SCRIPT%";
 
             public const string ClassTemplate = @"
 namespace Dynamic
@@ -194,7 +199,7 @@ namespace Dynamic
 
     public partial class Dynamic : ScriptBase
     {
-        " + UserScriptTag + @"
+        " + UsingTag + @"
     }
 }";
 
@@ -204,11 +209,13 @@ namespace Dynamic
     using System;
     using TelriRa.AutomationPortal.Api.Script;
 
-    public partial class Dynamic
+    public partial class Dynamic : ScriptBase
     {
+        " + UsingTag + @"
+
         public void Run()
         {
-            " + UsingTag + @"
+            " + UserScriptTag + @"
         }
     }
 }";

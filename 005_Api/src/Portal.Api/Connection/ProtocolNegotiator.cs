@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using TelriRa.AutomationPortal.Api.Connection.Protocols;
 using TelriRa.AutomationPortal.Api.Data;
+using Portal.Api.Contract;
 
 namespace TelriRa.AutomationPortal.Api.Connection.Private.Protocols
 {

@@ -94,7 +94,7 @@ namespace TelriRa.AutomationPortal.Api.Data
             get { return m_FontColor; }
             set
             {
-                Application.Current.Dispatcher.Invoke(new Action(() => FontBrush = new SolidColorBrush(value)));
+                Application.Current.Dispatcher.Invoke(new System.Action(() => FontBrush = new SolidColorBrush(value)));
             }
         }
 

@@ -67,7 +67,7 @@ namespace TelriRa.Common.Behaviors
         /// </returns>
         private bool IsTextAllowed(string text)
         {
-            var input = TextBoxBehaviorHelper.GetNewText(
+            var input = TextBoxBehaviorHelper.ProcessStringReplacement(
                 this.AssociatedObject,
                 text,
                 Keyboard.IsKeyToggled(Key.Insert));

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using Cinch;
 
@@ -12,6 +13,12 @@ namespace TelriRa.Common.Progress.Private
         public ProgressDialog()
         {
             this.InitializeComponent();
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            base.OnClosing(e);
+            (this.DataContext as ProgressDialogViewModel)?.ClosingCommand.Execute(new EventToCommandArgs(e));
         }
     }
 }

@@ -36,7 +36,7 @@ namespace TelriRa.Common.Triggers
             if (this.targetElement == null)
             {
                 // Traverse the visual tree to find the element to animate by name
-                this.targetElement = FindChild<FrameworkElement>(Application.Current.MainWindow, this.ElementName);
+                this.targetElement = FindChild<FrameworkElement>(System.Windows.Application.Current.MainWindow, this.ElementName);
             }
 
             if (this.targetElement.RenderTransform == null || this.targetElement.RenderTransform.GetType() != typeof(TranslateTransform))

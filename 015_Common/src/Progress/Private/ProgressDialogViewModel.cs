@@ -192,6 +192,7 @@ namespace TelriRa.Common.Progress.Private
             else
             {
                 this.ShowError = true;
+                this.NotifyPropertyChanged("ShouldBeClosed");
             }
             this.Unhook();
         }

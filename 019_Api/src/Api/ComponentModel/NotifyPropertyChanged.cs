@@ -41,6 +41,21 @@ namespace TelriRa.AutomationPortal.Api.ComponentModel
             return valueHasChanged;
         }
 
+        protected T GetValue<T>(Expression<Func<T>> property)
+        {
+            return GetValue<T>(GetName(property));
+        }
+
+        protected bool SetValue<T>(T value, Expression<Func<T>> property)
+        {
+            return SetValue(value, GetName(property));
+        }
+
+        protected bool SetValue<T>(Expression<Func<T>> property, T value)
+        {
+            return SetValue(value, GetName(property));
+        }
+
         protected void FirePropertyChanged([CallerMemberName] string propertyName = "")
         {
             m_PropertyChanged.Fire(this, propertyName);

@@ -4,6 +4,11 @@ namespace TelriRa.AutomationPortal.Api.Drawing
     {
         Shape = 0,
         Normal,
-        Connector
+        Connector,
+        Second,
+        Middle,
+        Device,
+        Connection,
+        Designer
     }
 }

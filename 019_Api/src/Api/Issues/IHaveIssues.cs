@@ -13,6 +13,8 @@ namespace TelriRa.AutomationPortal.Api.Issues
         Information,
         Warning,
         WarningWithoutAutoResolve,
-        AddPowerWarning
+        AddPowerWarning,
+        Error,
+        Critical
     }
 }

@@ -6,6 +6,7 @@ namespace TelriRa.AutomationPortal.Api.Menu
     public enum MenuItemTarget
     {
         Device = 0,
-        Connection = 1
+        Connection = 1,
+        PortalObject = 2
     }
 }

@@ -43,7 +43,7 @@ namespace TelriRa.AutomationPortal.Api.Issues
         /// <param name="resolveAction">Action that is performed when issue is resolved/fixed.</param>
         /// <param name="type">The type of issue.</param>
         public IssueContext(IPortalObject portalObject, string header, string message, Action<IssueContext> resolveAction, IssueType type) 
-            : this(portalObject, header, message, null, resolveAction, type)
+            : this(portalObject, header, message, null, resolveAction, type, null)
         {
         }
 

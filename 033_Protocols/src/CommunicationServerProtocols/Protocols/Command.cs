@@ -222,12 +222,12 @@ namespace CommunicationServer.Protocols
         private void UpdateTerminalSettings()
         {
             string setting = GetNodeAttributeFromName();
-            string currentSetting = RegistryHelper.GetValue(Registry.CurrentUser,
+            string currentSetting = RegistryHelper.GetStringValueOrDefault(Registry.CurrentUser,
                                                             ProtocolResource.TerminalSettingsKey,
                                                             ProtocolResource.TerminalSettingsValue);
             if (setting != currentSetting)
             {
-                RegistryHelper.SetValue(Registry.CurrentUser,
+                RegistryHelper.RegistrySetValue(Registry.CurrentUser,
                                         ProtocolResource.TerminalSettingsKey,
                                         ProtocolResource.TerminalSettingsValue,
                                         setting);
@@ -246,7 +246,7 @@ namespace CommunicationServer.Protocols
                 return;
             }
 
-            IList<string> installedCabs = RegistryHelper.GetInstalledCabs();
+            IList<string> installedCabs = RegistryHelper.ListCabs();
             foreach (XmlNode childNode in uninstallElement.ChildNodes)
             {
                 if (childNode.Attributes == null)
@@ -285,7 +285,7 @@ namespace CommunicationServer.Protocols
 
             if (!string.IsNullOrEmpty(installPath) && File.Exists(installPath))
             {
-                RegistryHelper.RemoveCabEntry(cabName);
+                RegistryHelper.RemoveApplication(cabName);
             }
         }
 
@@ -440,7 +440,7 @@ namespace CommunicationServer.Protocols
             FireMessageReceiving(new ObjectEventArgs(BackupFileMessageFormat));
             CommandParser.CommandType = CommandTypes.Response;
             CommandParser.ResponseType = CommandTypes.TransferReady;
-            RegistryHelper.Flush();
+            RegistryHelper.RegFlush();
         }
 
         /// <summary>

@@ -8,14 +8,14 @@ using System.Windows.Forms;
 using System.Xml;
 
 using BeHwApiProvider;
-using Utilities.Validation;
+using TelriRa.CommonSystemServices.Assertion;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Drawing;
 
 namespace CommunicationServer.Protocols
 {
-    public class TerminalInfo : NodeHelper
+    public partial class TerminalInfo : NodeHelper
     {
         #region constants and type declarations
         private const string TerminalDataBasePath = "TerminalData";
@@ -140,7 +140,7 @@ namespace CommunicationServer.Protocols
                 {
                     if (IsPC)
                     {
-                        DefaultProjectPath = RegistryHelper.GetRegistryStringValue(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_PATH_VALUE, String.Empty);
+                        DefaultProjectPath = RegistryHelper.GetValueOrDefault(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_PATH_VALUE, String.Empty);
                         AddNodeInfo(infoNode);
                     }
                     else
@@ -158,7 +158,7 @@ namespace CommunicationServer.Protocols
                                               TerminalInfoPart.InstalledCabs.ToString(),
                                               true);
 
-                foreach (var item in RegistryHelper.GetInstalledCabs())
+                foreach (var item in RegistryHelper.ListCabs())
                 {
                     AddNode(infoNode, CabsElementName, InfoElementName, item, true);
                 }
@@ -575,7 +575,7 @@ namespace CommunicationServer.Protocols
             PlatformID os = Environment.OSVersion.Platform;
             if (PlatformID.WinCE == os)
             {
-                string imeValue = RegistryHelper.GetRegistryStringValue(Registry.CurrentUser, Globals.CurrentIMERegistryPath, Globals.CurrentIMERegistryName);
+                string imeValue = RegistryHelper.GetStringValueOrDefault(Registry.CurrentUser, Globals.CurrentIMERegistryPath, Globals.CurrentIMERegistryName);
                 if(!String.IsNullOrEmpty(imeValue))
                 {
                     return imeValue;
@@ -710,7 +710,7 @@ namespace CommunicationServer.Protocols
                     continue;
 
                 // Add application specific nodes information's to info element
-                string applicationPath = RegistryHelper.GetRegistryStringValue(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_GUID_VALUE, String.Empty); 
+                string applicationPath = RegistryHelper.GetValueOrDefault(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_GUID_VALUE, String.Empty); 
                 if(String.IsNullOrEmpty(applicationPath)) 
                     return;
                 XmlAttribute applicationCommand = drive.OwnerDocument.CreateAttribute(FileCommandAttribute);
@@ -866,7 +866,7 @@ namespace CommunicationServer.Protocols
         {
             get 
             {
-                string appPath = RegistryHelper.GetRegistryStringValue(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_GUID_VALUE, String.Empty); ;
+                string appPath = RegistryHelper.GetValueOrDefault(Registry.LocalMachine, TerminalSettingsRegistryPath, Globals.NEOPROCESS_GUID_VALUE, String.Empty); ;
                 if( string.IsNullOrEmpty(appPath) )
                 {
                     return string.Empty;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Devices;
+using SolutionObject = TelriRa.AutomationPortal.Api.AutomationSolution.SolutionPortalObject;
 
 namespace TelriRa.AutomationPortal.Api.Solutions
 {

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using TelriRa.AutomationPortal.Api;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.PropertyGrid;
-using TelriRa.AutomationPortal.Api.PropertyGrid.Data;
 using TelriRa.AutomationPortal.Api.PropertyGrid.Attributes;
 
 namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels

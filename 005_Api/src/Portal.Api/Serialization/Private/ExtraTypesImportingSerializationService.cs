@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using TelriRa.CommonSystemServices.Assertion;
-using TelriRa.CommonSystemServices.Tracing;
 using JetBrains.Annotations;
 
 

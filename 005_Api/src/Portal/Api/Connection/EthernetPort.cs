@@ -17,43 +17,43 @@ namespace TelriRa.AutomationPortal.Api.Connection
         public string IPAddress
         {
             get { return GetValue<string>("IPAddress"); }
-            set { SetValue(value, "IPAddress_Property"); }
+            set { SetValue(value, "IPAddress"); }
         }
 
         public EthernetPortType EthernetPortType
         {
             get { return GetValue<EthernetPortType>("EthernetPortType"); }
-            set { SetValue(value, "EthernetPortType_Property"); }
+            set { SetValue(value, "EthernetPortType"); }
         }
 
         public string SubnetMask
         {
             get { return GetValue<string>("SubnetMask"); }
-            set { SetValue(value, "SubnetMask_Property"); }
+            set { SetValue(value, "SubnetMask"); }
         }
 
         public string DefaultGateway
         {
             get { return GetValue<string>("DefaultGateway"); }
-            set { SetValue(value, "DefaultGateway_Property"); }
+            set { SetValue(value, "DefaultGateway"); }
         }
 
         public string Dns1
         {
             get { return GetValue<string>("Dns1"); }
-            set { SetValue(value, "Dns1_Property"); }
+            set { SetValue(value, "Dns1"); }
         }
 
         public string Dns2
         {
             get { return GetValue<string>("Dns2"); }
-            set { SetValue(value, "Dns2_Property"); }
+            set { SetValue(value, "Dns2"); }
         }
 
         public bool Dhcp
         {
             get { return GetValue<bool>("Dhcp"); }
-            set { SetValue(value, "Dhcp_Property"); }
+            set { SetValue(value, "Dhcp"); }
         }
 
         public override string ConnectorType

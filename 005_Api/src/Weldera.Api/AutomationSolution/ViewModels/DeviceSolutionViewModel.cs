@@ -22,7 +22,7 @@ using PixelLab.Common;
 
 namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels
 {
-    public class DeviceSolutionViewModel : ViewModelBase, IPortalObjectOwner
+    public class DeviceSolutionViewModel : TelriRa.Common.Mvvm.ViewModelBase, IPortalObjectOwner
     {
         private readonly IPortalObject portalObject;
         private readonly IGlobalCommands globalCommands;
@@ -97,7 +97,7 @@ namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels
             }
             catch (Exception)
             {
-                this.messageBoxService.ShowError(string.Format(Texts.DeviceSolutionViewModel_ShowDocumentation_Exception, this.SolutionPortalObject.Device.AbsoluteDocumentationPath));
+                this.messageBoxService.ShowError(string.Format(Texts.Texts.DeviceSolutionViewModel_ShowDocumentation_Exception, this.SolutionPortalObject.Device.AbsoluteDocumentationPath));
             }
         }
 
@@ -162,7 +162,7 @@ namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels
                    return string.Empty;
                }
 
-                string format = Texts.SolutionViewModel_AssociatedPortalObjectNames;
+                string format = Texts.Texts.SolutionViewModel_AssociatedPortalObjectNames;
                 string separator = ", ";
                 var objs = associatedPortalObjects.Except(new[] { this.portalObject });
 
@@ -184,7 +184,7 @@ namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels
 
         public bool IsDeleted
         {
-            get { return this.GetValue<bool>("DeviceSolutionIsDeleted"); }
+            get { return this.GetValue<bool>("IsDeleted"); }
             set { this.SetValue(value, "IsDeleted"); }
         }
 

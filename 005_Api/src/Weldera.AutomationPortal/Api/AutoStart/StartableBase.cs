@@ -114,13 +114,13 @@ namespace TelriRa.AutomationPortal.Api.AutoStart
                 {
                     try
                     {
-                        loggerFacade.Info($"{BrandedName} killed.", Category.Debug, Priority.Low);
+                        loggerFacade.Info($"{BrandedName} killed.");
                         
                         runningProcess.Kill();
                     }
                     catch (InvalidOperationException e)
                     {
-                        loggerFacade.Warning($"Could not kill {BrandedName} because of exception {e}", Category.Debug, Priority.Low);
+                        loggerFacade.Warning($"Could not kill {BrandedName} because of exception {e}");
                     }
 
                     try
@@ -129,7 +129,7 @@ namespace TelriRa.AutomationPortal.Api.AutoStart
                     }
                     catch (InvalidOperationException e)
                     {
-                        loggerFacade.Warning($"Could not dispose {BrandedName} because of exception {e}", Category.Debug, Priority.Low);
+                        loggerFacade.Warning($"Could not dispose {BrandedName} because of exception {e}");
                     }
 
                     runningProcess = null;

@@ -10,6 +10,7 @@ using TelriRa.AutomationPortal.Api.Solutions;
 using TelriRa.AutomationPortal.Api.Target;
 using TelriRa.AutomationPortal.Solutions.Private.ViewModels;
 using Cinch;
+using SolutionObject = TelriRa.AutomationPortal.Api.AutomationSolution.SolutionPortalObject;
 
 namespace TelriRa.AutomationPortal.Solutions.Private.Services
 {

@@ -4,6 +4,6 @@ namespace TelriRa.Common.Progress.Private
 
     internal interface IProgressDialogViewModelProvider
     {
-        ProgressDialogViewModel CreateProgressDialogViewModel(ProgressInformation progressInformation);
+        ProgressDialogViewModel Provide(ProgressInformation progressInformation);
     }
 }

@@ -73,5 +73,23 @@ namespace TelriRa.AutomationPortal.Api.Texts {
                 return ResourceManager.GetString("LockSettings", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The documentation '{0}' could not be opened..
+        /// </summary>
+        public static string DeviceSolutionViewModel_ShowDocumentation_Exception {
+            get {
+                return ResourceManager.GetString("DeviceSolutionViewModel_ShowDocumentation_Exception", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Used by: {0}.
+        /// </summary>
+        public static string SolutionViewModel_AssociatedPortalObjectNames {
+            get {
+                return ResourceManager.GetString("SolutionViewModel_AssociatedPortalObjectNames", resourceCulture);
+            }
+        }
     }
 }

@@ -8,6 +8,9 @@ namespace TelriRa.Common.Messages
         Warning = 3,
         Error = 4,
         Popup = 5,
-        Success = 6    
+        Success = 6,
+        Critical = 7,
+        UserError = 8,
+        Info = Information
     }
 }

@@ -43,13 +43,13 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
 
         #region Events
 
-        public event DragStartedEventHandler DragStarted
+        public event ConnectorDragStartedEventHandler DragStarted
         {
             add { AddHandler(DragStartedEvent, value); }
             remove { RemoveHandler(DragStartedEvent, value); }
         }
 
-        public event DragCompletedEventHandler DragCompleted
+        public event ConnectorDragCompletedEventHandler DragCompleted
         {
             add { AddHandler(DragCompletedEvent, value); }
             remove { RemoveHandler(DragCompletedEvent, value); }

@@ -12,5 +12,23 @@ public enum Level
     [EnumMember]
     Master,
     [EnumMember]
-    Slave
+    Slave,
+    [EnumMember]
+    Device,
+    [EnumMember]
+    SubDevice,
+    [EnumMember]
+    Controller,
+    [EnumMember]
+    BeckhoffCoupler,
+    [EnumMember]
+    Firmware,
+    [EnumMember]
+    InApp,
+    [EnumMember]
+    Information,
+    [EnumMember]
+    Success,
+    [EnumMember]
+    Warning
 }

@@ -12,5 +12,9 @@ public enum ProtocolType
     [EnumMember]
     Ethernet,   // TCP/IP (Ethernet, WiFi, DSL, etc)
     [EnumMember]
-    EtherCAT    // EtherCAT
+    EtherCat,   // EtherCAT
+    [EnumMember]
+    ModbusTcp,
+    [EnumMember]
+    Mls3
 }

@@ -532,5 +532,140 @@ namespace TelriRa.AutomationPortal.Api {
                 return ResourceManager.GetString("UpdatingDevicesTitle", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  -arguments .
+        /// </summary>
+        public static string ArgumentsMessage {
+            get {
+                return ResourceManager.GetString("ArgumentsMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default gateway is not valid.
+        /// </summary>
+        public static string DefaultGateway {
+            get {
+                return ResourceManager.GetString("DefaultGateway", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DNS 1 is not valid.
+        /// </summary>
+        public static string Dns1 {
+            get {
+                return ResourceManager.GetString("Dns1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DNS 2 is not valid.
+        /// </summary>
+        public static string Dns2 {
+            get {
+                return ResourceManager.GetString("Dns2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IP address is not valid.
+        /// </summary>
+        public static string IPAddress {
+            get {
+                return ResourceManager.GetString("IPAddress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Build.
+        /// </summary>
+        public static string LogCaption {
+            get {
+                return ResourceManager.GetString("LogCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        public static string LogError {
+            get {
+                return ResourceManager.GetString("LogError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No target IP address was found. Set the IP address of an Ethernet port of the device..
+        /// </summary>
+        public static string MissingTargetAddress {
+            get {
+                return ResourceManager.GetString("MissingTargetAddress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Problem with iX Developer.
+        /// </summary>
+        public static string ProblemWithIXMessage {
+            get {
+                return ResourceManager.GetString("ProblemWithIXMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image files.
+        /// </summary>
+        public static string PropertyGrid_FileBrowseDialogFilter {
+            get {
+                return ResourceManager.GetString("PropertyGrid_FileBrowseDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Subnet mask is not valid.
+        /// </summary>
+        public static string SubnetMask {
+            get {
+                return ResourceManager.GetString("SubnetMask", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to pack://application:,,,/IxDeviceTypePlugin;component/Images/ProductCatalogImage.png.
+        /// </summary>
+        public static string TestDefaultCatalogImageUri {
+            get {
+                return ResourceManager.GetString("TestDefaultCatalogImageUri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to start {0} ({1})..
+        /// </summary>
+        public static string UnableToStartApplication {
+            get {
+                return ResourceManager.GetString("UnableToStartApplication", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to start application.
+        /// </summary>
+        public static string UnableToStartApplicationCaption {
+            get {
+                return ResourceManager.GetString("UnableToStartApplicationCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to -unsavedchanges .
+        /// </summary>
+        public static string UnsavedChangesMessage {
+            get {
+                return ResourceManager.GetString("UnsavedChangesMessage", resourceCulture);
+            }
+        }
     }
 }

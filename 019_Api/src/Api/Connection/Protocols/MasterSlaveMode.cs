@@ -1,0 +1,8 @@
+namespace TelriRa.AutomationPortal.Api.Connection.Protocols
+{
+    public enum MasterSlaveMode
+    {
+        Master,
+        Slave
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriRa.AutomationPortal.Api.Devices
+{
+    public interface ICardDefinition
+    {
+        string PartNumber { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TelriRa.AutomationPortal.Api.Documents
+{
+    public enum ShellIconSize
+    {
+        SmallIcon,
+        LargeIcon
+    }
+}

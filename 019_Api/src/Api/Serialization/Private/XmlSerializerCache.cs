@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Xml.Serialization;
+
+namespace TelriRa.AutomationPortal.Api.Serialization.Private
+{
+    /// <summary>
+    /// One XmlSerializer per root type and set of extra types: XmlSerializer(type, extraTypes) generates an assembly each time it is built.
+    /// (Copied from the package builder's TelriRa.PackageBuilder.Serialization.XmlSerializerCache.)
+    /// </summary>
+    internal class XmlSerializerCache
+    {
+        private readonly ConcurrentDictionary<string, Lazy<XmlSerializer>> m_Serializers = new ConcurrentDictionary<string, Lazy<XmlSerializer>>();
+
+        public XmlSerializer Get<T>(Type[] extraTypes = null)
+        {
+            return Get(typeof(T), extraTypes);
+        }
+
+        public XmlSerializer Get(Type type, Type[] extraTypes)
+        {
+            return m_Serializers
+                .GetOrAdd(string.Join(";", new[] { type }.Concat(extraTypes ?? Type.EmptyTypes).Select(t => t.AssemblyQualifiedName)),
+                    key => new Lazy<XmlSerializer>(() => new XmlSerializer(type, extraTypes)))
+                .Value;
+        }
+    }
+}
