@@ -9,7 +9,7 @@ namespace TelriRa.CoDeSysPlugin
     using _3S.CoDeSys.Core.Online;
     using _3S.CoDeSys.Core.Options;
     using _3S.CoDeSys.Core.Views;
-    using _3S.CoDeSys.ObjectCommands;
+    using _3S.CoDeSys.DUTObject;
     using _3S.CoDeSys.PlcLogicObject;
     using _3S.CoDeSys.POUObject;
     using _3S.CoDeSys.ProjectArchive;
@@ -36,7 +36,7 @@ namespace TelriRa.CoDeSysPlugin
     using _3S.CoDeSys.TextDocument;
     using CodesysObjects;
     using System.ServiceModel;
-    using _3S.CoDeSys.DeviceEditor;
+    using _3S.CoDeSys.GVLObject;
     using _3S.CoDeSys.DeviceObject;
     using Contract;
     using System.Net;
@@ -869,14 +869,14 @@ namespace TelriRa.CoDeSysPlugin
                 newestVersion = availableVersions.FirstOrDefault(cv => cv == specificVersion);
             }
 
-            if (newestVersion == null)
-            {
-                GetNewestVersion(availableVersions);
-            }
-
             if (newestVersion == null && specificVersion != null)
             {
-                m_LogService.LogUser(string.Format(Texts.CompilerVersionNotFoundErrorMessageFormat, specificVersion), LogLevel.Warning);
+                m_LogService.LogUser(string.Format(Texts.CompilerVersionNotFoundErrorMessageFormat, specificVersion, string.Join(", ", availableVersions.AsEnumerable())), LogLevel.Warning);
+            }
+
+            if (newestVersion == null)
+            {
+                newestVersion = GetNewestVersion(availableVersions);
             }
 
             compilerVersionManager.SetCompilerVersion(newestVersion);
@@ -985,6 +985,7 @@ namespace TelriRa.CoDeSysPlugin
             }
 
             m_IsScanInProgress = true;
+            _ = m_LogService.PortalApplicationServiceCallback; // keeps the caller for the gateway's callbacks
             m_GatewayService.Connect();
             m_GatewayService.BeginEnumDevices(DeviceCallback, ScanComplete, null);
             Console.WriteLine("ScanNetwork ended");
@@ -1106,7 +1107,7 @@ namespace TelriRa.CoDeSysPlugin
                     m_LogService.PortalApplicationServiceCallback.OnScanCompleted();
                 }
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex) when (ex is ObjectDisposedException || ex is CommunicationException)
             {
                 // Scan completed after user closed CoDeSys, ignore exception
             }

@@ -10,9 +10,8 @@ namespace TelriRa.CoDeSysPlugin.CrossReference
 
     using _3S.CoDeSys.Core.LanguageModel;
     using _3S.CoDeSys.Core.Objects;
-    using _3S.CoDeSys.Core.SystemInstances;
+    using static _3S.CoDeSys.Core.SystemInstances;
     using _3S.CoDeSys.DeviceObject;
-    using _3S.CoDeSys.DeviceObject.Bus.ModbusLayer;
 
     [Export(typeof(ICrossReferenceService))]
     internal partial class CrossReferenceService : ICrossReferenceService

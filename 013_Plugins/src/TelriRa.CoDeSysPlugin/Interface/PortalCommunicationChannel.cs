@@ -1,4 +1,4 @@
-using _3S.CoDeSys.Core.SystemInstances;
+using static _3S.CoDeSys.Core.SystemInstances;
 using TelriRa.CoDeSysPlugin.Composition;
 using CoDeSysPlugin.Interface;
 using System;
@@ -19,7 +19,7 @@ namespace TelriRa.CoDeSysPlugin
     /// </summary>
     [TypeGuid("{C896357D-D25D-415F-A3CB-5614EF54E891}")]
     [SystemInterface("CoDeSysPlugin.Interface.IPortalCoDeSysPlugin")]
-    public class PortalCommunicationChannel
+    public class PortalCommunicationChannel : IPortalCoDeSysPlugin
     {
         /// <summary>
         /// Logger
@@ -50,6 +50,13 @@ namespace TelriRa.CoDeSysPlugin
 
             m_CoDeSysCloser.Start();
             ComponentManager.Singleton.AllSystemInstancesCreated += OnAllSystemInstancesCreated;
+        }
+
+        /// <summary>
+        /// Implemented method
+        /// </summary>
+        public void Test()
+        {
         }
 
         private void OnAllSystemInstancesCreated(object sender, EventArgs e)

@@ -20,6 +20,7 @@ namespace TelriRa.CoDeSysPlugin.Contract.Connection
     public ConnectionDto()
     {
       Slots = new List<Slot>();
+      CoDeSysDeviceInfos = new List<CoDeSysDeviceInfo>();
       PropertyDtos = new List<PropertyDto>();
       CoDeSysDeviceInitParameterDtos = new List<CoDeSysDeviceBfiInitParameterDto>();
       GenerateIoMapping = true;

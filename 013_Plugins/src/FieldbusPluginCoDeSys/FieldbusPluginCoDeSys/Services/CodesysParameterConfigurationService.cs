@@ -7,7 +7,6 @@ namespace TelriRa.CoDeSysPlugin.Services
 	using _3S.CoDeSys.DeviceObject;
 	using _3S.CoDeSys.VarDeclObject;
 	using TelriRa.CoDeSysPlugin.CodesysObjects;
-	using TelriRa.CoDeSysPlugin.Common;
 	using TelriRa.CoDeSysPlugin.Contract;
 	using TelriRa.CoDeSysPlugin.Contract.Connection;
 	using TelriRa.CoDeSysPlugin.Services.Channels;

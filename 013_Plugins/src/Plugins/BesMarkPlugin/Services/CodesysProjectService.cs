@@ -6,7 +6,6 @@ using _3S.CoDeSys.Core.LanguageModel;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 using Portal.Api.Contract;
-using _3S.CoDeSys.HardwareObject;
 
 namespace TelriRa.CoDeSysPlugin.Services
 {

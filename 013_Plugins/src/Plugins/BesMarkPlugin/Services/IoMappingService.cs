@@ -4,10 +4,7 @@ using System.ComponentModel.Composition;
 using TelriRa.CoDeSysPlugin.Connection;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.Property;
 using _3S.CoDeSys.DeviceObject;
-using _3S.CoDeSys.HardwareObject;
-using _3S.CoDeSys.PLCPropertyObject;
 
 
 namespace TelriRa.CoDeSysPlugin.Services

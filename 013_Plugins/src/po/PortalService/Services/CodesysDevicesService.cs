@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using TelriRa.CoDeSysPlugin.Contract;
-using _3S.CoDeSys;
+using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Device;
 using _3S.CoDeSys.DeviceObject;
@@ -176,7 +176,7 @@ namespace TelriRa.CoDeSysPlugin.Services
                 (identification, deviceName) = TryImportDevice(path, memoryStream);
                 if (string.IsNullOrEmpty(deviceName))
                 {
-                    throw new InvalidDataException(string.Format(Texts.DeviceImportFailedOnRetryErrorMessageFormat, path));
+                    throw new InvalidDataException(string.Format(Texts.DeviceImportFailedOnRetryErrorMessageFormat, path, 2));
                 }
             }
 

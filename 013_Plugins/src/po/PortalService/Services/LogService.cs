@@ -13,12 +13,15 @@ namespace TelriRa.CoDeSysPlugin.Services
         private static readonly ILog m_Log = LogManager.GetLogger(typeof(PortalApplicationService));
         private IPortalApplicationServiceCallback m_PortalApplicationServiceCallback;
 
+        /// <summary>
+        /// The portal of the current call; on other threads (gateway callbacks) the portal of the last call.
+        /// </summary>
         public IPortalApplicationServiceCallback PortalApplicationServiceCallback
         {
             get
             {
-                return m_PortalApplicationServiceCallback
-                       ?? (m_PortalApplicationServiceCallback= OperationContext.Current.GetCallbackChannel<IPortalApplicationServiceCallback>());
+                return m_PortalApplicationServiceCallback = OperationContext.Current?.GetCallbackChannel<IPortalApplicationServiceCallback>()
+                       ?? m_PortalApplicationServiceCallback;
             }
         }
 
@@ -36,12 +39,12 @@ namespace TelriRa.CoDeSysPlugin.Services
                 var logMessage = new LogMessage { Message = message, LogLevel = logLevel };
                 try
                 {
-                    PortalApplicationServiceCallback.ProgressMessage(logMessage);
+                    PortalApplicationServiceCallback?.ProgressMessage(logMessage);
                 }
-                catch (ObjectDisposedException)
+                catch (Exception ex) when (ex is ObjectDisposedException || ex is CommunicationException)
                 {
                     m_PortalApplicationServiceCallback = null;
-                    PortalApplicationServiceCallback.ProgressMessage(logMessage);
+                    PortalApplicationServiceCallback?.ProgressMessage(logMessage);
                 }
             }
             catch (Exception ex)

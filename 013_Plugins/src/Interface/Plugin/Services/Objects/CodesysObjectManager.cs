@@ -1,10 +1,7 @@
 namespace TelriRa.CoDeSysPlugin.Services.Objects
 {
     using Contract;
-    using global::CoDeSys.Controls;
-    using global::CoDeSys.DeviceEditorSoftMotion;
     using log4net;
-    using OnlineCommands;
     using Portal.Api.Contract;
     using System;
     using System.Collections;
@@ -15,9 +12,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Objects
     using _3S.CoDeSys.Core;
     using _3S.CoDeSys.Core.Device;
     using _3S.CoDeSys.Core.Objects;
-    using _3S.CoDeSys.Core.Undo;
     using _3S.CoDeSys.DeviceObject;
-    using _3S.Utilities.Compatibility;
 
     [Export(typeof(ICodesysObjectManager))]
     internal class CodesysObjectManager : ICodesysObjectManager
@@ -124,7 +119,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Objects
 
         public Guid GetObjectGuid<T>(string name)
         {
-            return GetObjectGuid<T>(name, m_ProjectService.CurrentProject.ActiveApplication);
+            return GetMetaObject<T>(name)?.ObjectGuid ?? Guid.Empty;
         }
 
         public IMetaObjectStub GetMetaObject<T>(string name = null)

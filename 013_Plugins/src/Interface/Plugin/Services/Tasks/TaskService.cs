@@ -9,6 +9,7 @@ using _3S.CoDeSys;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.TaskConfig;
 
 namespace TelriRa.CoDeSysPlugin.Services.Tasks
@@ -151,6 +152,25 @@ namespace TelriRa.CoDeSysPlugin.Services.Tasks
         public void RemovePouFromMainTask(string pouName)
         {
             RemovePouFromTask(GetMainTaskName(EtherCatTaskExists), pouName);
+        }
+
+        /// <summary>
+        /// Makes the specified task the bus cycle task of the specified fieldbus device.
+        /// </summary>
+        /// <param name="deviceGuid">The device whose bus cycle the task runs.</param>
+        /// <param name="busTaskMetaObject">The task, or <see langword="null"/> when it does not exist.</param>
+        public void SetBusCycleTaskOnDevice(Guid deviceGuid, IMetaObject busTaskMetaObject)
+        {
+            if (busTaskMetaObject is null)
+            {
+                m_LogService.LogUser($"Could not set the bus cycle task of device {deviceGuid} since the task does not exist.", LogLevel.Warning);
+                return;
+            }
+
+            using (var editObject = m_CodesysObjectManager.EditObject<IDeviceObject2>(deviceGuid))
+            {
+                editObject.Object.DriverInfo.BusCycleTaskGuid = busTaskMetaObject.ObjectGuid;
+            }
         }
 
         /// <summary>

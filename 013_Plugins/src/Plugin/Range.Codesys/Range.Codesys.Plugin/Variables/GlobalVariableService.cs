@@ -6,7 +6,6 @@ using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.LanguageModel;
 using _3S.CoDeSys.Core.Objects;
 using TelriRa.CoDeSysPlugin.Contract;
-using TelriRa.CoDeSysPlugin.Interface;
 using TelriRa.CoDeSysPlugin.Services;
 using TelriRa.CoDeSysPlugin.Services.Objects;
 using TelriRa.CoDeSysPlugin.Variables.Private;

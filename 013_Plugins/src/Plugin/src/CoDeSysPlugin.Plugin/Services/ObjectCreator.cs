@@ -1,9 +1,6 @@
 using TelriRa.CoDeSysPlugin.Contract;
-using TelriRa.CoDeSysPlugin.Model.ToolkitObjects;
 using System;
 using System.ComponentModel.Composition;
-using TelriRa.CoDeSysPlugin.Services.Enums;
-using TelriRa.CoDeSysPlugin.Tree.Settings;
 using Portal.Api.Contract;
 using _3S.CoDeSys;
 using _3S.CoDeSys.Core;
@@ -19,13 +16,8 @@ using _3S.CoDeSys.POUObject;
 using _3S.CoDeSys.VarDeclObject;
 using System.Linq;
 using System.Text;
-using _3S.CoDeSys.Core.Projects;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
-using TelriRa.CoDeSysPlugin.Model;
-using TelriRa.CoDeSysPlugin.Model.Common.XmlTags;
 using TelriRa.CoDeSysPlugin.Services.Channels;
-using TelriRa.CoDeSysPlugin.Services.Objects.StructDefinition;
-using TelriRa.CoDeSysPlugin.Settings;
 using log4net;
 
 namespace TelriRa.CoDeSysPlugin.Services.Objects

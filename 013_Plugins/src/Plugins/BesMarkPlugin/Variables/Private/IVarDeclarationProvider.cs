@@ -1,5 +1,4 @@
 using TelriRa.CoDeSysPlugin.Services;
-using _3S.CoDeSys.Core.IEC.Macro;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.DUTObject;
 using _3S.CoDeSys.VarDeclObject;

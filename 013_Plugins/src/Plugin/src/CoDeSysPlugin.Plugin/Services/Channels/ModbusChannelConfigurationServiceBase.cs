@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
-using TelriRa.CoDeSysPlugin.Model;
-using TelriRa.CoDeSysPlugin.Services.Channels.Transports;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
-using TelriRa.CoDeSysPlugin.Model;
 using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.DeviceObject;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.TaskConfig;
 using TelriRa.CoDeSysPlugin.CodesysObjects;
+using TelriRa.CoDeSysPlugin.Connection;
 using TelriRa.CoDeSysPlugin.Contract;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
 using TelriRa.CoDeSysPlugin.Services.Channels;
@@ -112,6 +113,15 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.Modbus
             SetModbusSlaveEthernetSettings(modbusSerialMasterConnectionDto, slaveDeviceGuid);
             AddGlobalVariablesForIO(modbusSerialMasterConnectionDto);
             ConfigureModbusChannelSettingsAndIoMapping(modbusSerialMasterConnectionDto, slaveDeviceGuid);
+        }
+
+        protected void SetModbusSlaveEthernetSettings(ModbusTcpMasterConnectionDto connectionDto, Guid slaveDeviceGuid)
+        {
+            using (var slaveNode = CodesysObjectManager.EditObject<IDeviceObject>(slaveDeviceGuid))
+            {
+                SetDeviceIpAddress(slaveNode.MetaObject, connectionDto.SlaveIpAddress, 0, ConnectionConstants.ParameterEthernetSlaveIpAddress);
+                slaveNode.Object.Connectors[0].HostParameterSet.GetParameter(ConnectionConstants.ModbusStationNumber).Value = connectionDto.StationNumber;
+            }
         }
     }
 

@@ -8,6 +8,10 @@ namespace TelriRa.CoDeSysPlugin.Contract.Connection
         [EnumMember]
         TwoBytes,
         [EnumMember]
-        MoreThanTwoBytes
+        MoreThanTwoBytes,
+        [EnumMember]
+        None,
+        Disabled = None,
+        IndirectComplexAccess = MoreThanTwoBytes
     }
 }

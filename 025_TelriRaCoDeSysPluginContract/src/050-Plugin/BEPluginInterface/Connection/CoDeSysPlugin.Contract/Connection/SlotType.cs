@@ -19,11 +19,22 @@ namespace TelriRa.CoDeSysPlugin.Contract.Connection
         Special,
         [EnumMember]
         IntelligentPower,
+        [EnumMember]
+        ModbusInputHolding,
+        [EnumMember]
+        ModbusOutputHolding,
+        [EnumMember]
+        CoDeSysParameterSet,
+        [EnumMember]
+        SoftMotionParameterSet,
     }
 
     public enum Trigger
     {
         Cyclic = 5,
-        RisingEdge = 6
+        RisingEdge = 6,
+        Startup = 7,
+        Cycle = Cyclic,
+        OnChange = RisingEdge
     }
 }

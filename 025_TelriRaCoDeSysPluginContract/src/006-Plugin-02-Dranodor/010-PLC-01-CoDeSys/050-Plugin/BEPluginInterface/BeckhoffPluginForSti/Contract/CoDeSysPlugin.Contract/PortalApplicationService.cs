@@ -178,6 +178,21 @@ namespace TelriRa.CoDeSysPlugin.Contract
         Information,
         Warning,
         Error,
-        Success
+        Success,
+        Info = Information,
+        Notice = Information
+    }
+
+    /// <summary>
+    /// The program that hosts the plug-in: CODESYS (under the names the portal's callers use) or BCS Tools.
+    /// </summary>
+    public enum CodeSysPluginHost
+    {
+        CodeSysProfessional,
+        BcsTools,
+        Device = CodeSysProfessional,
+        CodeSysInstance = CodeSysProfessional,
+        DeviceTaskSetup = CodeSysProfessional,
+        BcsAutomationSettings = BcsTools
     }
 }
