@@ -101,6 +101,10 @@ namespace TelriRa.AutomationPortal.SolutionEditor.ViewModels
                     // Copy the folder to the resource location.
                     await _directoryService.CopyAsync(resourcePath, destinationAbsolutePath);
                 }
+
+                var folder = new SolutionFile() { RelativeUri = relativeResourcePath, AbsoluteUri = destinationAbsolutePath };
+                _part.Files.Add(folder);
+                _files.Add(new SolutionFileViewModel(folder));
             }
         }
 

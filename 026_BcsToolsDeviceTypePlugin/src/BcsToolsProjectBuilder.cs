@@ -31,6 +31,7 @@ using System.Net;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Windows;
+using LogLevel = TelriRa.Common.Messages.LogLevel;
 
 namespace TelriRa.BcsToolsDeviceTypePlugin
 {
@@ -188,13 +189,13 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
                         this.BuildBcsTools(buildable);
                     }
 
-                    DeployBcsTools(buildable);
+                    DeployBcsTools(buildable, ipAddress);
                 }
             });
         }
 
 
-        private void DeployBcsTools(IBuildable buildable)
+        private void DeployBcsTools(IBuildable buildable, string ipAddress)
         {
             var buildableModule = buildable as IDevicePortalObject;
             if (buildableModule == null)
@@ -202,7 +203,10 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
                 return;
             }
 
-            var ipAddress = buildableModule.EthernetPorts.Select(x => x.IPAddress).GetActiveVncIpAddress();
+            if (string.IsNullOrEmpty(ipAddress))
+            {
+                ipAddress = EthernetPortStatusChecker.GetActiveVncIpAddress(buildableModule.EthernetPorts.Select(x => x.IPAddress));
+            }
 
             if (string.IsNullOrEmpty(ipAddress))
             {
@@ -298,7 +302,7 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
 
             if (!CheckBcsToolsVersion(bcsToolsObject))
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke((System.Action)(() =>
                                                this.messageBoxService.ShowError(string.Format(PluginTexts.BcsToolsDifferentVersion, ((IBcsToolsDevice)bcsToolsObject.Device).BcsToolsMinimumVersion))));
 
                 throw new BuildPartException(string.Format(PluginTexts.BcsToolsDifferentVersion, ((IBcsToolsDevice)bcsToolsObject.Device).BcsToolsMinimumVersion));

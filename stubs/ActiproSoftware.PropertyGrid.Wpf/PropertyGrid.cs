@@ -12,6 +12,33 @@ namespace ActiproSoftware.Windows.Controls.PropertyGrid
 {
     public class PropertyGrid : Control
     {
+        public static readonly System.Windows.DependencyProperty SelectedObjectProperty =
+            System.Windows.DependencyProperty.Register(nameof(SelectedObject), typeof(object), typeof(PropertyGrid));
+
+        public static readonly System.Windows.DependencyProperty DataFactoryProperty =
+            System.Windows.DependencyProperty.Register(nameof(DataFactory), typeof(object), typeof(PropertyGrid));
+
+        public static readonly System.Windows.DependencyProperty IsReadOnlyProperty =
+            System.Windows.DependencyProperty.Register(nameof(IsReadOnly), typeof(bool), typeof(PropertyGrid));
+
+        public object SelectedObject
+        {
+            get { return GetValue(SelectedObjectProperty); }
+            set { SetValue(SelectedObjectProperty, value); }
+        }
+
+        public object DataFactory
+        {
+            get { return GetValue(DataFactoryProperty); }
+            set { SetValue(DataFactoryProperty, value); }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return (bool)GetValue(IsReadOnlyProperty); }
+            set { SetValue(IsReadOnlyProperty, value); }
+        }
+
         /// <summary>
         /// Re-reads the properties of the selected object (nothing to re-read here).
         /// </summary>

@@ -66,6 +66,8 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
             IOAddressPath = string.Format("%{0}.%{1}.%{2}", Parent.Parent.Name, Parent.Name, this.Name);
         }
 
+        internal void UpdateDependingPins() => UpdateIOAddressPath();
+
         protected IIOSlot Parent
         {
             get

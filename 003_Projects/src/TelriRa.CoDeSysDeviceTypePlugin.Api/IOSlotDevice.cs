@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TelriRa.AutomationPortal.Api.IOs;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
+using SlotType = TelriRa.AutomationPortal.Api.IOs.SlotType;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin.Api
 {

@@ -9,7 +9,6 @@ using TelriRa.IxDeviceTypePlugin.Api;
 using TelriRa.IxDeviceTypePlugin.Brand;
 using TelriRa.IxDeviceTypePlugin.Extension;
 using System;
-using System.Activities;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Diagnostics;

@@ -8,6 +8,7 @@ namespace TelriRa.IxDeviceTypePlugin
     using System.Windows;
     using TelriRa.CommonSystemServices.IO;
     using TelriRa.IxDeviceTypePlugin.Api;
+    using TelriRa.IxDeviceTypePlugin.Properties;
 
     /// <summary>
     /// Service containing methods to retrieve the specific settings of an ix device.

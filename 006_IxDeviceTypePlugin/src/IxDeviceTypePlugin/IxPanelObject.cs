@@ -149,7 +149,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
         EthernetPort[] ISupportsRemoteControl.EthernetPorts
         {
-            set { base.EthernetPorts = value; }
+            get { return base.EthernetPorts; }
         }
     }
 }

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 namespace TelriRa.CoDeSysDeviceTypePlugin
 {
     [System.Serializable]
-    public class CoDeSysControllerObject : IOObject, ICoDeSysBuildable
+    public class CoDeSysControllerObject : IOObject, ICoDeSysBuildable, IHasVariables, IHaveFilePaths
     {
         protected CoDeSysControllerObject() : this(false) { }
 

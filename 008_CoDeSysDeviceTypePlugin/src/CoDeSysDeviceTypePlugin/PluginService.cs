@@ -24,6 +24,7 @@ using TelriRa.CoDeSysDeviceTypePlugin.Brand;
 using Cinch;
 using MEFedMVVM.ViewModelLocator;
 using Portal.Api.Contract;
+using LogLevel = TelriRa.Common.Messages.LogLevel;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin
 {
@@ -61,11 +62,15 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         #endregion
         #region Constructor
 
-        public PluginService(IMessageService messageService, IMessageBoxService messageBoxService, IStartable startable)
+        public PluginService(IMessageService messageService, IMessageBoxService messageBoxService, IStartable startable,
+            IProjectPropertiesService projectPropertiesService, IDirectoryService directoryService, ILoggerFacade loggerFacade)
         {
             this.messageService = messageService;
             this.startable = startable;
             this.messageBoxService = messageBoxService;
+            this.projectPropertiesService = projectPropertiesService;
+            this.directoryService = directoryService;
+            this.loggerFacade = loggerFacade;
         }
         #endregion
 
@@ -130,7 +135,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
             {
                 try
                 {
-                    this.pluginCommunicationChannel = new PluginCommunicationChannel(pipe, new InstanceContext(this));
+                    this.pluginCommunicationChannel = CreateChannel(pipe);
                     this.pluginCommunicationChannel.Service.SetNamingPrefix("");
                     isConnectionSucceeded = true;
                 }
@@ -152,6 +157,11 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             return pluginCommunicationChannel;
         }
+
+        /// <summary>
+        /// Opens the duplex channel to the plug-in inside CODESYS that listens on the pipe.
+        /// </summary>
+        protected virtual IPluginCommunicationChannel CreateChannel(string pipe) => new PluginCommunicationChannel(pipe, new InstanceContext(this));
 
         public IPluginCommunicationChannel GetOpenPluginCommunicationChannel()
         {
@@ -189,7 +199,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         {
             if (!Application.Current.Dispatcher.CheckAccess())
             {
-                Application.Current.Dispatcher.BeginInvoke((Action)OnScanNetworkCompleted);
+                Application.Current.Dispatcher.BeginInvoke((System.Action)OnScanNetworkCompleted);
             }
             else
             {
@@ -253,8 +263,14 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
         public virtual void ProgressMessage(LogMessage logMessage)
         {
-            this.messageService.AddMessage(ResourceStringCache.GetResourceString(19843), logMessage.Message, logMessage.LogLevel);
+            this.messageService.AddMessage(ResourceStringCache.GetResourceString(19843), logMessage.Message, ToMessageLevel(logMessage.LogLevel));
         }
+
+        /// <summary>
+        /// The message level of a level that CODESYS reports (the two enums number Success differently).
+        /// </summary>
+        protected static LogLevel ToMessageLevel(TelriRa.CoDeSysPlugin.Contract.LogLevel level) =>
+            level == TelriRa.CoDeSysPlugin.Contract.LogLevel.Success ? LogLevel.Success : (LogLevel)(int)level;
 
         /// <summary>
         /// Opens the CoDeSys project file from the path if specified and returns an communication channel connected to the instance of CoDeSys.

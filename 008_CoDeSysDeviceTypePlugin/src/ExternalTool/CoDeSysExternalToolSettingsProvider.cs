@@ -20,9 +20,11 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.ExternalTool
 
         public string Profile { get; set; }
 
+        private Control m_View;
+
         public Control View
         {
-            get { return new CoDeSysExternalToolSettingsView(); }
+            get { return m_View ?? (m_View = new CoDeSysExternalToolSettingsView()); }
         }
 
         public string PackageId

@@ -5,7 +5,6 @@ using TelriRa.AutomationPortal.Api.UserSettings;
 using TelriRa.CoDeSysDeviceTypePlugin.Api;
 using TelriRa.CoDeSysDeviceTypePlugin.Profiles;
 using TelriRa.Common.Mvvm;
-using CoDeSysPlugin.Utilities;
 using MEFedMVVM.ViewModelLocator;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin.ExternalTool

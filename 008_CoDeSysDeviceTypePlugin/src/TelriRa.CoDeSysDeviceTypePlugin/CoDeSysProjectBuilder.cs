@@ -33,6 +33,7 @@ using TelriRa.CoDeSysDeviceTypePlugin.Texts;
 using Cinch;
 using Portal.Api.Contract;
 using TelriRa.CoDeSysDeviceTypePlugin.Api.Connections;
+using LogLevel = TelriRa.Common.Messages.LogLevel;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin
 {
@@ -264,7 +265,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                         this.Clean(buildable, false);
                     }
 
-                    this.Deploy(buildable);
+                    this.Deploy(buildable, ipAddress);
                 }
             });
         }
@@ -273,7 +274,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         ///     Builds and deploys the project to the active address of the device.
         /// </summary>
         /// <param name="buildable">The <see cref="IBuildable" /> that will be deployed.</param>
-        private void Deploy(IBuildable buildable)
+        private void Deploy(IBuildable buildable, string ipAddress)
         {
             if (!(buildable is IDevicePortalObject devicePortalObject))
             {
@@ -283,7 +284,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
             var ethernetPortsString = devicePortalObject
                 .EthernetPorts.Select(p => p.IPAddress);
 
-            var ipAddress = EthernetPortStatusChecker.GetActiveVncIpAddress(ethernetPortsString);
+            ipAddress = string.IsNullOrEmpty(ipAddress) ? EthernetPortStatusChecker.GetActiveVncIpAddress(ethernetPortsString) : ipAddress;
 
             if(string.IsNullOrEmpty(ipAddress))
             {
@@ -292,7 +293,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             if (!(buildable is ICoDeSysBuildable codesysBuildable))
             {
-                this.messageService.AddMessage(PluginTexts.IncorrectBuildableType, LogLevel.ERROR);
+                this.messageService.AddMessage(PluginTexts.IncorrectBuildableType, LogLevel.Error);
                 return;
             }
 
@@ -315,7 +316,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
                 messageService.AddMessage(PluginTexts.OpeningCodeSysProjectToDeploy,
                     PluginTexts.LocalizedString04,
-                    LogLevel.INFO);
+                    LogLevel.Information);
                 comChannel.Service.DeployProject(ipAddress, shouldWriteInRun);
             }
 
@@ -371,7 +372,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         {
             if (string.IsNullOrEmpty(codesysBuildable.Device.CodesysMinimumVersion) == false)
 			{
-                string path = userSettings.GetPropertyOrDefault("CodesysPath", CoDeSysExternalTool.DefaultCodesysPath);
+                string path = userSettings.GetPropertyOrDefault(CoDeSysExternalTool.CodesysPathKey, CoDeSysExternalTool.DefaultCodesysPath);
 
                 if (File.Exists(path) == false)
                 {
@@ -390,6 +391,12 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             return true;
 		}
+
+	    /// <summary>
+	    /// Shows the error on the UI thread (a method of its own, so that building touches WPF only when it shows one).
+	    /// </summary>
+	    private void ShowErrorOnUiThread(string message) =>
+	        Application.Current.Dispatcher.BeginInvoke((Action)(() => this.messageBoxService.ShowError(message)));
 
 		private static void EnsureLibrariesAdded(ICoDeSysDevice codesysDevice, IPluginCommunicationChannel comChannel)
 		{
@@ -431,7 +438,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
             this.messageService.AddMessage(
                 PluginTexts.CreatingCodesysSolution,
                 PluginTexts.BuildingSolution + solutionName + PluginTexts.FromDevice + buildable.Device.Name,
-                LogLevel.INFO);
+                LogLevel.Information);
         }
 
         private static void EnsureArchivesAdded(ICoDeSysDevice codesysDevice, IPluginCommunicationChannel comChannel)
@@ -467,7 +474,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                     catch (Exception ex)
                     {
                         messageService.AddMessage(PluginTexts.WarningWhenAddingDeviceToCoDeSys,
-                            PluginTexts.WarningMessageWhenAddingDevice + devDescFile.Path, LogLevel.WARN);
+                            PluginTexts.WarningMessageWhenAddingDevice + devDescFile.Path, LogLevel.Warning);
                         logger.Error(ex.Message, LogDestination.ActivityLog, LogFolder.Message);
                     }
                 }
@@ -505,10 +512,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 		    {
 		        var message = string.Format(PluginTexts.LocalizedString03, codesysBuildable.Device.CodesysMinimumVersion);
 
-		        Application.Current.Dispatcher.BeginInvoke((Action)(() =>
-		        {
-		            this.messageBoxService.ShowError(message);
-		        }));
+		        this.ShowErrorOnUiThread(message);
 
                 throw new BuildPartException(message);
 		    }
@@ -535,7 +539,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
 			if (!this.stationNumberValidator.AreStationNumbersValid(buildable as IDevicePortalObject))
 			{
-				this.messageService.AddMessage(PluginTexts.StationNumbersInvalidCaption, PluginTexts.LocalizedString05, LogLevel.ERROR);
+				this.messageService.AddMessage(PluginTexts.StationNumbersInvalidCaption, PluginTexts.LocalizedString05, LogLevel.Error);
 			}
 
 			this.AddFileAsInfo(projectFileName, codesysBuildable);
@@ -649,7 +653,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                     codesysScript.ImportFiles();
 
                     // any script actions present in the codesys script should used by the IDE
-                    part.GeneratedScriptActions.AddRange(codesysScript.ScriptActions);
+                    part.GeneratedScriptActions.AddRange(codesysScript.ScriptActions.OfType<ScriptActionInfo>());
                 }
 
                 var upiVariables = GetVariables(codesysBuildable as IHasVariables);

@@ -1,6 +1,5 @@
 using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.AutomationPortal.Api.Project;
-using TelriRa.AutomationPortal.Api.Settings;
 using TelriRa.AutomationPortal.Main;
 using TelriRa.Common.Messages;
 using Cinch;
@@ -21,6 +20,8 @@ namespace TelriRa.AutomationPortal.Messages.Private.Services
     internal class MessageService : IMessageService
     {
         public event EventHandler LastGenerateTimeChanged;
+
+        public event EventHandler MessagesReloaded;
 
         private readonly IDockSiteService dockSiteService;
         private readonly IMessageBoxService messageBoxService;
@@ -143,6 +144,8 @@ namespace TelriRa.AutomationPortal.Messages.Private.Services
                 string message = columns[3].Replace(Constant.NewLineSubstituteInFile, Environment.NewLine);
                 this.GetOrCreateMessageCategory(category).AddMessage(timeStamp, message, logLevel);
             }
+
+            this.MessagesReloaded.Fire(this, EventArgs.Empty);
         }
 
         private IMessageCategory GetOrCreateMessageCategory(string category)
@@ -174,6 +177,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.Services
             }
 
             this.ClearMessages();
+            this.LoadMessages();
         }
 
         private void AppendMessageToFile(string message)

@@ -12,7 +12,7 @@ namespace TelriRa.AutomationPortal.Data.Private.PortalObjectSerialization
         protected readonly IExtraTypesImportingSerializationService _extraTypesImportingSerializationService;
 
         public abstract bool SupportsVersion(Version applicationVersion, Version projectVersion);
-        public abstract Task<(Api.Data.IPortalObject[], IEnumerable<string>)> DeserializeAsync(System.IO.Stream stream);
+        public abstract Task<(Api.Data.IPortalObject[] portalObjects, IEnumerable<string> errors)> DeserializeAsync(System.IO.Stream stream);
 
         public PortalObjectDeserializationProviderBase(
             IExtraTypesImportingSerializationService extraTypesImportingSerializationId)

@@ -21,7 +21,7 @@ namespace TelriRa.AutomationPortal.Data.Private.PortalObjectSerialization
             _providers = providers;
         }
 
-        public async Task<(IPortalObject[] objects, IEnumerable<string> extraFiles)> DeserializeAsync(
+        public async Task<(IPortalObject[] portalObjects, IEnumerable<string> propertiesNotFound)> DeserializeAsync(
             Stream stream, Version applicationVersion, Version projectVersion)
         {
             return await _providers.Single(x => x.SupportsVersion(applicationVersion, projectVersion)).DeserializeAsync(stream);

@@ -6,7 +6,7 @@ using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
 using TelriRa.AutomationPortal.Api.Composition;
 using TelriRa.AutomationPortal.Api.Issues;
 using TelriRa.AutomationPortal.DeviceVersionSelection;
-using TelriRa.AutomationPortal.Localization;
+using TelriRa.Localization;
 using TelriRa.CommonSystemServices.Assertion;
 using System;
 using System.Collections.Generic;

@@ -91,7 +91,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
             doc.Save(stream2);
             stream2.Position = 0;
 
-            if (doc.Root != null && doc.Root.Name.LocalName != "device")
+            if (doc.Root != null && !string.Equals(doc.Root.Name.LocalName, "device", StringComparison.OrdinalIgnoreCase))
               device = _deserializeInstruments(doc, stream2);
             else
               device = _serializationService.Deserialize<Device>(stream2);

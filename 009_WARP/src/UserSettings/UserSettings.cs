@@ -113,7 +113,7 @@ namespace TelriRa.AutomationPortal.UserSettings
 
             if (_document.Root == null)
             {
-                _document.Add(new XElement("User Settings"));
+                _document.Add(new XElement("UserSettings"));
             }
 
             _root = _document.Root;

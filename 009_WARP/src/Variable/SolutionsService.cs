@@ -203,7 +203,7 @@ namespace TelriRa.AutomationPortal.Data.Private
 
          var solutions = solutionDevice.Solutions;
 
-         AddSolutionsToDevicePortalObject(solutions, devicePortalObject);
+         AddSolutionsToDevicePortalObject(solutions, devicePortalObject, devicePortalObject.Device);
       }
 
 
@@ -278,7 +278,7 @@ namespace TelriRa.AutomationPortal.Data.Private
 
                   newSolutionPart.Properties.AddRange(solutionPart.Properties);
                   newSolutionPart.Variables.AddRange(CreateVariables(solutionPart));
-                  ExtractPropertiesFromFilesToSolutionPart(newSolutionPart, newSolutionPart.Files.ToArray());
+                  ExtractPropertiesFromFilesToSolutionPart(newSolutionPart, newSolutionPart.Files.ToArray()).ToList();
                }
 
                if (!_CustomUIService.Show(newSolution.Id, selectableSolutionParts, true))

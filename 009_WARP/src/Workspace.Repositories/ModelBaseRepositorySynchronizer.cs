@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.ComponentModel.Composition;
 using System.Linq;
 
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Repository;
 using TelriRa.CommonSystemServices.Assertion;

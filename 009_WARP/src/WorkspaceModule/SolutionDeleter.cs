@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Workspace.Delete;
 

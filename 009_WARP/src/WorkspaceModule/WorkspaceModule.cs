@@ -60,23 +60,23 @@ namespace TelriRa.AutomationPortal.Workspace
         /// </summary>
         public void Initialize()
         {
-            this.modelBaseRepositorySynchronizer.Sync();
-            this.removedItemInterceptor.Activate();
-            this.portalObjectNameValidator.Start();
-            this.conditionsService.PerformConditionMapping();
-            this.buildObjectInterceptor.Intercept();
+            this.modelBaseRepositorySynchronizer.Start();
+            this.removedItemInterceptor.Init();
+            this.portalObjectNameValidator.InitializeFunctionality();
+            this.conditionsService.Start();
+            this.buildObjectInterceptor.InitializeFunctionality();
         }
 
         /// <summary> Opens a project. </summary>
         public void ProjectOpened()
         {
-            this.addedItemInterceptor.Activate();
+            this.addedItemInterceptor.Hook();
         }
 
         /// <summary> Performs actions while the project is closing before the project is closed. </summary>
         public void ProjectClosing()
         {
-            this.addedItemInterceptor.Deactivate();
+            this.addedItemInterceptor.Unhook();
         }
 
         /// <summary> Performs actions after the project closed. </summary>

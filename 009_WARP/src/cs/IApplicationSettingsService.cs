@@ -1,6 +1,5 @@
 namespace TelriRa.AutomationPortal.ApplicationSettings.Services
 {
-    using System.Composition;
 
     internal interface IApplicationSettingsService
     {

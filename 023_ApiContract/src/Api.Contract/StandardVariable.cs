@@ -330,6 +330,7 @@ namespace Portal.Api.Contract
             string offset = Offset != 0 && IoIsAnalog ? $".HmiBuild::Types.StandardDynamicVariable.IO_CONVERSION.Offset({Offset.ToString(CultureInfo.InvariantCulture)})" : "";
             string variableType = string.Empty;
             string conversionHint = string.Empty;
+            string type = Type;
             if (needsConversion)
             {
                 if (IoIsInput)
@@ -338,22 +339,22 @@ namespace Portal.Api.Contract
                 }
                 else
                 {
-                    Type = "System.Double";
+                    type = "System.Double";
                 }
             }
             if (IoIsInput)
             {
-                if (Type != ioType)
+                if (type != ioType)
                 {
                     //variable type IO-Type; example: (int) = (short);
-                    variableType = ioType + " = (" + Type + ");";
+                    variableType = ioType + " = (" + type + ");";
                 }
             }
             else
             {
-                if (Type != ioType)
+                if (type != ioType)
                 {
-                    variableType = Type + " = (" + ioType + ");";
+                    variableType = type + " = (" + ioType + ");";
                 }
             }
             if (!string.IsNullOrEmpty(variableType))

@@ -1,7 +1,5 @@
 using TelriRa.AutomationPortal.Api.Data;
-using TelriRa.AutomationPortal.Api.DeviceBrand;
 using TelriRa.AutomationPortal.Api.Devices;
-using TelriRa.AutomationPortal.Api.PropertyValueConversion;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Devices;
-using TelriRa.AutomationPortal.Api.PropertyValueConversion;
 using TelriRa.BcsToolsDeviceTypePlugin.Texts;
 using Portal.Api.Contract;
 using System;

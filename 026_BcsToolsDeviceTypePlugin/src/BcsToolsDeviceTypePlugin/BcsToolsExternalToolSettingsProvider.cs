@@ -19,7 +19,8 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
 
         public int Order => 200;
         public string Title => "BCs tools";
-        public Control View => new BcsToolsExternalToolSettingsView();
+        private Control m_View;
+        public Control View => m_View ??= new BcsToolsExternalToolSettingsView();
         public string PackageId => "BcsTools";
         public string PackageParentId => "PortalTools";
         public string RequiredVersion => "1.16";

@@ -3,6 +3,9 @@ using TelriRa.CoDeSysPlugin.Contract;
 using System.ComponentModel.Composition;
 using TelriRa.Common.Messages;
 using Cinch;
+using TelriRa.AutomationPortal.Api.Logging;
+using TelriRa.AutomationPortal.Api.Project;
+using TelriRa.CommonSystemServices.IO;
 
 namespace TelriRa.BcsToolsDeviceTypePlugin
 {
@@ -12,15 +15,16 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
         private readonly IMessageService _messageService;
 
         [ImportingConstructor]
-        public BcsToolsPluginService(IMessageService messageService, IMessageBoxService messageBoxService, IBCSToolsStartable bcsToolsStartable)
-            : base(messageService, messageBoxService, bcsToolsStartable)
+        public BcsToolsPluginService(IMessageService messageService, IMessageBoxService messageBoxService, IBCSToolsStartable bcsToolsStartable,
+            IProjectPropertiesService projectPropertiesService, IDirectoryService directoryService, ILoggerFacade loggerFacade)
+            : base(messageService, messageBoxService, bcsToolsStartable, projectPropertiesService, directoryService, loggerFacade)
         {
             _messageService = messageService;
         }
 
         public override void ProgressMessage(LogMessage logMessage)
         {
-            _messageService.AddMessage("Bcs tools", logMessage.Message, logMessage.LogLevel);
+            _messageService.AddMessage("Bcs tools", logMessage.Message, ToMessageLevel(logMessage.LogLevel));
         }
     }
 }

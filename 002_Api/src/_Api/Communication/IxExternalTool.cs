@@ -177,7 +177,7 @@ namespace TelriRa.IxDeviceTypePlugin.Api
             // Open/Create a project
             string projectFullPath = Path.Combine(this.projectPropertiesService.ProjectPath, this.buildable.FilePath);
 
-            IIxApiCommunicationChannel channel = this.ixApiService.GetPluginCommunicationChannelFromPath(projectFullPath, bringPluginToFront: true, startProcessIfStopped: true);
+            IIxApiCommunicationChannel channel = this.ixApiService.GetPluginCommunicationChannelFromPath(projectFullPath, reuseIx: true, saveIx: true);
             if (channel == null)
                 throw new OpenExternalToolException(ApiTexts.CouldNotOpen + " " + PluginBrandTexts.IxDeveloperProductName);
 

@@ -191,5 +191,95 @@ namespace TelriRa.IxDeviceTypePlugin.Api.Texts {
                 return ResourceManager.GetString("UnsavedChangesYesNoMessageFormat", resourceCulture);
             }
         }
+        
+        public static string BuildErrorIxCommunication {
+            get {
+                return ResourceManager.GetString("BuildErrorIxCommunication", resourceCulture);
+            }
+        }
+        
+        public static string BuildingMessageHeader {
+            get {
+                return ResourceManager.GetString("BuildingMessageHeader", resourceCulture);
+            }
+        }
+        
+        public static string BuilingProcessFormat {
+            get {
+                return ResourceManager.GetString("BuilingProcessFormat", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelError {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelError", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelErrorFormatDescription1 {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelErrorFormatDescription1", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelErrorFormatDescription2 {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelErrorFormatDescription2", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelErrorMessage {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelErrorMessage", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelFailed {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelFailed", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelFailedInIxMessage {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelFailedInIxMessage", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelFailedInIxMessagePart2 {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelFailedInIxMessagePart2", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelMessage {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelMessage", resourceCulture);
+            }
+        }
+        
+        public static string CreateCommunicationChannelMessagePart2 {
+            get {
+                return ResourceManager.GetString("CreateCommunicationChannelMessagePart2", resourceCulture);
+            }
+        }
+        
+        public static string DeveloperCategory {
+            get {
+                return ResourceManager.GetString("DeveloperCategory", resourceCulture);
+            }
+        }
+        
+        public static string TemplateNotFoundHeader {
+            get {
+                return ResourceManager.GetString("TemplateNotFoundHeader", resourceCulture);
+            }
+        }
+        
+        public static string TemplateNotFoundMessage {
+            get {
+                return ResourceManager.GetString("TemplateNotFoundMessage", resourceCulture);
+            }
+        }
     }
 }

@@ -273,7 +273,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api.Logic
         private SlotSordOrder PrioritizeSlot(IOSlotObject slotObject)
         {
             // A power module takes the sort order value of the slot that follows it. 
-            return this.PrioritizeSlot(slotObject, s => this.GetNextSlot(s));
+            return PrioritizeSlot(slotObject, s => this.GetNextSlot(s));
         }
 
         /// <summary>This returns the slot that follows the given slot.</summary>

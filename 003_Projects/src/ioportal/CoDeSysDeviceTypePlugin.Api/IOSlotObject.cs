@@ -8,6 +8,7 @@ using System.Collections.Specialized;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.IOs;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
+using SlotType = TelriRa.AutomationPortal.Api.IOs.SlotType;
 using TelriRa.Common.DragDrop;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin.Api
@@ -181,6 +182,8 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
                 pin.UpdateDependingPins();
             }
         }
+
+        internal void UpdateProtocol() => FirePropertyChanged(nameof(Pins));
 
         private void OnPinsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -1,4 +1,3 @@
-using Automation.Library.Configuration;
 using TelriRa.AutomationPortal.Api;
 using TelriRa.AutomationPortal.Api.AssociatedObject;
 using TelriRa.AutomationPortal.Api.AutomationSolution;
@@ -36,6 +35,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Security.Cryptography;
 using System.ServiceModel;
@@ -73,6 +73,7 @@ namespace TelriRa.IxDeviceTypePlugin
         #region Private fields
 
         readonly SemaphoreSlim m_deployComplete = new SemaphoreSlim(0, 1);
+        internal static TimeSpan s_transferTimeout = TimeSpan.FromMinutes(10);
         const string m_hmiEditorNamePrefix = "Arti";
 
         private DeployResult m_lastDeployResult;
@@ -177,7 +178,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
         public Task RefreshAsync(IEnumerable<IBuildable> buildables)
         {
-            return null;
+            return Task.CompletedTask;
         }
 
         #endregion IBuilder Interface
@@ -257,9 +258,9 @@ namespace TelriRa.IxDeviceTypePlugin
 
                 void showError()
                 {
-                    m_messageBoxService.ShowError(versionErrorMessage);
+                    Application.Current.Dispatcher.BeginInvoke(new System.Action(() => m_messageBoxService.ShowError(versionErrorMessage)));
                 }
-                Application.Current.Dispatcher.BeginInvoke(new Action(showError));
+                showError();
 
                 throw new BuildPartException(versionErrorMessage);
             }
@@ -275,7 +276,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
             m_loggerFacade.Info(string.Format(Texts.CompilingProjectFormat, ixBuildable.Id, connectionObjects.Any() ? Texts.CompilingHmi : string.Empty), nameof(IxDeviceTypePlugin), GetType().Name);
 
-            m_messageService.AddMessage(PluginTexts.BuildingMessageHeader, string.Format(PluginTexts.BuilingProcessFormat, ixBuildable.Device.Name, connectionObjects.Any() ? Texts.CompilingHmi : string.Empty), LogLevel.Info);
+            m_messageService.AddMessage(PluginTexts.BuildingMessageHeader, string.Format(PluginTexts.BuilingProcessFormat, ixBuildable.Device.Name, connectionObjects.Any() ? Texts.CompilingHmi : string.Empty), LogLevel.Information);
 
             var projectFilePath = Path.Combine(m_projectPropertiesService.ProjectPath, ixBuildable.FilePath);
             var projectDirectoryPath = Path.GetDirectoryName(projectFilePath);
@@ -352,11 +353,11 @@ namespace TelriRa.IxDeviceTypePlugin
                         var scriptObject = (IxScriptObject)m_scriptObjectProvider.Provide();
                         scriptObject.ScriptContext = solutionPart;
                         scriptObject.ImportFiles();
-                        solutionPart.GeneratedScriptActions.AddRange(scriptObject.ScriptActions);
+                        solutionPart.GeneratedScriptActions.AddRange(scriptObject.ScriptActions.OfType<ScriptActionInfo>());
                     }
 
                     var ixVariables = GetIxVariables(ixBuildable, connectionObjects, controllers);
-                    var standardVariables = m_neoVarAdapter.ToStandardVariables(ixVariables).ToList();
+                    var standardVariables = m_neoVarAdapter.GetStandardVariables(ixVariables).ToList();
                     var multipleStationsOnController = connectionObjects.OfType<EthernetConnectionObject>().Count() > 1;
 
                     AddTags(standardVariables, channel, multipleStationsOnController);
@@ -365,10 +366,10 @@ namespace TelriRa.IxDeviceTypePlugin
                     SetupWebServer(ixBuildable, channel);
                     SetupSerialPorts(ixBuildable, channel);
 
-                    m_messageService.AddMessage(Texts.BuildStepMessageHeader, Texts.BuildStepSaveMessage, LogLevel.Info);
+                    m_messageService.AddMessage(Texts.BuildStepMessageHeader, Texts.BuildStepSaveMessage, LogLevel.Information);
                     channel.Service.Save();
 
-                    m_messageService.AddMessage(Texts.BuildStepMessageHeader, Texts.BuildStepCompileMessage, LogLevel.Info);
+                    m_messageService.AddMessage(Texts.BuildStepMessageHeader, Texts.BuildStepCompileMessage, LogLevel.Information);
                     Task.WaitAll(channel.Service.BuildProject());
 
                     ixBuildable.IsIxBuildRequired = false;
@@ -414,13 +415,11 @@ namespace TelriRa.IxDeviceTypePlugin
 
                 Task.WaitAll(channel.Service.BuildProject());
 
-                m_messageService.AddMessage(Texts.DeployMessageHeader, string.Format(PluginTexts.DeployingProjectFormat, ApplicationBrandTexts.NeoBrandName), LogLevel.Info);
+                m_messageService.AddMessage(Texts.DeployMessageHeader, string.Format(PluginTexts.DeployingProjectFormat, ApplicationBrandTexts.NeoBrandName), LogLevel.Information);
 
                 channel.Service.Deploy(ipAddress, buildFilePath);
 
-                m_deployComplete.Wait();
-
-                if (!m_lastDeployResult.Success)
+                if (!m_deployComplete.Wait(s_transferTimeout) || !m_lastDeployResult.Success)
                 {
                     m_messageService.AddMessage(Texts.DeployMessageHeader, Texts.DeployFailedMessage, LogLevel.Error);
                 }
@@ -454,9 +453,7 @@ namespace TelriRa.IxDeviceTypePlugin
             {
                 channel.Service.RetrieveProject(ipAddress, projectDirectoryPath);
 
-                m_deployComplete.Wait();
-
-                if (!m_lastDeployResult.Success)
+                if (!m_deployComplete.Wait(s_transferTimeout) || !m_lastDeployResult.Success)
                 {
                     m_messageService.AddMessage(Texts.RetrieveMessageHeader, Texts.RetrieveFailedMessage, LogLevel.Error);
                     return;
@@ -522,7 +519,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
             if (hasMultipleStations)
             {
-                m_messageService.AddMessage(Texts.DebugMessageHeader, PluginTexts.BuildWarningManyEthernetStationsFirstForDefaultUsed, LogLevel.Info);
+                m_messageService.AddMessage(Texts.DebugMessageHeader, PluginTexts.BuildWarningManyEthernetStationsFirstForDefaultUsed, LogLevel.Information);
             }
         }
 
@@ -623,7 +620,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
             foreach (var tag in unusedTags)
             {
-                m_messageService.AddMessage(Texts.RemoveTagsMessageHeader, string.Format(Texts.RemoveTagsMessageFormat, tag.Name), LogLevel.Info);
+                m_messageService.AddMessage(Texts.RemoveTagsMessageHeader, string.Format(Texts.RemoveTagsMessageFormat, tag.Name), LogLevel.Information);
                 channel.Service.DeleteTag(tag.Name);
             }
         }
@@ -816,7 +813,7 @@ namespace TelriRa.IxDeviceTypePlugin
                 if (controller == null)
                 {
                     m_loggerFacade.Warning(PluginTexts.TemplateNotFoundMessage, PluginTexts.TemplateNotFoundHeader, PluginTexts.DeveloperCategory);
-                    return;
+                    continue;
                 }
 
                 if (!dictionary.TryGetValue(controller, out var controllerSettings))
@@ -1018,7 +1015,7 @@ namespace TelriRa.IxDeviceTypePlugin
         private void Deploy_Completed(object sender, DeployResult result)
         {
             m_lastDeployResult = result;
-            m_deployComplete.Release();
+            if (m_deployComplete.CurrentCount == 0) m_deployComplete.Release();
         }
 
         #endregion Log to output

@@ -14,7 +14,7 @@ namespace TelriRa.IxDeviceTypePlugin.Script {
         public override void Undo(IScriptObject scriptObject) {
             var ixScriptObject = scriptObject as IxScriptObject;
             if( ixScriptObject != null){
-                ixScriptObject.RemoveReferencesAssembly(this.AssemblyPath);
+                ixScriptObject.RemoveReferencedAssembly(this.AssemblyPath);
             }
         }
 

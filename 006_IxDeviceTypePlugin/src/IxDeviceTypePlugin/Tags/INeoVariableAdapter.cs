@@ -5,6 +5,6 @@ namespace TelriRa.IxDeviceTypePlugin.Tags.Private
 {
     internal interface INeoVariableAdapter
     {
-        IEnumerable<StandardVariable> ConvertToINeoStandardVariables(IEnumerable<Variable> variables);
+        IEnumerable<StandardVariable> GetStandardVariables(IEnumerable<Variable> variables);
     }
 }

@@ -22,7 +22,7 @@ namespace TelriRa.IxDeviceTypePlugin
         [ImportingConstructor]
         public IxExternalToolSettingsProvider()
         {
-            this.Image = "pack://application:,,,/IX;component/Images/IXLogo32.png";
+            this.Image = "pack://application:,,,/IxDeviceTypePlugin;component/Images/IXLogo32.png";
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace TelriRa.IxDeviceTypePlugin
             {
                 FilePath = projectPath,
                 IsBuildRequired = true,
-                Platform = Api.IxPlatformType.Default
+                Platform = Api.IxPlatformType.WinCe6
             };
 
             ixProjectObject.Device = ixDevice;

@@ -22,6 +22,7 @@ using TelriRa.IxDeviceTypePlugin.Private;
 using System.ComponentModel.Composition;
 using TelriRa.AutomationPortal.Api.Logging;
 using Portal.Api.Contract;
+using LogLevel = TelriRa.Common.Messages.LogLevel;
 
 namespace TelriRa.IxDeviceTypePlugin
 {
@@ -355,7 +356,7 @@ namespace TelriRa.IxDeviceTypePlugin
             if (showInMessagesWindow)
             {
                 messageService.AddMessage(IxPluginConstants.PluginMessageSenderId, logMessage.Message,
-                    logMessage.LogLevel);
+                    (LogLevel)Enum.Parse(typeof(LogLevel), logMessage.LogLevel.ToString()));
             }
             else
             {

@@ -11,6 +11,7 @@ using TelriRa.CoDeSysDeviceTypePlugin.Texts;
 using TelriRa.Common.Messages;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
 using Portal.Api.Contract;
+using PortalSlotType = TelriRa.AutomationPortal.Api.IOs.SlotType;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin.Connections
 {
@@ -19,6 +20,25 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Connections
     internal class SlotConfigurationService : ISlotConfigurationService
     {
         private readonly IMessageService _messageService;
+
+        /// <summary>
+        /// The contract slot type of each portal slot type, by meaning: byte and word channels are analog,
+        /// bit channels digital; a slot without a direction takes the input type (its entries carry the direction).
+        /// </summary>
+        private static readonly Dictionary<PortalSlotType, SlotType> SlotTypes = new Dictionary<PortalSlotType, SlotType>
+        {
+            [PortalSlotType.Input] = SlotType.AnalogIn,
+            [PortalSlotType.Output] = SlotType.AnalogOut,
+            [PortalSlotType.Analog] = SlotType.AnalogIn,
+            [PortalSlotType.AnalogueInput] = SlotType.AnalogIn,
+            [PortalSlotType.AnalogueOutput] = SlotType.AnalogOut,
+            [PortalSlotType.Digital] = SlotType.DigitalIn,
+            [PortalSlotType.DigitalInput] = SlotType.DigitalIn,
+            [PortalSlotType.DigitalOutput] = SlotType.DigitalOut,
+            [PortalSlotType.PowerOut] = SlotType.Power,
+            [PortalSlotType.InputDiagnosticsSingleTask] = SlotType.Special,
+            [PortalSlotType.InputOutputDiagnosticsSingleTask] = SlotType.Special,
+        };
         [ImportingConstructor]
         public SlotConfigurationService(IMessageService messageService)
         {
@@ -28,11 +48,11 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Connections
         public void SetupSlots(ConnectionDto connectionDto, IEnumerable<IOSlotObject> slots, List<DevDescFile> devDescriptionsDescFiles, string protocolName)
         {
             Slot slot = null!;
-            foreach (var portalSlot in slots.Where(portalSlot => portalSlot.SlotType != TelriRa.AutomationPortal.Api.IOs.SlotType.BlockV1))
+            foreach (var portalSlot in slots.Where(portalSlot => portalSlot.SlotType != PortalSlotType.BlockV1))
             {
                 var slotDevice = (IOSlotDevice)portalSlot.Device;
                 var structDefinition = slotDevice.StructDefinitions.First(x => x.Protocols.Any(x => x == protocolName));
-                if (!Enum.TryParse(slotDevice.SlotType.ToString(), out SlotType slotType))
+                if (!SlotTypes.TryGetValue(slotDevice.SlotType, out SlotType slotType))
                 {
                     throw new ArgumentException(PluginTexts.SlavedeviceUnsupportedSlottypeGotSignalChannel, slotDevice.SlotType.ToString());
                 }

@@ -31,7 +31,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Import
             PluginBrandTexts.CoDeSysProjectFiles +
             " (" +
             PluginBrandTexts.CoDeSysProjectExtension +
-            ")|" +
+            ")|*" +
             PluginBrandTexts.CoDeSysProjectExtension;
 
         public string SupportedExtension => PluginBrandTexts.CoDeSysProjectExtension;

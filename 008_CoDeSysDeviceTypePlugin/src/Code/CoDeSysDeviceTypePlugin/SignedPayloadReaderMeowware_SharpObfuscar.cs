@@ -66,7 +66,7 @@ internal class SignedPayloadReader
 			{
 				if (compressed)
 				{
-					bg.Inflate(cryptoStream, output);
+					InflateUtil.Inflate(cryptoStream, output);
 				}
 				else
 				{
@@ -83,7 +83,7 @@ internal class SignedPayloadReader
 		}
 		else if (compressed)
 		{
-			bg.Inflate(binaryReader.BaseStream, output);
+			InflateUtil.Inflate(binaryReader.BaseStream, output);
 		}
 		else
 		{

@@ -137,5 +137,17 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Texts {
                 return ResourceManager.GetString(global::ResourceStringCache.GetResourceString(20286), resourceCulture);
             }
         }
+    
+        internal static string BuildingSolution => ResourceManager.GetString("BuildingSolution", resourceCulture);
+        internal static string CreatingCodesysSolution => ResourceManager.GetString("CreatingCodesysSolution", resourceCulture);
+        internal static string ErrorCreatingCommunicationChannel => ResourceManager.GetString("ErrorCreatingCommunicationChannel", resourceCulture);
+        internal static string FromDevice => ResourceManager.GetString("FromDevice", resourceCulture);
+        internal static string IncorrectBuildableType => ResourceManager.GetString("IncorrectBuildableType", resourceCulture);
+        internal static string OpeningCodeSysProjectToDeploy => ResourceManager.GetString("OpeningCodeSysProjectToDeploy", resourceCulture);
+        internal static string QueryWritePauseBeforeDeploy => ResourceManager.GetString("QueryWritePauseBeforeDeploy", resourceCulture);
+        internal static string SlavedeviceUnsupportedSlottypeGotSignalChannel => ResourceManager.GetString("SlavedeviceUnsupportedSlottypeGotSignalChannel", resourceCulture);
+        internal static string StationNumbersInvalidCaption => ResourceManager.GetString("StationNumbersInvalidCaption", resourceCulture);
+        internal static string WarningMessageWhenAddingDevice => ResourceManager.GetString("WarningMessageWhenAddingDevice", resourceCulture);
+        internal static string WarningWhenAddingDeviceToCoDeSys => ResourceManager.GetString("WarningWhenAddingDeviceToCoDeSys", resourceCulture);
     }
 }

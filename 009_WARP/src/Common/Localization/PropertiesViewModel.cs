@@ -13,6 +13,11 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
     // ReSharper disable once InconsistentNaming
     class PropertiesViewModel : NotifyListChanged<Property>
     {
+        public PropertiesViewModel(IDevice device)
+            : base(device.Properties, (a, b) => ReferenceEquals(a, b))
+        {
+        }
+
         /// <summary>
         /// Gets the properties list.
         /// </summary>

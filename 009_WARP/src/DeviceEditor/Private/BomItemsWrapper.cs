@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using TelriRa.AutomationPortal.Api.Bom;
 using TelriRa.AutomationPortal.Api.DeviceEditor;
@@ -6,6 +7,11 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
 {
 	internal class BomItemsWrapper : NotifyListChanged<BomItem>
 	{
+		public BomItemsWrapper(IList<BomItem> bomItems)
+			: base(bomItems, (a, b) => ReferenceEquals(a, b))
+		{
+		}
+
 		public ObservableCollection<BomItem> BomItems => base.Items;
 	}
 }

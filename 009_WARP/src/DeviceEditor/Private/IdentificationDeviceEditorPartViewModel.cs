@@ -10,6 +10,11 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
     {
         ObservableCollection<string> regions;
 
+        public IdentificationDeviceEditorPartViewModel(IEditDevice device, int sortIndex)
+            : base(device, sortIndex)
+        {
+        }
+
         public string Name
         {
             get { return Device.Name; }

@@ -91,12 +91,12 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
     {
       get
       {
-        return this.GetValue<bool>(() => this.IsChanged);
+        return this.GetValue<bool>();
       }
 
       set
       {
-        this.SetValue(value, () => this.IsChanged);
+        this.SetValue(value);
       }
     }
 

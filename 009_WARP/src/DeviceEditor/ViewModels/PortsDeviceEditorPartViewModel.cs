@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using TelriRa.AutomationPortal.Api.Communication;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.AutomationPortal.Api.DeviceEditor;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using TelriRa.AutomationPortal.Api.BusyLockService;
@@ -8,7 +9,6 @@ using TelriRa.AutomationPortal.ExternalToolsSettings;
 using TelriRa.AutomationPortal.Packages;
 using TelriRa.AutomationPortal.Packages.ViewModels;
 using TelriRa.Common.Mvvm;
-using Localization;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.Commands;
 
@@ -24,6 +24,29 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
         private readonly ICommand _updateAllCommand;
         private readonly IExternalToolsService _externalToolsService;
         private DelegateCommand _openExternalToolSettingsCommand;
+
+        [ImportingConstructor]
+        public InstalledPackagesViewModel(IPackageService packageService, IBusyLockService busyLockService, IExternalToolsService externalToolsService)
+        {
+            _packageService = packageService;
+            _busyLockService = busyLockService;
+            _externalToolsService = externalToolsService;
+            _openExternalToolSettingsCommand = new DelegateCommand(OpenExternalToolSettings);
+            _updateAllCommand = new DelegateCommand(UpdateAll, () => !_busyLockService.IsBusy());
+            _packageService.Packages.CollectionChanged += OnPackagesCollectionChanged;
+            _packageService.PackagesWithUpdatesChanged += OnPackagesWithUpdatesChanged;
+        }
+
+        /// <summary>
+        /// Installs, for every device package that has an update, the first version of it that can be installed.
+        /// </summary>
+        private void UpdateAll()
+        {
+            foreach (var package in UpdatedDevicePackages.ToList())
+            {
+                package.StorePackages?.FirstOrDefault(p => p.CanInstallPackage)?.InstallPackageCommand.Execute(null);
+            }
+        }
 
         public ICommand UpdateAllCommand => _updateAllCommand;
 

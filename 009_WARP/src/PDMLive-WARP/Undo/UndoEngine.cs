@@ -112,12 +112,13 @@ namespace TelriRa.AutomationPortal.Undo
         {
             if (!IsUndoAvailable()) return null;
             this.undoInProgress = true;
+            IUndoUnit undoneUnit = null;
             try
             {
                 this.undoUnitInProgress = this.undoStack.Peek();
 
                     undoUnitInProgress.Undo();
-                    undoStack.Pop();
+                    undoneUnit = undoStack.Pop();
 
 
             }
@@ -131,7 +132,7 @@ namespace TelriRa.AutomationPortal.Undo
                 undoInProgress = false;
             }
             FireUndoChanged();
-            return undoUnitInProgress;
+            return undoneUnit;
         }
 
         protected void Undo(int undoCount)

@@ -18,7 +18,7 @@ namespace TelriRa.AutomationPortal.Data
 
         public void Initialize()
         {
-            _subProjectRemover.CheckRemoveProjectsSubModules();
+            _subProjectRemover.Initialize();
         }
     }
 }

@@ -20,7 +20,6 @@ using TelriRa.AutomationPortal.Packages;
 using TelriRa.AutomationPortal.Packages.Models;
 using TelriRa.AutomationPortal.Ribbon;
 using TelriRa.AutomationPortal.Api.Project;
-using TelriRa.AutomationPortal.Api.Registry;
 using TelriRa.Common.Application;
 using Cinch;
 using TelriRa.CommonSystemServices.Assertion;
@@ -119,7 +118,7 @@ namespace TelriRa.AutomationPortal
 
         private bool IsStartupInstallationOfPackage()
         {
-            return _commandLineService.CheckSwitch(UpdateOk);
+            return _commandLineService.CheckSwitch(InstallPackage) || _commandLineService.FirstArgumentIsPackage();
         }
 
         public ICommand DisplayWelcomeScreenCommand
@@ -249,7 +248,7 @@ namespace TelriRa.AutomationPortal
             {
                 if (Application.Current.Dispatcher != null)
                 {
-                    await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(DisplayWelcomeScreen));
+                    await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new System.Action(DisplayWelcomeScreen));
                 }
                 else
                 {

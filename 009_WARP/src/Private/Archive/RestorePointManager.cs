@@ -1,17 +1,13 @@
 using TelriRa.AutomationPortal.Api;
 using TelriRa.AutomationPortal.Api.AutomationSolution;
-using Logging;
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
 using TelriRa.AutomationPortal.Api.Archive;
 using System.IO.Packaging;
-using TelriRa.PortalCore.Api.Components;
-using TelriRa.PortalCore.Api.Storage;
 using System.Diagnostics.CodeAnalysis;
 using Cinch;
 using TelriRa.Common.Messages;
-using TelriRa.AutomationPortal.Api.Solution;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.AutomationPortal.Api.ComponentModel;
 

@@ -7,7 +7,8 @@ using TelriRa.AutomationPortal.Api.AssociatedObject;
 namespace TelriRa.AutomationPortal.AssociatedObject
 {
     [Export(typeof(IAssociatedObjectService))]
-    sealed class AssociatedObjectService : IAssociatedObjectService
+    [Export(typeof(IAssociatedObjectCleaner))]
+    sealed class AssociatedObjectService : IAssociatedObjectService, IAssociatedObjectCleaner
     {
         private sealed class Key
         {
@@ -39,10 +40,25 @@ namespace TelriRa.AutomationPortal.AssociatedObject
         {
             _factories = factories.ToList();
         }
+        /// <summary>
+        /// The <typeparamref name="TService"/> object associated with <paramref name="context"/>: the one made before,
+        /// else a new one from the first factory that makes it for the context's type (null when none does).
+        /// </summary>
+        public TService GetAssociated<TService>(IIdentifiable context) where TService : class
+        {
+            var associated = GetAssociatedObject<TService>(context);
+            if (associated == null && context != null)
+            {
+                associated = find<TService>(context)?.CreateAssociatedObject(context) as TService;
+                AddAssociatedObject(context, associated);
+            }
+
+            return associated;
+        }
         #endregion
         #region IAssociatedObjectCleaner
 
-        void IAssociatedObjectCleaner.Purge(params IIdentifiable[] contexts)
+        void IAssociatedObjectCleaner.Purge(IIdentifiable[] contexts)
         {
             Purge(contexts);
         }
@@ -54,7 +70,11 @@ namespace TelriRa.AutomationPortal.AssociatedObject
 
         void IAssociatedObjectCleaner.Purge<TService>(IIdentifiable context)
         {
-            Purge(context);
+            if (_associatedObjects.TryGetValue(context.Id, out var objects) && objects.TryGetValue(typeof(TService), out var item))
+            {
+                (item as IDisposable)?.Dispose();
+                objects.Remove(typeof(TService));
+            }
         }
 
         #endregion

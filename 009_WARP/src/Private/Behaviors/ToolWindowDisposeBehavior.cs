@@ -28,9 +28,9 @@ namespace TelriRa.AutomationPortal.Main.Private.Behaviors
         {
             if (e.Window.Content is IDisposable disposableContent)
             {
-                var view = mRegionManager.Regions[Regions.DockingWindowsRegion].Views.FirstOrDefault(v => v.Equals(disposableContent));
+                var region = mRegionManager.Regions.FirstOrDefault(r => r.Views.Contains(disposableContent));
 
-                mRegionManager.Regions[Regions.DockingWindowsRegion].Remove(view);
+                region?.Remove(disposableContent);
                 disposableContent.Dispose();
             }
         }

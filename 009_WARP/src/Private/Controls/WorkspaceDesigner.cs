@@ -475,7 +475,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
 
                 renderBitmap.Render(visual);
 
-                var filePath = ProjectMetadata.GetOverviewPath(path);
+                var filePath = ProjectMetadata.GetThumbPath(path);
                 var pngImage = new PngBitmapEncoder();
                 pngImage.Frames.Add(BitmapFrame.Create(renderBitmap));
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using TelriRa.AutomationPortal.Api.Connection;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.AutomationPortal.Api.Solutions;

@@ -1,7 +1,4 @@
 using TelriRa.AutomationPortal.Api.Devices;
-using TelriRa.AutomationPortal.DeviceRepository;
-using TelriRa.AutomationPortal.DeviceRepository.BWDevices;
-using TelriRa.AutomationPortal.Localization;
 using System;
 
 namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels

@@ -1,9 +1,6 @@
 using TelriRa.AutomationPortal.Api.ComponentModel;
 using TelriRa.AutomationPortal.Api.DeviceEditor;
 using TelriRa.AutomationPortal.Api.Devices;
-using TelriRa.AutomationPortal.DeviceRepository;
-using TelriRa.AutomationPortal.DeviceRepository.BWDevices;
-using TelriRa.AutomationPortal.Localization;
 using System;
 using System.ComponentModel;
 
@@ -69,7 +66,7 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
         /// Gets the device.
         /// </summary>
         [Browsable(false)]
-        protected IDevice Device
+        protected IEditDevice Device
         {
             get { return editDevice; }
         }

@@ -231,7 +231,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         }
 
         /// <summary>Creates the execute method of a command that changes the font size by the given amount.</summary>
-        private Action GrowFontCommandOnExecute(int amount)
+        private System.Action GrowFontCommandOnExecute(int amount)
         {
             return () =>
                 {

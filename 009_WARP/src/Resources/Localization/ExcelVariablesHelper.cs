@@ -2,6 +2,8 @@ using System.IO;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using TelriRa.AutomationPortal.Excel;
+using TelriRa.AutomationPortal.Properties;
+using Portal.Api.Contract;
 
 namespace TelriRa.AutomationPortal.Variables
 {
@@ -13,35 +15,35 @@ namespace TelriRa.AutomationPortal.Variables
 	{
 		public const string ExcelFilter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*";
 		public const string VariablesWorksheetName = "Variables";
-		public string XlsxFilePath { get; set; }
+		public string VariablesImportLastFile { get; set; }
 
-		public string XlsxFileName
+		public string VariablesImportLastFileName
 		{
-			get { return (string.IsNullOrWhiteSpace(XlsxFilePath)) ? string.Empty : Path.GetFileName(XlsxFilePath); }
+			get { return (string.IsNullOrWhiteSpace(VariablesImportLastFile)) ? string.Empty : Path.GetFileName(VariablesImportLastFile); }
 		}
 
-		public string XlsxFileFolder
+		public string VariablesImportLastFolder
 		{
-			get { return (string.IsNullOrWhiteSpace(XlsxFilePath)) ? string.Empty : Path.GetDirectoryName(XlsxFilePath); }
+			get { return (string.IsNullOrWhiteSpace(VariablesImportLastFile)) ? string.Empty : Path.GetDirectoryName(VariablesImportLastFile); }
 		}
 
 		private static readonly IEnumerable<ExcelColumnInfo> _excelHeaders = new List<ExcelColumnInfo>
 			{
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_ParentNodeColumn, Resources.ExcelVariablesHelper_VariableInfo_ParentNodeExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_AliasNameColumn),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_NameColumn),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_DataTypeColumn),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_ScalerColumn, Resources.ExcelVariablesHelper_VariableInfo_ScalerExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_InitialValueColumn, Resources.ExcelVariablesHelper_VariableInfo_InitialValueExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_MaxValueColumn, Resources.ExcelVariablesHelper_VariableInfo_MaxValueExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_MinValueColumn, Resources.ExcelVariablesHelper_VariableInfo_MinValueExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_OffsetColumn, Resources.ExcelVariablesHelper_VariableInfo_OffsetExamples),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_GainEngColumn, Resources.ExcelVariablesHelper_VariableInfo_GainEngExamples),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_ParentNodeColumn, nameof(StandardVariable.ContextFullName)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_AliasNameColumn, nameof(StandardVariable.Comment)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_NameColumn, nameof(StandardVariable.Name)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_DataTypeColumn, nameof(StandardVariable.Type)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_ScalerColumn, nameof(StandardVariable.IsScalable)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_InitialValueColumn, nameof(StandardVariable.InitialValue)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_MaxValueColumn, nameof(StandardVariable.VariableMax)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_MinValueColumn, nameof(StandardVariable.VariableMin)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_OffsetColumn, nameof(StandardVariable.Offset)),
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_GainEngColumn, nameof(StandardVariable.Gain)),
 					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_MinMaxSaturationColumn),
-					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_IoNameColumn)
+					new ExcelColumnInfo(Resources.ExcelVariablesHelper_VariableInfo_IoNameColumn, nameof(StandardVariable.IOAddress))
 			};
 
-		public static IEnumerable<ExcelColumnInfo> ExcelHeaders
+		public static IEnumerable<ExcelColumnInfo> Columns
 		{
 			get { return _excelHeaders; }
 		}

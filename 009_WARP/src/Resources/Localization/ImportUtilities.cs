@@ -8,18 +8,18 @@ namespace TelriRa.AutomationPortal.Variables
 	internal class ImportResults
 	{
 		#region Properties
-		public int ImportCount { get; set; }
-		public int OkayCount { get; set; }
-		public int ConflictCount { get; set; }
-		public int NewCount { get; set; }
-		public int UnknownDataTypeCount { get; set; }
+		public int CreatedCount { get; set; }
+		public int RenamedCount { get; set; }
+		public int OverwrittenCount { get; set; }
+		public int SkippedByUserCount { get; set; }
+		public int ConflictsCount { get; set; }
+		public int SkippedVariablesCount { get; set; }
 		public int FailedCount { get; set; }
-		public int EmptyRowCount { get; set; }
-		public List<string> WarningMessages
+		public List<string> Errors
 		{
-			get { return _warningMessages; }
+			get { return _errors; }
 		}
-		private readonly List<string> _warningMessages = new List<string>();
+		private readonly List<string> _errors = new List<string>();
 		#endregion
 	}
 }

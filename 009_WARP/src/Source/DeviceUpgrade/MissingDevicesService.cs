@@ -59,7 +59,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
 
             var opm = new UpgradeMissingDevicesViewModel(this.deviceUpgradeService, this.storeService)
                           {
-                              UpgradeableMissingDevices = missingDevices.Where(
+                              UpgradeableDevices = missingDevices.Where(
                                   p => this.deviceUpgradeService.CanBeUpgradedToLatestVersion(p)).ToList(),
                           };
 
@@ -69,7 +69,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
 
             opm.MissingDeviceIds = devicesWithNoUpgrade;
 
-            bool? result = this.uiVisualizerService.ShowDialog(PortalTexts.MissingDevices_Header, opm);
+            bool? result = this.uiVisualizerService.ShowDialog(nameof(UpgradeMissingDevicesViewModel), opm);
 
             if (result != true)
             {

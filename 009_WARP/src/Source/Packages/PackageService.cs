@@ -40,8 +40,7 @@ namespace TelriRa.AutomationPortal.Packages
   /// Handles a package manager.
   /// </summary>
   [Export(typeof(IPackageService))]
-  [Export(typeof(ICommandProvider))]
-  internal class PackageService : IPackageService, ICommandProvider
+  internal class PackageService : IPackageService
   {
     #region Fields
 
@@ -64,6 +63,12 @@ namespace TelriRa.AutomationPortal.Packages
     /// The name of the folder holding the downloaded packages.
     /// </summary>
     public static readonly string DownloadFolderName = "Downloads";
+
+    /// <summary>
+    /// Lets WPF bindings read the package list from other threads (a test without WPF sets it to do nothing).
+    /// </summary>
+    internal static Action<System.Collections.IEnumerable, object> SynchronizeCollection =
+      (collection, lockObject) => BindingOperations.EnableCollectionSynchronization(collection, lockObject);
 
     private readonly IDeviceResourceService deviceResourceService;
     private readonly IDeviceService deviceService;
@@ -143,7 +148,7 @@ namespace TelriRa.AutomationPortal.Packages
       this.externalToolsSettings = externalToolsSettings;
       globalCommands.OpenPackageBrowser.RegisterCommand(new DelegateCommand(OpenPackageBrowser));
 
-      BindingOperations.EnableCollectionSynchronization(this.packages, this.packagesLock);
+      SynchronizeCollection(this.packages, this.packagesLock);
 
       this.portalPackages = this.LoadPackages().ToList();
       this.storePackages = this.storePackagesService.CreateStorePackages(this.portalPackages);
@@ -295,7 +300,7 @@ namespace TelriRa.AutomationPortal.Packages
 
       var path = packageDownload.LocalFilePath;
 
-      if (path.EndsWith(".exe") == false)
+      if (path.EndsWith(".exe") == false && path.EndsWith(".package") == false)
       {
         if (File.Exists(path))
         {
@@ -627,7 +632,7 @@ namespace TelriRa.AutomationPortal.Packages
 
       if (package == null)
       {
-        MessageBox.Show("The following package failed to install: " + Path.GetFileNameWithoutExtension(packageFilePath), "Install Package", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+        this.messageBoxService.ShowWarning("The following package failed to install: " + Path.GetFileNameWithoutExtension(packageFilePath), "Install Package");
       }
 
       return package;
@@ -654,7 +659,7 @@ namespace TelriRa.AutomationPortal.Packages
         Version minimumVersion;
         if (Version.TryParse(package.MinimumWarpVersion, out minimumVersion) && Assembly.GetExecutingAssembly().GetName().Version < minimumVersion)
         {
-          MessageBox.Show(string.Format("The package requires version {0} or later.", minimumVersion));
+          this.messageBoxService.ShowWarning(string.Format("The package requires version {0} or later.", minimumVersion));
           return null;
         }
 

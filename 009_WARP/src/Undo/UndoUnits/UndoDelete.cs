@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Workspace;
+using Microsoft.Practices.ServiceLocation;
 
 namespace TelriRa.AutomationPortal.Undo.UndoUnits
 { 
@@ -24,7 +25,8 @@ namespace TelriRa.AutomationPortal.Undo.UndoUnits
         {
             base.Undo();
 
-            this.workspaceService.AddNewItems(this.modelBases);
+            // Through the repository, so that the project data (and, by its events, the workspace) get the items back.
+            ServiceLocator.Current.GetInstance<IModelBaseRepository>().AddRange(this.modelBases);
         }
 
         protected override void RegisterRedoInfo()

@@ -29,14 +29,9 @@ namespace TelriRa.AutomationPortal.Variables.Services
         {
             _messageService.ClearMessages();
 
-            foreach (var variableWithException in importResults.VariablesWithExceptions)
+            foreach (var error in importResults.Errors)
             {
-                _messageService.AddMessage($"VariablesImport.VariableImportException", variableWithException, LogLevel.Error);
-            }
-
-            if (importResults.VariablesThatWereAlreadyAdded > 0)
-            {
-                _messageService.AddMessage($"VariablesImport.VariableImportException", string.Format("VariablesImport.VariablesAlreadyAdded", importResults.VariablesThatWereAlreadyAdded), LogLevel.Warning);
+                _messageService.AddMessage("Variables import", error, LogLevel.Error);
             }
         }
 
@@ -44,24 +39,15 @@ namespace TelriRa.AutomationPortal.Variables.Services
         {
             var message = $"Importing variables{System.Environment.NewLine}";
 
-            if (DoesImportResultsContainWarningMessage(importResults))
-            {
-                message += CreateMessageLine("ImportingVariable.VariablesImportedWithChangedType", importResults.SuccessfulImportsUsingFallbackDataType, "ImportingVariable.ChangedTypeScope");
-                message += CreateMessageLine("ImportingVariable.VariablesImportedWithFixedStructure", importResults.SuccessfulImportsUsingFallbackStructure);
-                message += CreateMessageLine("ImportingVariable.VariablesImportedWithDefaultInitialValue", importResults.SuccessfulImportsUsingFallbackDefaultInitialValue);
-            }
-            else
-            {
-                message += System.Environment.NewLine + "ImportingVariable.AllVariablesImportedSuccessfully";
-            }
+            message += CreateMessageLine("Variables created", importResults.CreatedCount);
+            message += CreateMessageLine("Variables created under a new name", importResults.RenamedCount);
+            message += CreateMessageLine("Variables overwritten", importResults.OverwrittenCount);
+            message += CreateMessageLine("Variables skipped", importResults.SkippedByUserCount);
+            message += CreateMessageLine("Variables not imported", importResults.SkippedVariablesCount + importResults.FailedCount);
 
-            message += CreateMessageLine("ImportingVariable.VariablesImportedSuccessfully", importResults.NewVariables);
-            message += CreateMessageLine("ImportingVariable.VariablesNotImported", importResults.AlreadyExcistingVariables);
-            message += CreateMessageLine("ImportingVariable.InvalidVariables", importResults.InvalidVariables);
-            
-            if (importResults.VariablesWithExceptions.Any())
+            if (importResults.Errors.Any())
             {
-                message += System.Environment.NewLine + System.Environment.NewLine + "ImportingVariable.ClickDetailsToReadDetailsAboutFallback";
+                message += System.Environment.NewLine + System.Environment.NewLine + "See the messages window for the details.";
                 _messageBoxService.ShowWarning(message);
             }
             else
@@ -70,31 +56,9 @@ namespace TelriRa.AutomationPortal.Variables.Services
             }
         }
 
-        private static bool DoesImportResultsContainWarningMessage(ImportResults importResults)
+        private static string CreateMessageLine(string message, int numberOfVariables)
         {
-            return importResults.SuccessfulImportsUsingFallbackDataType +
-                   importResults.SuccessfulImportsUsingFallbackStructure +
-                   importResults.SuccessfulImportsUsingFallbackDefaultInitialValue > 0;
-        }
-
-        private static string CreateMessageLine(string message, int numberOfVariables, string scope = null)
-        {
-            if (numberOfVariables == 0)
-            {
-                if (string.IsNullOrWhiteSpace(scope))
-                {
-                    return string.Empty;
-                }
-
-                return System.Environment.NewLine + "ImportingVariable.SingleVariableImportedWithNewStructure" + scope + "ImportingVariable.ScopeSuffix";
-            }
-
-            if (numberOfVariables == 1)
-            {
-                return System.Environment.NewLine + message + "ImportingVariable.SingleVariableSuffix";
-            }
-
-            return string.Format("{0}{1} ({2})", System.Environment.NewLine, message, numberOfVariables);
+            return numberOfVariables == 0 ? string.Empty : string.Format("{0}{1}: {2}", System.Environment.NewLine, message, numberOfVariables);
         }
     }
 }

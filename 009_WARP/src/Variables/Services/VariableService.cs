@@ -14,7 +14,8 @@ namespace TelriRa.AutomationPortal.Variables.Services
     [Export(typeof(IVariableService))]
     internal class VariableService : IVariableService, IProjectAware
     {
-        public static readonly string[] NumericTypes = { "UINT", "INT", "LREAL", "REAL", "DINT", "DWORD", "LINT", "LWORD" };
+        public static readonly string[] DefaultPrimitiveTypes = { "UINT", "INT", "LREAL", "REAL", "DINT", "DWORD", "LINT", "LWORD" };
+        public static readonly string[] PrimitiveTypes = new[] { Bool }.Concat(DefaultPrimitiveTypes).ToArray();
         public static readonly string[] IntegralTypes = { "INT", "LREAL", "REAL", "DWORD", "LINT", "LWORD"};
         public const string Real = "REAL";
         public const string Bool = "BOOL";

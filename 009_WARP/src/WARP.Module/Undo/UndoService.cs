@@ -103,7 +103,20 @@ namespace TelriRa.AutomationPortal.Undo.Private
 
         void IUndoService.Undo(int undoCount)
         {
-            this.Undo(undoCount);
+            for (int i = 0; i < undoCount && this.IsUndoAvailable(); i++)
+            {
+                IUndoUnit undidUndoUnit;
+                try
+                {
+                    undidUndoUnit = this.TryDoUndo(true);
+                }
+                catch (UndoOperationNotSupportedException)
+                {
+                    break;
+                }
+
+                this.OnUndid(undidUndoUnit);
+            }
         }
 
         void IUndoService.ClearAllUndoUnits()

@@ -60,7 +60,7 @@ namespace TelriRa.AutomationPortal.Packages
                     }
 
                     var nextVersion = new Version(nextDevice.Version);
-                    var devName = new Models.DeviceUniqueName(nextDevice.Name, pimParent.PimParentId);
+                    var devName = new Models.DeviceUniqueName(nextDevice.Name, StripVersionInformation(nextDevice.Name));
                     if (deviceVersionDictionary.ContainsKey(devName))
                     {
                         if (deviceVersionDictionary[devName] >= nextVersion)
@@ -110,7 +110,7 @@ namespace TelriRa.AutomationPortal.Packages
 
             var stringProcessed = inputText.Replace(openBracket, escOpen);
 
-            var pattern = stringProcessed + @".*";
+            var pattern = Regex.Escape(inputText) + @".*";
 
             var rgx = new Regex(pattern);
             var match = packageService.PortalPackages.Where(p => p.DeviceIds != null && p.DeviceIds.Any(rgx.IsMatch))

@@ -66,6 +66,24 @@ namespace TelriRa.AutomationPortal.Texts {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Missing devices.
+        /// </summary>
+        public static string MissingDevices_Header {
+            get {
+                return ResourceManager.GetString("MissingDevices_Header", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My Downloads.
+        /// </summary>
+        public static string MyDownloads {
+            get {
+                return ResourceManager.GetString("MyDownloads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Packages that were supposed to be loaded automatically could not be loaded, probably due to version conflicts.
         ///Problem package (errors): {0} ({1})
         ///..

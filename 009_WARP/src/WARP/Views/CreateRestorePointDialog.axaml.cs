@@ -5,7 +5,6 @@ using MEFedMVVM.ViewModelLocator;
 using TelriRa.AutomationPortal.Api.Archive;
 using TelriRa.Common.Mvvm;
 using System.IO;
-using System.Composition;
 using Microsoft.Practices.Prism.Commands;
 using TelriRa.AutomationPortal.Api.Interfaces;
 using TelriRa.Localization;
@@ -79,6 +78,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.ViewModels
             set
             {
                 _restorePointName = value;
+                ((DelegateCommand)CommitCommand).RaiseCanExecuteChanged();
                 if (!IsValidName())
                     throw new ArgumentException(ApplicationTexts.CreateRestorePointDialogNameCanNotContain);
             }

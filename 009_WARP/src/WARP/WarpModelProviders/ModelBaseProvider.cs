@@ -1,6 +1,5 @@
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Workspace.Providers;
-using TelriRa.AutomationPortal.Common.Extensions;
 using TelriRa.AutomationPortal.Workspace.Private.Models;
 using System;
 using System.ComponentModel.Composition;

@@ -24,6 +24,11 @@ namespace TelriRa.AutomationPortal.Builder.Private
     [Export(typeof(IBuildService))]
     internal class BuildService : IBuildService
     {
+        /// <summary>
+        /// The project sub-folder that a restore leaves in place: the restore points, among them the archive being restored.
+        /// </summary>
+        internal const string CacheDirectory = Archive.Private.Services.RestorePointService.DirectoryName;
+
         private readonly IEnumerable<IBuilder> builders;
         private readonly IMessageService messageService;
         private readonly ILoggerFacade logger;
@@ -44,7 +49,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
         /// <inheritdoc />
         public bool IsBuilding
         {
-            get { return busyLockService.IsBusy(GetType()); }
+            get { return busyLockService.IsBusy(BusyLockArea.Building); }
         }
 
         /// <summary>
@@ -95,11 +100,11 @@ namespace TelriRa.AutomationPortal.Builder.Private
         {
             try
             {
-                using (busyLockService.Get(GetType(), new[] { "Building", "Please wait until the build has finished." }))
+                using (busyLockService.Get(GetType(), BusyLockArea.Building))
                 {
                     Application.Current.Dispatcher.InvokeIfRequired(() =>
                     {
-                        if (Application.Current.MainWindow != null)
+                        if (Application.Current.MainWindow?.TaskbarItemInfo != null)
                         {
                             Application.Current.MainWindow.TaskbarItemInfo.ProgressState = TaskbarItemProgressState.Indeterminate;
                         }
@@ -153,7 +158,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    if (Application.Current.MainWindow != null)
+                    if (Application.Current.MainWindow?.TaskbarItemInfo != null)
                     {
                         Application.Current.MainWindow.TaskbarItemInfo.ProgressState = TaskbarItemProgressState.None;
                     }
@@ -244,21 +249,21 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         private void HandleException(Exception ex, LogLevel messageLevel = LogLevel.Critical)
         {
-            logger.Error(BuildServiceStrings.GeneralBuildExceptionTitle, ex, Category.Exception, Priority.Medium);
+            logger.Error(BuildServiceStrings.GeneralBuildExceptionTitle, ex);
 
             messageService.AddMessage(BuildServiceStrings.GeneralBuildExceptionTitle, ex.Message, messageLevel);
         }
 
         private void HandleBuildPartException(Exception ex, LogLevel messageLevel = LogLevel.Critical)
         {
-            logger.Error(BuildServiceStrings.BuildPartExceptionTitle, ex, Category.Exception, Priority.Medium);
+            logger.Error(BuildServiceStrings.BuildPartExceptionTitle, ex);
 
             messageService.AddMessage(BuildServiceStrings.BuildPartExceptionTitle, ex.Message, messageLevel);
         }
 
         private void HandleRetrieveException(Exception ex, LogLevel messageLevel = LogLevel.Critical)
         {
-            logger.Error("Retrieve Project Error", ex, Category.Exception, Priority.Medium);
+            logger.Error("Retrieve Project Error", ex);
 
             messageService.AddMessage("Retrieve Project Error", ex.Message, messageLevel);
         }

@@ -42,7 +42,6 @@ using Cinch;
 using log4net;
 using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.MefExtensions.Models;
 using Exception = System.Exception;
 
 namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
@@ -197,18 +196,19 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         private void DeleteSelectedItems()
         {
             var deleteConfirmationDialogViewModel =
-                new DeleteConfirmationDialogViewModel(_selectedItems.Select(b => _deleteWorkspaceProviders.First(d => d.SupportedType.IsInstanceOfType(b))
+                new DeleteConfirmationDialogViewModel(_selectedItems.Where(CanDeleteItem).Select(b => _deleteWorkspaceProviders.First(d => d.SupportedType.IsInstanceOfType(b))
                                                                                                           .ProvideDeleteConfirmation(b)));
 
-            if (_uiVisualizerService.ShowDialog("m_CaptionDeleteConfirmationDialog", deleteConfirmationDialogViewModel) != true)
+            if (_uiVisualizerService.ShowDialog(TelriRa.Localization.ApplicationTexts.DeleteTitle, deleteConfirmationDialogViewModel) != true)
                 return;
 
-            DeleteSelectedItems(_selectedItems);
+            DeleteSelectedItems(_selectedItems.Where(CanDeleteItem).ToArray());
         }
 
         private void DeleteSelectedItems(IReadOnlyCollection<object> selectedItems)
         {
-            var objectsToDelete = selectedItems.OfType<IIONode>().Cast<object>().Concat(selectedItems.OfType<DeviceSolutionViewModel>()).ToArray();
+            var selected = selectedItems.ToArray();
+            var objectsToDelete = selected.OfType<IIONode>().Cast<object>().Concat(selected.OfType<DeviceSolutionViewModel>()).ToArray();
 
             for (var index = 0; index < objectsToDelete.Length; index++)
             {
@@ -216,7 +216,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
                 _deleteWorkspaceProviders.First(d => d.SupportedType.IsInstanceOfType(target)).Delete(target);
             }
 
-            objectsToDelete = selectedItems.ToArray();
+            objectsToDelete = selected.Except(objectsToDelete).ToArray();
 
             for (var index = 0; index < objectsToDelete.Length; index++)
             {
@@ -274,9 +274,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
             }
             catch (Exception exception)
             {
-                _logger.Error("m_ConnectedMessageText_UnexpectedError", exception,
-                              "m_LoggerCategory_PortalApplication",
-                              "m_LoggerTitle_ConnectionFailure");
+                _logger.Error("Unexpected error while connecting the devices.", exception);
             }
             finally
             {
@@ -327,10 +325,10 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         {
             if (ConnectionExists(sourceConnector, destinationConnector))
             {
-                var alreadyConnectedLocalizationString = string.Format("m_ConnectedMessageText_AlreadyConnected",
+                var alreadyConnectedLocalizationString = string.Format("{0} and {1} are already connected.",
                                                                        sourceConnector.PortalObject.Name, destinationConnector.PortalObject.Name);
 
-                _issueService.Issues.Add(new IssueContext(sourceConnector.PortalObject, "m_ConnectionCaption_AlreadyConnected",
+                _issueService.Issues.Add(new IssueContext(sourceConnector.PortalObject, "Already connected",
                                                           alreadyConnectedLocalizationString, _ => { }, IssueType.Warning));
                 return;
             }
@@ -348,19 +346,19 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
                 if (possibleConnection == null)
                 {
-                    var noSuitableStandardConnectionLocalizationString = string.Format("m_ConnectedMessageText_StandardConnection_NoPossible",
+                    var noSuitableStandardConnectionLocalizationString = string.Format("No suitable connection between {0} and {1} was found.",
                                                                                        sourceConnector.PortalObject.Name, destinationConnector.PortalObject.Name);
 
-                    _issueService.Issues.Add(new IssueContext((IPortalObject) connectionObject, "m_ConnectionCaption_StandardConnection",
+                    _issueService.Issues.Add(new IssueContext(sourceConnector.PortalObject, "Standard connection",
                                                               noSuitableStandardConnectionLocalizationString, _ => { }, IssueType.Warning));
                     return;
                 }
 
-                var suitableStandardConnectionLocalizationString = string.Format("m_ConnectedMessageText_StandardConnection",
+                var suitableStandardConnectionLocalizationString = string.Format("{0} and {1} were connected through the ports {2} and {3}.",
                                                                                  possibleConnection.First.PortalObject.Name, possibleConnection.Second.PortalObject.Name,
                                                                                  possibleConnection.First.PortName, possibleConnection.Second.PortName);
 
-                _issueService.Issues.Add(new IssueContext((IPortalObject) possibleConnection, "m_ConnectionCaption_StandardConnection",
+                _issueService.Issues.Add(new IssueContext((IPortalObject) possibleConnection, "Standard connection",
                                                           suitableStandardConnectionLocalizationString, _ => { }, IssueType.Warning));
                 await CreateConnectionAsync(possibleConnection.First.PortalObject, possibleConnection.First.PortName, possibleConnection.Second.PortalObject, possibleConnection.Second.PortName);
                 return;
@@ -440,7 +438,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
                 return;
             }
 
-            _undoService.RegisterUndoUnit(new UndoAdd("m_UndoUnitDescription_AddElement", itemsToAdd, this));
+            _undoService.RegisterUndoUnit(new UndoAdd(Undo.Resources.UndoRedoTexts.Localized.UndoAddDescription, itemsToAdd, this));
         }
 
         protected void RemoveOldItems(IEnumerable<ModelBase> oldItems)
@@ -464,12 +462,12 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
                 return;
             }
 
-            new UndoDelete("m_UndoUnitDescription_DeleteElement", itemsToRemove, this).Register();
+            new UndoDelete(Undo.Resources.UndoRedoTexts.Localized.UndoDeleteDescription, itemsToRemove, this).Register();
         }
 
         public async Task<bool> CreateDeviceAsync(IPortalObject portalObject, Point dropPoint)
         {
-            await Application.Current.Dispatcher.InvokeAsync(async () =>
+            return await await Application.Current.Dispatcher.InvokeAsync(async () =>
                                                              {
                                                                  if (!portalObject.OnCreating())
                                                                      return false;
@@ -487,8 +485,6 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
                                                                  RemoveContainerForItem(portalObject);
                                                                  return false;
                                                              });
-
-            return true;
         }
 
         public async Task CreateConnectionAsync(IPortalObject sourceObject,

@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
+using TelriRa.AutomationPortal.Api.Data;
+using TelriRa.AutomationPortal.Api.Devices;
 
 namespace TelriRa.AutomationPortal.Api.Script
 {
@@ -14,6 +18,16 @@ namespace TelriRa.AutomationPortal.Api.Script
         public List<IScriptActionInfo> ScriptActions { get; } = new List<IScriptActionInfo>();
 
         IEnumerable<IScriptActionInfo> IScriptObject.ScriptActions => ScriptActions;
+
+        /// <summary>
+        /// The device whose files the script reads: that of the solution part's portal object, or of the portal object the script runs for.
+        /// </summary>
+        protected IDevice Device => ((ScriptContext as SolutionPart)?.Device ?? ScriptContext as IPortalObject)?.Device;
+
+        /// <summary>
+        /// The properties of the solution part that the script runs for.
+        /// </summary>
+        protected IEnumerable<SolutionProperty> Properties => (ScriptContext as ISolutionPart)?.Properties ?? Enumerable.Empty<SolutionProperty>();
 
         public virtual void UndoScriptActions(IEnumerable<IScriptActionInfo> actions)
         {

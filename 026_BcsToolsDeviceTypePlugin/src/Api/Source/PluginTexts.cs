@@ -58,6 +58,21 @@ namespace TelriRa.BcsToolsDeviceTypePlugin.Texts
             get => ResourceManager.GetString("PluginProducerProducerNotSet", resourceCulture);
         }
 
+        internal static string BcsToolsDifferentVersion => ResourceManager.GetString("BcsToolsDifferentVersion", resourceCulture);
+        internal static string BcsToolsInstallationPath => ResourceManager.GetString("BcsToolsInstallationPath", resourceCulture);
+        internal static string BuildFail => ResourceManager.GetString("BuildFail", resourceCulture);
+        internal static string BuildFailNoCommunicationChannel => ResourceManager.GetString("BuildFailNoCommunicationChannel", resourceCulture);
+        internal static string BuildPluginTitle => ResourceManager.GetString("BuildPluginTitle", resourceCulture);
+        internal static string BuildSolutionBeforeDeployment => ResourceManager.GetString("BuildSolutionBeforeDeployment", resourceCulture);
+        internal static string DeployFail => ResourceManager.GetString("DeployFail", resourceCulture);
+        internal static string DeployImpossibleInvalidPortAddress => ResourceManager.GetString("DeployImpossibleInvalidPortAddress", resourceCulture);
+        internal static string DeployMessageSource => ResourceManager.GetString("DeployMessageSource", resourceCulture);
+        internal static string DeployRecompiledNotification => ResourceManager.GetString("DeployRecompiledNotification", resourceCulture);
+        internal static string DeployUnknownBuildable => ResourceManager.GetString("DeployUnknownBuildable", resourceCulture);
+        internal static string GenerateWarning => ResourceManager.GetString("GenerateWarning", resourceCulture);
+        internal static string Message_LoginUseOnlineChangingOfffline => ResourceManager.GetString("Message_LoginUseOnlineChangingOfffline", resourceCulture);
+        internal static string Title_UseOnlineChanging => ResourceManager.GetString("Title_UseOnlineChanging", resourceCulture);
+
         /// <summary>
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>

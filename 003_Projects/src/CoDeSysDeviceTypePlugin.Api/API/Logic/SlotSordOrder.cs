@@ -3,6 +3,8 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api.Logic
     internal enum SlotSordOrder
     {
         Ascending,
-        Descending
+        Descending,
+        No,
+        Yes
     }
 }

@@ -74,6 +74,17 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
             }
         }
 
+        internal static string DockableConfigurationTooManySlotsIssueTitle => ResourceManager.GetString("DockableConfigurationTooManySlotsIssueTitle", resourceCulture);
+        internal static string DockableConfigurationTooManySlotsIssueMessage => ResourceManager.GetString("DockableConfigurationTooManySlotsIssueMessage", resourceCulture);
+        internal static string DockableConfigurationTooLargeInputIssueTitle => ResourceManager.GetString("DockableConfigurationTooLargeInputIssueTitle", resourceCulture);
+        internal static string DockableConfigurationTooLargeInputIssueMessage => ResourceManager.GetString("DockableConfigurationTooLargeInputIssueMessage", resourceCulture);
+        internal static string DockableConfigurationTooLargeOutputIssueTitle => ResourceManager.GetString("DockableConfigurationTooLargeOutputIssueTitle", resourceCulture);
+        internal static string DockableConfigurationTooLargeOutputIssueMessage => ResourceManager.GetString("DockableConfigurationTooLargeOutputIssueMessage", resourceCulture);
+        internal static string USE_INLINE_MODULE_MESSAGE => ResourceManager.GetString("USE_INLINE_MODULE_MESSAGE", resourceCulture);
+        internal static string INVALID_SLOT_TYPE => ResourceManager.GetString("INVALID_SLOT_TYPE", resourceCulture);
+        internal static string MISCONIFGURED_SLOT_POWER_INFORMATION => ResourceManager.GetString("MISCONIFGURED_SLOT_POWER_INFORMATION", resourceCulture);
+        internal static string MISCONIFGURED_SLOT_POWER_INL_MODULE_INFORMATION => ResourceManager.GetString("MISCONIFGURED_SLOT_POWER_INL_MODULE_INFORMATION", resourceCulture);
+
         internal static string DeviceNotExistsExceptionTextParameter
         {
             get

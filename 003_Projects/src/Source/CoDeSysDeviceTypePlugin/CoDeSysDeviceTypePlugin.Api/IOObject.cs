@@ -11,6 +11,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
     using TelriRa.AutomationPortal.Data.Private;
     using TelriRa.CoDeSysDeviceTypePlugin.Api.Logic;
     using TelriRa.CoDeSysPlugin.Contract.Connection;
+    using SlotType = TelriRa.AutomationPortal.Api.IOs.SlotType;
     using Microsoft.Practices.ServiceLocation;
     using System;
     using System.Collections.Specialized;
@@ -328,7 +329,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
 
         protected virtual void VerifySlotOrder()
         {
-            if (this.SerialPorts.Concat(this.EthernetPorts).OfType<CommunicationPort>().Any((port) => port.Protocols.Any((protocol) => protocol.Name.Equals(PluginIdentity.DefaultProtocol, StringComparison.InvariantCultureIgnoreCase))))
+            if (this.SerialPorts.Cast<CommunicationPort>().Concat(this.EthernetPorts).OfType<CommunicationPort>().Any((port) => port.Protocols.Any((protocol) => protocol.Name.Equals(PluginIdentity.DefaultProtocol, StringComparison.InvariantCultureIgnoreCase))))
             {
                 m_IOSlotLogic.VerifySlotOrder();
             }

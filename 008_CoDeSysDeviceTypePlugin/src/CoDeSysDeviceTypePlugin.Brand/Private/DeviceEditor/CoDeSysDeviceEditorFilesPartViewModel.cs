@@ -43,7 +43,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.DeviceEditor.Private
             this.deviceResourceService = deviceResourceService;
             this.SortIndex = sortIndex;
 
-            addFileCommand = new AsyncDelegateCommand(AddFileAsync);
+            addFileCommand = new DelegateCommand(() => AddFileAsync());
 
             this.projectFiles.CollectionChanged += ProjectFiles_CollectionChanged;
             foreach (CodesysArchiveFile file in device.AbsoluteCodesysArchiveFiles)
@@ -94,19 +94,22 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.DeviceEditor.Private
 
                 IProjectFile projectFile = null;
 
-                switch (Path.GetExtension(path))
+                switch (GetExtension(path))
                 {
                     case ".devdesc.xml":
-                        projectFile = new DevDescFileViewModel(new DevDescFile { Path = path },
-                            ProjectFileViewModelChanged);
+                        var devDescFile = new DevDescFile { Path = path };
+                        device.AbsoluteDevDescFiles.Add(devDescFile);
+                        projectFile = new DevDescFileViewModel(devDescFile, ProjectFileViewModelChanged);
                         break;
                     case ".compiled-library":
-                        projectFile = new ArchiveFileViewModel(new CodesysArchiveFile { Path = path },
-                            ProjectFileViewModelChanged);
+                        var archiveFile = new CodesysArchiveFile { Path = path };
+                        device.AbsoluteCodesysArchiveFiles.Add(archiveFile);
+                        projectFile = new ArchiveFileViewModel(archiveFile, ProjectFileViewModelChanged);
                         break;
                     case ".library":
-                        projectFile = new LibraryFileViewModel(new CodesysLibraryFile { Path = path },
-                            ProjectFileViewModelChanged);
+                        var libraryFile = new CodesysLibraryFile { Path = path };
+                        device.AbsoluteCodesysLibraryFiles.Add(libraryFile);
+                        projectFile = new LibraryFileViewModel(libraryFile, ProjectFileViewModelChanged);
                         break;
                     default:
                         projectFile = AddFileAsUnknownFile(path);
@@ -156,6 +159,12 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.DeviceEditor.Private
         private void ProjectFiles_PropertyChanged(object? _, PropertyChangedEventArgs e) => OnChanged();
 
         private IProjectFile? AddFileAsUnknownFile(string path) => null;
+
+        /// <summary>
+        /// The file's extension, taking the double extension of device descriptions ("*.devdesc.xml") whole.
+        /// </summary>
+        internal static string GetExtension(string path) =>
+            path.EndsWith(".devdesc.xml", StringComparison.OrdinalIgnoreCase) ? ".devdesc.xml" : Path.GetExtension(path);
         
         private void OnChanged() => changedHandler?.Invoke(this, EventArgs.Empty);
         
@@ -163,7 +172,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.DeviceEditor.Private
         {
             File.Delete(projectFile.FilePath);
 
-            switch (Path.GetExtension(projectFile.FilePath))
+            switch (GetExtension(projectFile.FilePath))
             {
                 case ".devdesc.xml":
                     device.AbsoluteDevDescFiles.RemoveAll(file => file.Path == projectFile.FilePath);

@@ -10,8 +10,6 @@ using TelriRa.AutomationPortal.Api.Project;
 using TelriRa.AutomationPortal.Api.Script;
 using TelriRa.AutomationPortal.Api.UserSettings;
 using TelriRa.CoDeSysDeviceTypePlugin.AutomationSolution;
-using TelriRa.CoDeSysDeviceTypePlugin.Masters;
-using TelriRa.CoDeSysDeviceTypePlugin.Properties;
 using TelriRa.CoDeSysPlugin.Contract;
 using Portal.Api.Contract;
 

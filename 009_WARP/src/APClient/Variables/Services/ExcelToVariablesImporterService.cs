@@ -89,7 +89,7 @@ namespace TelriRa.AutomationPortal.Variables.Services
                     return null;
 
                 var columns = ExcelVariablesHelper.Columns;
-                List<StandardVariable> variablesImportedFromFile = _excelService.Import<StandardVariable>(filename, "variables", columns, () => new StandardVariable()).ToList();
+                List<StandardVariable> variablesImportedFromFile = _excelService.Import<StandardVariable>(filename, ExcelVariablesHelper.VariablesWorksheetName, columns, () => new StandardVariable()).ToList();
 
                 if (variablesImportedFromFile.Any())
                     return variablesImportedFromFile;
@@ -165,7 +165,7 @@ namespace TelriRa.AutomationPortal.Variables.Services
                         importResults.FailedCount++;
                         return true;
                     }
-                    currentContext.OverwriteVariable(existingVariable, variableToBeCreated).EditProperties();
+                    currentContext.OverwriteVariable(existingVariable, variableToBeCreated)?.EditProperties();
                     importResults.OverwrittenCount++;
                     break;
                 case ImportVariableAction.Skip:
@@ -197,7 +197,7 @@ namespace TelriRa.AutomationPortal.Variables.Services
             {
                 importVariableConflictDialogViewModel.Init(existingVariableWithSameName, importedVariable, newVariableName, currentContext);
                 
-                bool? userResponse = _uiVisualizerService.ShowDialog("ImportVariableConflictDialog", importVariableConflictDialogViewModel);
+                bool? userResponse = _uiVisualizerService.ShowDialog(nameof(ImportVariableConflictDialogViewModel), importVariableConflictDialogViewModel);
                 if (userResponse == null || userResponse.Value == false)
                     return false;
 
@@ -212,11 +212,10 @@ namespace TelriRa.AutomationPortal.Variables.Services
 
         private VariableViewModel CreateVariableViewModel(IVariableContext currentContext, StandardVariable importedVariable)
         {
-            if (VariableService.PrimitiveTypes.Any(p => p == importedVariable.Type))
+            if (VariableService.PrimitiveTypes.Any(p => p == importedVariable.Type) || _variableService.StructVariableTypes.Any(v => v.Type == importedVariable.Type))
                 return new VariableViewModel(importedVariable, currentContext);
 
-            StructVariableType selectedType = _variableService.StructVariableTypes.FirstOrDefault(v => v.Type == importedVariable.Type);
-            return new VariableViewModel(_variableService.CreateVariable(selectedType, importedVariable.Name, string.Empty) as StandardVariable, currentContext);
+            return null;
         }
 
         private bool CreateVariableOnContext(IVariableContext currentContext, StandardVariable variableToBeCreated, ImportResults importResults)
@@ -233,9 +232,15 @@ namespace TelriRa.AutomationPortal.Variables.Services
             {
                 StructVariableType selectedType = _variableService.StructVariableTypes.FirstOrDefault(v => v.Type == variableToBeCreated.Type);
                 variable = _variableService.CreateVariable(selectedType, variableToBeCreated.Name, string.Empty);
+                if (variable == null)
+                {
+                    importResults.FailedCount++;
+                    importResults.Errors.Add("Unknown variable type '" + variableToBeCreated.Type + "'.");
+                    return false;
+                }
             }
                 
-            currentContext.AddVariable(variable).EditProperties();
+            currentContext.AddVariable(variable)?.EditProperties();
 
             return true;
         }

@@ -39,7 +39,7 @@ namespace TelriRa.AutomationPortal.Variables.Services
 
             _excelVariablesHelper.VariablesImportLastFile = _saveFileDialog.FileName;
 
-            if (_excelService.Export(_excelVariablesHelper.VariablesImportLastFile, "variables", variableViewModels, ExcelVariablesHelper.Columns))
+            if (_excelService.Export(_excelVariablesHelper.VariablesImportLastFile, ExcelVariablesHelper.VariablesWorksheetName, variableViewModels, ExcelVariablesHelper.Columns))
             {
                 _processService.Start(new ProcessStartInfo(_excelVariablesHelper.VariablesImportLastFile));
             }

@@ -1,4 +1,4 @@
-using System.Composition;
+using System.ComponentModel.Composition;
 using System.Linq;
 using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Builder;

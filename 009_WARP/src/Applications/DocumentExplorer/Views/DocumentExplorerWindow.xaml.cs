@@ -33,7 +33,7 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Views
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/DocumentExplorer;component/views/documentexplorerwindow.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/WARP;component/src/applications/documentexplorer/views/documentexplorerwindow.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -181,6 +181,11 @@ namespace TelriRa.AutomationPortal.Excel
 			}
 
 			var value = excelWorksheet.Cells[row, column].Value;
+			if (value == null || value as string == string.Empty)
+			{
+				return;
+			}
+
 			try
 			{
 				var cvtVal = Convert.ChangeType(value, propertyInfo.PropertyType);

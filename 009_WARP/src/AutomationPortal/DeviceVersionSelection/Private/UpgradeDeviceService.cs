@@ -15,6 +15,9 @@ namespace TelriRa.AutomationPortal.DeviceVersionSelection.Private
     [Export(typeof(IUpgradeDeviceService))]
     internal class UpgradeDeviceService : IUpgradeDeviceService
     {
+        /// <summary>Separates name and version in a device id (<see cref="Device.Id"/>).</summary>
+        private const char DeviceIdSeparator = '|';
+
         private readonly IDeviceService deviceService;
         private readonly IUIVisualizerService visualizerService;
         private readonly IWorkSpaceSelectionService workSpaceSelectionService;
@@ -31,7 +34,8 @@ namespace TelriRa.AutomationPortal.DeviceVersionSelection.Private
 
         public List<IDevice> GetAvailableVersions(IPortalObject portalObject)
         {
-            var baseDeviceName = portalObject.DeviceId.Substring(0, portalObject.DeviceId.LastIndexOf('-'));
+            var versionSeparator = portalObject.DeviceId.LastIndexOf(DeviceIdSeparator);
+            var baseDeviceName = versionSeparator < 0 ? portalObject.DeviceId : portalObject.DeviceId.Substring(0, versionSeparator);
 
             var availableVersions = deviceService.GetAll()
             .Where(device => device.Name == baseDeviceName || device.Upgrades.Contains(baseDeviceName))
@@ -95,7 +99,7 @@ namespace TelriRa.AutomationPortal.DeviceVersionSelection.Private
             }
 
             var availableVersions = GetAvailableVersions(portalObject);
-            var versionString = portalObject.DeviceId.Substring(portalObject.DeviceId.LastIndexOf('-') + 1);
+            var versionString = portalObject.DeviceId.Substring(portalObject.DeviceId.LastIndexOf(DeviceIdSeparator) + 1);
             if (versionString is null)
             {
                 versionString = "";
@@ -142,14 +146,17 @@ namespace TelriRa.AutomationPortal.DeviceVersionSelection.Private
         {
             var versions = GetAvailableVersions(portalObject);
             var latest = versions.OrderByDescending(x => Version.TryParse(x.Version, out var v) ? v : null).FirstOrDefault();
-            Upgrade(portalObject, latest);
+            if (latest != null)
+            {
+                Upgrade(portalObject, latest);
+            }
         }
 
         public void ShowUpgradeVersionDialog(IPortalObject portalObject)
         {
             var viewModel = new ViewModels.DeviceVersionSelectionViewModel(this, portalObject);
 
-            visualizerService.ShowDialog(re.fqn(11609), viewModel);
+            visualizerService.ShowDialog(nameof(ViewModels.DeviceVersionSelectionViewModel), viewModel);
 
             workSpaceSelectionService?.UpdateSelection(portalObject);
         }

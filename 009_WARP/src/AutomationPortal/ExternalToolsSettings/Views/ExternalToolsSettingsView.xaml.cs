@@ -1,5 +1,6 @@
 using Cinch;
 using System.Windows;
+using TelriRa.AutomationPortal.ExternalToolsSettings.ViewModels;
 
 namespace TelriRa.AutomationPortal.ExternalToolsSettings.Views;
 

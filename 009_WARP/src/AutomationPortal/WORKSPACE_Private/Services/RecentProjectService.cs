@@ -63,7 +63,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
         {
             for (int i = 0; ; i++)
             {
-                var path = m_UserSettings.GetPropertyOrDefault(string.Format(UserSetting, i));
+                var path = m_UserSettings.GetPropertyOrDefault(string.Format(UserSetting, i), null);
                 if (path == null)
                     break;
 

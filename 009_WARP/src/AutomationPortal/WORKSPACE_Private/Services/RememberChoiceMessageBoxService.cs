@@ -89,7 +89,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
             if (!Application.Current.CheckAccess())
                 return Application.Current.Dispatcher.Invoke(() => AskUserAndSaveResult(userSettingPropertyName, vm));
 
-            bool? verifyOverwrite = m_Visualizer.ShowDialog("RememberChoiceDialogView", vm);
+            bool? verifyOverwrite = m_Visualizer.ShowDialog(nameof(RememberChoiceDialogViewModel), vm);
 
             if (vm.RememberChoice && verifyOverwrite != null && verifyOverwrite == true)
                 m_UserSettings.SetProperty(userSettingPropertyName, true.ToString());

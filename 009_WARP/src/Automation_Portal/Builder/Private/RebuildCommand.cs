@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Threading.Tasks;
-using TelriRa.Common.ReportLogger;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.Localization;
 using Cinch;
 using TelriRa.AutomationPortal.Api.Data;
@@ -46,9 +46,9 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         protected override Task CreateTask()
         {
-            Logger.Info(Constants.Builder, Constants.Start, Constants.Regenerate);
+            Logger.Info(string.Join(" ", Constants.Builder, Constants.Start, Constants.Regenerate));
 
-            var buildables = BuildablesDelegate().ToArray();
+            var buildables = Buildables().ToArray();
 
             return ProjectOperationsService.SaveProjectAsync().Then(() => DeleteAndRebuild(buildables));
         }

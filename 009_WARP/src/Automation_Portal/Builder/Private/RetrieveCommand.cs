@@ -2,7 +2,6 @@ using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.AutomationPortal.Api.Project;
-using TelriRa.Common.ReportLogger;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -54,8 +53,8 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         protected override Task CreateTask()
         {
-            Logger.Info(Constants.Builder, Constants.Start, Constants.Retrieve);
-            var buildables = BuildablesDelegate().ToArray();
+            Logger.Info(string.Join(" ", Constants.Builder, Constants.Start, Constants.Retrieve));
+            var buildables = Buildables().ToArray();
 
             var controllerIp = EthernetPortStatusChecker.GetActiveVncIpAddress(m_EthernetPorts.Select(ep => ep.IPAddress).ToArray());
 
@@ -64,7 +63,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         public override void Execute(object parameter)
         {
-            RunCommandAction(CreateTask);
+            ExecuteInternalAsync(CreateTask);
         }
 
         public override bool CanExecute(object parameter)

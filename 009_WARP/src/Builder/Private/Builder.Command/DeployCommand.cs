@@ -58,23 +58,23 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         protected override Task CreateTask()
         {
-            LogFacade.Info(nameof(DeployCommand), nameof(CreateTask), ApplicationTexts.BeforeDeployTaskStartsMessage);
+            Logger.Info(ApplicationTexts.BeforeDeployTaskStartsMessage);
 
-            var items = getBuildableItems().ToArray();
+            var items = Buildables().ToArray();
 
             var activeIpAddress = EthernetPortStatusChecker.GetActiveVncIpAddress(connectedFcus.Select(fcu => fcu.IPAddress).ToArray());
 
-            return projectOperationsService.SaveProjectAsync(null)
+            return ProjectOperationsService.SaveProjectAsync(null)
                 .Then(async () =>
                 {
-                    await restorePointService.CreateRestorePointAsync(ApplicationTexts.RestoreDeployMessage);
+                    await RestorePointService.CreateRestorePointAsync(ApplicationTexts.RestoreDeployMessage);
                     foreach (var buildable in items)
                     {
                         buildable.IsBuilding = true;
                     }
                     try
                     {
-                        await buildService.BuildAndDeployAsync(activeIpAddress, items);
+                        await BuildService.BuildAndDeployAsync(activeIpAddress, items);
                     }
                     finally
                     {
@@ -89,7 +89,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         public override void Execute(object parameter)
         {
-            bool? overwriteAllFiles = rememberChoiceMessageBoxService.ShowMessageBoxOrGetStoredChoice(
+            bool? overwriteAllFiles = RememberChoiceMessageBoxService.ShowMessageBoxOrGetStoredChoice(
                 ApplicationConstants.OverwriteFilesLocal,
                 ApplicationBrandTexts.Deploy_MessageBox_OverwriteFiles_Caption,
                 ApplicationBrandTexts.Deploy_MessageBox_OverwriteFiles_Message);
@@ -109,7 +109,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
             if (string.IsNullOrEmpty(activeIpAddress))
             {
-                this.rememberChoiceMessageBoxService.ShowError(ApplicationTexts.DeployNoRuntimeFoundMessage, ApplicationTexts.DeployNoRuntimeFoundCaption);
+                MessageBox.ShowError(ApplicationTexts.DeployNoRuntimeFoundMessage, ApplicationTexts.DeployNoRuntimeFoundCaption);
                 return false;
             }
 

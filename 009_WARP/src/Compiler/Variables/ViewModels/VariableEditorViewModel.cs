@@ -219,7 +219,7 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
                                            .ToArray();
 
       var list = new DeleteConfirmationDialogViewModel(variablesToDelete.Select(v => new DeleteConfirmation { Name = v.Name }));
-      bool? res = visualizationService.ShowDialog("SelectVariableDeletionMessage", list);
+      bool? res = visualizationService.ShowDialog(nameof(DeleteConfirmationDialogViewModel), list);
       if (!res.HasValue || !res.Value)
       {
         return;

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.AutomationPortal.Api.DeviceEditor;
 using TelriRa.AutomationPortal.Api.ResourceDictionary;
+using TelriRa.AutomationPortal.DeviceEditor.Views;
 using TelriRa.AutomationPortal.Main;
 using TelriRa.Common.Mvvm;
 using TelriRa.CommonSystemServices.IO;
@@ -245,7 +246,7 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Private.ViewModels
         private void SelectedDeviceChanged(object sender, SelectedDeviceChangedEventArgs e)
         {
             Device = e.SelectedDevice;
-            _dockSiteService.OpenToolWindow(DockSite.DeviceEditorToolWindow.ExportName);
+            _dockSiteService.OpenToolWindow(DeviceEditorView.ToolWindowTitle);
         }
 
         private bool IsAlreadyResolved(string path)

@@ -2,6 +2,7 @@ using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Repository;
+using TelriRa.AutomationPortal.Properties;
 using Microsoft.Practices.Prism.Logging;
 using System.Collections.Specialized;
 using System.Linq;
@@ -28,14 +29,14 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Repositories
 
         public void Hook()
         {
-            this.logger.Debug(Resources.LogSource, Resources.AddedItemInterceptor.LogHookCategory, Resources.AddedItemInterceptor.LogHookMessage);
+            this.logger.Debug(Resources.AddedItemInterceptor.LogHookMessage, Resources.LogSource, Resources.AddedItemInterceptor.LogHookCategory);
             ((INotifyCollectionChanged)this.itemRepository).CollectionChanged -= this.ItemRepository_CollectionChanged;
             ((INotifyCollectionChanged)this.itemRepository).CollectionChanged += this.ItemRepository_CollectionChanged;
         }
 
         public void Unhook()
         {
-            this.logger.Debug(Resources.LogSource, Resources.AddedItemInterceptor.LogUnhookCategory, Resources.AddedItemInterceptor.LogUnhookMessage);
+            this.logger.Debug(Resources.AddedItemInterceptor.LogUnhookMessage, Resources.LogSource, Resources.AddedItemInterceptor.LogUnhookCategory);
             ((INotifyCollectionChanged)this.itemRepository).CollectionChanged -= this.ItemRepository_CollectionChanged;
         }
 

@@ -141,7 +141,8 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
             }
             else
             {
-                this.selections.Clear();
+                // Added non-root objects join the other non-root ones; root objects and non-root objects are not selected together.
+                this.selections.ExceptWith(this.selections.Where(p => p.IsWorkspaceRootObject).ToArray());
             }
 
             foreach (IPortalObject p in array)

@@ -13,9 +13,6 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Views.Dialogs
     [PopupNameToViewLookupKeyMetadata("ConnectionPropertyDialogViewModel", typeof(ConnectionPropertyDialog))]
     internal partial class ConnectionPropertyDialog : Window
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Designer generated code does use this field")]
-        private TextBox m_BaudRateTextBox;
-
         public ConnectionPropertyDialog()
         {
             this.InitializeComponent();

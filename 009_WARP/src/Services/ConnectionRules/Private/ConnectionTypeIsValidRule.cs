@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using System.Linq;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.Localization;
 
@@ -14,6 +15,13 @@ namespace TelriRa.AutomationPortal.ConnectionRules.Private
 
         public bool IsConnectionValid(IConnector source, IConnector destination)
         {
+            // The rule is about signal (IO) connectors; network connectors are left to the other rules.
+            string[] signalTypes = { "OnOff", "Analog", "AnalogDigital" };
+            if (!signalTypes.Contains(source.Type) && !signalTypes.Contains(destination.Type))
+            {
+                return true;
+            }
+
             string[][] validConnections =
             {
                 new string[] { "OnOff", "OnOff" },

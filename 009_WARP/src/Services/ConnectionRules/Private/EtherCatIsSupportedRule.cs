@@ -43,7 +43,7 @@ namespace TelriRa.AutomationPortal.ConnectionRules.Private
         {
             if (connector.PortalObject is IConnectablePortalObject portalObject)
             {
-                return portalObject.CommunicationPorts.OfType<CommunicationPort>().Where(p => p.Enabled && p.PortName == connector.Name).First().Protocols.FirstOrDefault(x => x.Name == speedfaceProtocolName) != null;
+                return portalObject.CommunicationPorts.OfType<CommunicationPort>().FirstOrDefault(p => p.Enabled && p.PortName == connector.Name)?.Protocols.FirstOrDefault(x => x.Name == speedfaceProtocolName) != null;
             }
 
             return false;

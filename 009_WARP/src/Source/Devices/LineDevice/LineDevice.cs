@@ -4,7 +4,6 @@ namespace TelriRa.AutomationPortal.Devices.Lines
     using System.Xml.Serialization;
 
     using TelriRa.AutomationPortal.Api.Devices;
-    using TelriRa.AutomationPortal.Api.Helpers;
     using TelriRa.AutomationPortal.Properties;
 
     /// <inheritdoc />

@@ -6,7 +6,6 @@ namespace TelriRa.AutomationPortal.Devices.Lines
 
     using TelriRa.AutomationPortal.Api.Data;
     using TelriRa.AutomationPortal.Api.Devices;
-    using TelriRa.AutomationPortal.Api.Helpers;
     using TelriRa.AutomationPortal.Api.Workspace.Providers;
     using TelriRa.AutomationPortal.Workspace.Private.Models;
 

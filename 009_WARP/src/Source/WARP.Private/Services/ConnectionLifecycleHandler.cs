@@ -45,7 +45,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
                 }
             }
 
-            if (source.Type != AutomationPortalConstants.LogicalConnectorType)
+            if (source.Type != AutomationPortalConstants.SerialConnectorType)
             {
                 return this.CreateEthernetConnection(source, destination);
             }

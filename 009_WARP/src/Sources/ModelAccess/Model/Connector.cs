@@ -16,7 +16,7 @@ namespace TelriRa.AutomationPortal.Api.Connection
         public string Name
         {
             get { return GetValue<string>("Name"); }
-            set { SetValue(value, "name"); }
+            set { SetValue(value, "Name"); }
         }
 
         [XmlIgnore]

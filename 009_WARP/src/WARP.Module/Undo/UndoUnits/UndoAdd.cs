@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Workspace;
+using Microsoft.Practices.ServiceLocation;
 
 namespace TelriRa.AutomationPortal.Undo.UndoUnits
 {
@@ -24,7 +25,8 @@ namespace TelriRa.AutomationPortal.Undo.UndoUnits
         {
             base.Undo();
 
-            this.workspaceService.RemoveOldItems(this.modelBases);
+            // Through the repository, so that the project data (and, by its events, the workspace) lose the items too.
+            ServiceLocator.Current.GetInstance<IModelBaseRepository>().RemoveRange(this.modelBases);
         }
 
         protected override void RegisterRedoInfo()

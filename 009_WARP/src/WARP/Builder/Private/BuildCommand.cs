@@ -5,12 +5,11 @@ using System.Threading.Tasks;
 using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Interfaces;
 using TelriRa.AutomationPortal.Api.Logging;
-using TelriRa.AutomationPortal.Api.Patterns.Commanding;
 using TelriRa.AutomationPortal.Api.Project;
 using TelriRa.Common.Messages;
 using TelriRa.Localization;
 using Cinch;
-using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Commands;
 using TelriRa.AutomationPortal.Api.Archive;
 using TelriRa.AutomationPortal.Api.BusyLockService;
 using Microsoft.Practices.ServiceLocation;
@@ -59,10 +58,10 @@ namespace TelriRa.AutomationPortal.Builder.Private
         public override bool CanExecute(object parameter)
         {        
             // If any buildable is missing, don't allow the command
-            if (BuildablesFactory().Any(b => b == null))
+            if (Buildables().Any(b => b == null))
                 return false;
 
-            if (!BuildablesFactory().Any(b => b.IsBuildRequired && !b.IsBuilding && !b.IsLocked))
+            if (!Buildables().Any(b => b.IsBuildRequired && !b.IsBuilding && !b.IsLocked))
                 return false;
 
             return base.CanExecute(parameter);
@@ -70,17 +69,17 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         public override void Execute(object parameter)
         {
-            var runtimeWarning = BuildablesFactory().ToArray().First().GetGenerateWarningText();
+            var runtimeWarning = Buildables().ToArray().First().GetGenerateWarningText();
 
             //Ask the user if the project should be regenerated and only execute if so
-            var result = this.StoreMessageBoxService.ShowMessageBoxOrGetStoredChoice(MessageKeys.General_RegenWhatForName, ApplicationTexts.GenerateMessageBoxCaption, runtimeWarning);
+            var result = this.RememberChoiceMessageBoxService.ShowMessageBoxOrGetStoredChoice(MessageKeys.General_RegenWhatForName, ApplicationTexts.GenerateMessageBoxCaption, runtimeWarning);
             if (result != null && (bool)result)
                 base.Execute(parameter);
         }
 
         public override Task ExecuteAsync()
         {
-            return ExecuteAsync(CreateTask);
+            return ExecuteInternalAsync(CreateTask);
         }
 
         protected override Task CreateTask()
@@ -93,18 +92,18 @@ namespace TelriRa.AutomationPortal.Builder.Private
 
         public Task ExecuteAsync(Type[] parameter)
         {
-            return ExecuteAsync(() => this.ExecuteBuildAsync(parameter));
+            return ExecuteInternalAsync(() => this.ExecuteBuildAsync(parameter));
         }
         #endregion
 
         #region Private Methods
         private Task ExecuteBuildAsync(Type[] parameter)
         {
-            Logger.Info(ApplicationTexts.CategoryBuild, ApplicationTexts.MessageBuildProjectStart, ApplicationTexts.TitleBuild);
+            Logger.Info(ApplicationTexts.MessageBuildProjectStart);
 
-            var buildables = BuildablesFactory().ToArray();
+            var buildables = Buildables().ToArray();
 
-            return OperationsService.SaveProjectAsync().Then(async () =>
+            return ProjectOperationsService.SaveProjectAsync().Then(async () =>
             {
                 //If any of the buildables requires a build, create a restore point
                 if (buildables.Any(b => b.IsBuildRequired))

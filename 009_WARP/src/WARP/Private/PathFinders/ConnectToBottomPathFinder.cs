@@ -32,7 +32,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.PathFinders
         private static int GetAboveLabelDelta(PathFinderConnector source)
         {
             int maximumSizeInPx = 0;
-            var aboveLine = source.Connector.ItemType.Name;
+            var aboveLine = source.Connector.Name;
             if (string.IsNullOrEmpty(aboveLine))
             {
                 return maximumSizeInPx;
@@ -44,7 +44,6 @@ namespace TelriRa.AutomationPortal.Workspace.Private.PathFinders
             }
 
             aboveLine = aboveLine.Replace("@", "");
-            aboveLine = aboveLine.Replace("<unreadable>", "");
             aboveLine = aboveLine.Replace("px", "");
 
             int maximumFontSize;

@@ -2,30 +2,19 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.ComponentModel.Composition;
-using TelriRa.AutomationPortal.Core.Api;
-using TelriRa.AutomationPortal.Core.Api.Contract;
 using Cinch;
 using System.ComponentModel.Composition.Hosting;
-using TelriRa.AutomationPortal.AppServices.Api;
 using TelriRa.AutomationPortal.Messages;
 using TelriRa.AutomationPortal.Messages.Views;
 using Microsoft.Practices.Prism;
-using TelriRa.AutomationPortal.SessionServices.ViewModels;
-using Logging;
-using TelriRa.AutomationPortal.Events;
-using TelriRa.AutomationPortal.WarpAdmin.Views;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using System.IO;
 using System.Windows;
-using Common;
 using Microsoft.Practices.Prism.Regions;
 using System.Windows.Controls;
 using TelriRa.AutomationPortal.Main.Private.Views.DockingWindows;
-using TelriRa.AutomationPortal.CommonServices.Services;
-using TelriRa.AutomationPortal.CommonServices.Api;
 using Microsoft.Practices.ServiceLocation;
-using TelriRa.AutomationPortal.Logging.Utils;
 
 namespace TelriRa.AutomationPortal.Main.Private.Views
 {
@@ -56,6 +45,26 @@ namespace TelriRa.AutomationPortal.Main.Private.Views
         /// Default Docking layout path.
         /// </summary>
         private const string DefaultLayoutFileName = "DockingLayout.xml";
+
+        [ImportingConstructor]
+        public MainView(IRegionManager regionManager, RegionAdapterMappings regionAdapterMappings)
+        {
+            InitializeComponent();
+
+            m_LayoutSerializer = new DockSiteLayoutSerializer();
+            string userFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), TelriRa.Brand.ApplicationBrandTexts.ProductName);
+            Directory.CreateDirectory(userFolder);
+            m_LayoutPath = Path.Combine(userFolder, DefaultLayoutFileName);
+            m_DefaultLayoutPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DefaultLayoutFileName);
+
+            m_DockSite.WindowOpened += (s, e) => e.Window.Title = string.IsNullOrEmpty(e.Window.Title) ? ToolWindowTitles.Of(e.Window.Content) ?? string.Empty : e.Window.Title;
+            m_DockSite.WindowOpened += OnWindowOpened;
+            m_DockSite.WindowClosed += OnWindowClosed;
+
+            // The dock site carries two regions: the tool windows (its RegionName) and the documents, made here.
+            IRegionAdapter adapter = regionAdapterMappings.GetMapping(typeof(DockSite));
+            regionManager.Regions.Add(adapter.Initialize(m_DockSite, TelriRa.Common.Enumerations.FlatRegion.BrowserWindow));
+        }
 
         /// <summary>
         /// A docking window was opened. 

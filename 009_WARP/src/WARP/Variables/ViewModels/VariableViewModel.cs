@@ -36,7 +36,7 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
 
     #region Properties
 
-    public StandardVariable StandardVariable => _variable;
+    public StandardVariable Model => _variable;
 
     public string Id
     {
@@ -186,6 +186,13 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
         CalculateGainAndOffset();
         ForceBuild();
       }
+    }
+
+    /// <summary>The variable's properties were set from outside (an import): refresh every binding and rebuild its device.</summary>
+    public void EditProperties()
+    {
+      FirePropertyChanged(string.Empty);
+      ForceBuild();
     }
 
     public void SetIvariableInOut()
@@ -363,12 +370,12 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
       {
         if (!VariableService.DefaultPrimitiveTypes.Contains(this.Type))
         {
-          this.Type = "Real";
+          this.Type = VariableService.Real;
           return;
         }
       }
       if (this.IsDigitalInput)
-        this.Type = "Bool";
+        this.Type = VariableService.Bool;
     }
 
     /// <summary>Force a portal object to be rebuilt, to make validation increments work</summary>

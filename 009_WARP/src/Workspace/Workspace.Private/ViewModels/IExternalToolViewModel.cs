@@ -1,3 +1,5 @@
+using Microsoft.Practices.Prism.Commands;
+
 namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 {
     internal interface IExternalToolViewModel

@@ -28,6 +28,11 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
         /// </summary>
         public const string ProfilePropertyName = "CODESYSProfile";
 
+        /// <summary>
+        /// The other names that callers use for the same two settings
+        /// </summary>
+        public const string CodesysPathKey = CoDeSysPathPropertyName, DefaultCodesysPathKey = CoDeSysPathPropertyName, DefaultProfileKey = ProfilePropertyName;
+
         private readonly ICoDeSysBuildable _codesysBuildable;
         private readonly IProjectPropertiesService _projectPropertiesService;
         private readonly IPluginService _pluginService;

@@ -19,7 +19,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.AutomationSolution
     public List<SolutionProperty> GetProperties()
     {
       const string propertyRegex = @"(?<=\%s\n^.*\btitle="")[^\s]+";
-      var matches = Regex.Matches(File.ReadAllText(FilePath), propertyRegex).Cast<Match>();
+      var matches = Regex.Matches(File.ReadAllText(FilePath), propertyRegex, RegexOptions.Multiline).Cast<Match>();
       
       return matches.Select(m => m.Value).Distinct().Select(
           matchName =>
@@ -44,10 +44,10 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.AutomationSolution
     public string SetProperties(List<SolutionProperty> properties)
     {
       var document = XDocument.Load(FilePath);
-      foreach (var property in properties)
+      foreach (var property in properties.OrderByDescending(x => x.Name.Length))
       {
         foreach (var element in document.Descendants().Where(
-          d => d.Value.StartsWith(property.Name + "%?") || d.Value.EndsWith(property.Name + "%?")))
+          d => !d.HasElements && (d.Value.StartsWith(property.Name + "%?") || d.Value.EndsWith(property.Name + "%?"))))
         {
           var replace = property.Name + "%?";
           var newValue = element.Value.Replace(replace, property.Value);

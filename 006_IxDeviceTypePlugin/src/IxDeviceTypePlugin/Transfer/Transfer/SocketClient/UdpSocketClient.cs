@@ -201,7 +201,7 @@ namespace TelriRa.IxDeviceTypePlugin.Transfer.Transfer.SocketClient
 					try
 					{
 						receiveBytes = this.client.Receive(ref remoteEp);
-						receivedMessage = Encoding.UTF7.GetString(receiveBytes, 0, receiveBytes.Length);
+						receivedMessage = Encoding.UTF8.GetString(receiveBytes, 0, receiveBytes.Length);
 						indexOfUnicodeSeparator = receivedMessage.IndexOf(UnicodeSeparatorString);
 						if (indexOfUnicodeSeparator >= 0)
 						{

@@ -14,7 +14,7 @@ using TelriRa.AutomationPortal.Api.Project;
 using TelriRa.AutomationPortal.Api.Script;
 using TelriRa.AutomationPortal.Api.UserSettings;
 using TelriRa.CoDeSysDeviceTypePlugin.AutomationSolution;
-using TelriRa.CoDeSysDeviceTypePlugin.Properties;
+using TelriRa.IxDeviceTypePlugin.Properties;
 using TelriRa.Common.Messages;
 using TelriRa.IxDeviceTypePlugin.Api;
 using Microsoft.Practices.ServiceLocation;
@@ -71,7 +71,7 @@ namespace TelriRa.IxDeviceTypePlugin.Script
         public void ImportScreen(string path)
         {
             _messageService.AddMessage(Resources.ImportScreenMessageTitle,
-                string.Format(Resources.ImportScreenMessageText, path), LogLevel.Info);
+                string.Format(Resources.ImportScreenMessageText, path), LogLevel.Information);
 
             var filePath = _resourceService.GetAbsoluteResourcePath(path, Device);
             var projectScreenFilePath = Path.ChangeExtension(filePath, ".hmi");
@@ -109,14 +109,14 @@ namespace TelriRa.IxDeviceTypePlugin.Script
         public void AddReferencedAssembly(string path)
         {
             var absolutePath = _resourceService.GetAbsoluteResourcePath(path, Device);
-            _messageService.AddMessage(Resources.AddReferencedAssemblyMessageTitle, string.Format(Resources.AddReferencedAssemblyMessageTextArg, absolutePath), LogLevel.Info);
+            _messageService.AddMessage(Resources.AddReferencedAssemblyMessageTitle, string.Format(Resources.AddReferencedAssemblyMessageTextArg, absolutePath), LogLevel.Information);
             if(Ix.AddReferencedAssembly(absolutePath))
                 ScriptActions.Add(new IxAddReferencesAssemblyScriptInfo { AssemblyPath = absolutePath});
         }
 
         internal void RemoveReferencedAssembly(string path)
         {
-            _messageService.AddMessage(Resources.RemoveReferencedAssemblyMessageTitle, string.Format(Resources.RemoveReferencedAssemblyMessageTextArg, path), LogLevel.Info);
+            _messageService.AddMessage(Resources.RemoveReferencedAssemblyMessageTitle, string.Format(Resources.RemoveReferencedAssemblyMessageTextArg, path), LogLevel.Information);
             Ix.RemoveReferencedAssembly(path);
         }
 
@@ -327,7 +327,7 @@ namespace TelriRa.IxDeviceTypePlugin.Script
             SetScreenToIx(path, Path.GetFileName(xmlStr), Path.GetDirectoryName(xmlStr));
 
             _messageService.AddMessage(Resources.ImportProjectItemMessageTitle,
-                string.Format(Resources.ImportProjectItemMessageText, filePath), LogLevel.Info);
+                string.Format(Resources.ImportProjectItemMessageText, filePath), LogLevel.Information);
 
             var result = Ix.ImportProjectItem(dest);
 
@@ -382,7 +382,7 @@ namespace TelriRa.IxDeviceTypePlugin.Script
                 ServiceLocator.Current.GetInstance<IBuildService>().BuildAsync(new[] { x }, new [] { typeof(IIxBuildable) }).Wait();
 
 
-            var ixApiCommunicationChannel = _ixApiService.GetPluginCommunicationChannelFromPath(projectFilePath, true);
+            var ixApiCommunicationChannel = _ixApiService.GetPluginCommunicationChannelFromPath(projectFilePath, true, true);
 
             ixApiCommunicationChannel.Service.OpenProject(projectFilePath);
 

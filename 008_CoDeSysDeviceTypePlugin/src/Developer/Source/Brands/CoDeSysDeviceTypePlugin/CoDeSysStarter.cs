@@ -111,7 +111,10 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         Arguments = @"""" + GetCodesysPath() + @"""",
         UseShellExecute = false
       };
-      _processService.Start(psInfo).WaitForExit();
+      if (File.Exists(psInfo.FileName))
+      {
+        _processService.Start(psInfo).WaitForExit();
+      }
     }
 
     private string GetCodesysPath()

@@ -7,6 +7,11 @@ namespace TelriRa.AutomationPortal.DeviceEditor.Views
 
     public partial class DeviceEditorView : UserControl
     {
+        /// <summary>
+        /// The title of the tool window that holds the device editor, by which the dock site opens it.
+        /// </summary>
+        public const string ToolWindowTitle = "Device Editor";
+
         public DeviceEditorView()
         {
             this.InitializeComponent();

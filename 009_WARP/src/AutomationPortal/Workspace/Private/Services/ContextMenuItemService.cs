@@ -12,7 +12,6 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
     using TelriRa.AutomationPortal.Api.Logging;
     using TelriRa.AutomationPortal.Api.Menu;
     using TelriRa.AutomationPortal.Api.Project;
-    using TelriRa.AutomationPortal.Workspace.Api;
     using TelriRa.AutomationPortal.Workspace.Private.ViewModels;
     using TelriRa.Common.Messages;
 

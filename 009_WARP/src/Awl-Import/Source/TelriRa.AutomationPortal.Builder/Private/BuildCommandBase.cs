@@ -10,7 +10,6 @@ using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.BusyLockService;
 using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.AutomationPortal.Api.Project;
-using TelriRa.Common.Logging.Extensions;
 using TelriRa.Common.Messages;
 using TelriRa.CommonSystemServices.Assertion;
 using TelriRa.AutomationPortal.Api.Interfaces;
@@ -81,7 +80,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
             if (await ConditionsFullfilledToCreateAsync())
             {
                 _messageService.LastGenerateTime = DateTime.Now;
-                _messageService.AddMessage(Resource.SolutionBuileder, MessageDescription, LogLevel.Error);
+                _messageService.AddMessage(Resource.SolutionBuileder, MessageDescription, LogLevel.Information);
                 await executeTask();
             }
         }

@@ -127,8 +127,8 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
 
 			((Button)this.Template.FindName("btn_100zoom", this)).Click += (s, e) => ZoomLevel = 1;
 
-			((Button)this.Template.FindName("btn_zoomOutZoom", this)).Click += (s, e) => ZoomLevel = Math.Floor(ZoomLevel * 10 + 1) / 10;
-			((Button)this.Template.FindName("btn_zoomInZoom", this)).Click += (s, e) => ZoomLevel = Math.Ceiling(ZoomLevel * 10 - 1) / 10;
+			((Button)this.Template.FindName("btn_zoomInZoom", this)).Click += (s, e) => ZoomLevel = Math.Floor(ZoomLevel * 10 + 1) / 10;
+			((Button)this.Template.FindName("btn_zoomOutZoom", this)).Click += (s, e) => ZoomLevel = Math.Ceiling(ZoomLevel * 10 - 1) / 10;
 		}
 
 		private static IEnumerable<T> FindChildren<T>(DependencyObject parent) where T : DependencyObject

@@ -27,10 +27,7 @@ using TelriRa.AutomationPortal.Api.UserSettings;
 using TelriRa.AutomationPortal.Api.Workspace.ViewModels;
 using TelriRa.AutomationPortal.Archive;
 using TelriRa.AutomationPortal.Builder;
-using TelriRa.AutomationPortal.Common;
-using TelriRa.AutomationPortal.Common.Commands;
 using TelriRa.AutomationPortal.DeviceEditor;
-using TelriRa.AutomationPortal.DeviceEditor.Model;
 using TelriRa.AutomationPortal.Exceptions;
 using TelriRa.AutomationPortal.ExternalToolsSettings;
 using TelriRa.AutomationPortal.IO;
@@ -42,7 +39,6 @@ using TelriRa.AutomationPortal.ProjectSettings.Private.ViewModels;
 using TelriRa.AutomationPortal.RemoteControl.Vnc;
 using TelriRa.AutomationPortal.Ribbon;
 using TelriRa.AutomationPortal.Undo;
-using TelriRa.AutomationPortal.Undo.Model;
 using TelriRa.AutomationPortal.Workspace;
 using TelriRa.AutomationPortal.Workspace.Private.ViewModels;
 using TelriRa.Brand;
@@ -60,7 +56,7 @@ using Microsoft.Practices.Prism.Regions;
 namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
 {
     [ExportViewModel("MainToolBarViewModel")]
-    internal class MainToolBarViewModel : ViewModelBase, IProjectAware
+    internal class MainToolBarViewModel : TelriRa.Common.Mvvm.ViewModelBase, IProjectAware
     {
         private readonly IRepository<IPortalObject> m_PortalObjectRepository;
         private readonly IDockingToolWindowStateService m_DockingToolWindowStateService;
@@ -195,7 +191,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             m_ExportProjectArchiveCommand = new AsyncDelegateCommand(CreateArchiveAsync, CanCreateArchive);
             m_OpenProjectArchiveCommand = new AsyncDelegateCommand(OpenProjectArchiveAsync);
 
-            m_GlobalCommands.Undo.RegisterCommand(new DelegateCommand(Undo, () => false));
+            m_GlobalCommands.Undo.RegisterCommand(new DelegateCommand(Undo));
             m_GlobalCommands.Redo.RegisterCommand(new DelegateCommand(Redo));
             m_GlobalCommands.Help.RegisterCommand(new DelegateCommand(Help));
             m_GlobalCommands.Open.RegisterCommand(new AsyncDelegateCommand(OpenProjectAsync, CanOpenProject));
@@ -498,17 +494,17 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             get { return m_DeviceEditorService.IsDeviceEditEnabled; }
         }
 
-        private bool IsUndoEnabled
+        public bool IsUndoEnabled
         {
             get { return m_UndoManager.ActiveUndoService.IsUndoAvailable(); }
         }
 
-        private bool IsRedoEnabled
+        public bool IsRedoEnabled
         {
             get { return m_UndoManager.ActiveUndoService.IsRedoAvailable(); }
         }
 
-        private bool InPanMode
+        public bool InPanMode
         {
             get { return m_WorkspaceService.InPanMode; }
         }
@@ -589,7 +585,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
                 SetValue(value);
                 if (value)
                 {
-                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new Action(UpdateStageStates));
+                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, new System.Action(UpdateStageStates));
                     return;
                 }
 
@@ -656,7 +652,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             }
         }
 
-        private int NonInstalledPackagesCount
+        public int NonInstalledPackagesCount
         {
             get
             {
@@ -671,7 +667,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             }
         }
 
-        private bool HasNonInstalledPackages
+        public bool HasNonInstalledPackages
         {
             get
             {
@@ -681,7 +677,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             set
             {
                 m_HasNonInstalledPackages = value;
-                FirePropertyChanged("HasNonInstalledPakcages");
+                FirePropertyChanged("HasNonInstalledPackages");
             }
         }
 
@@ -916,7 +912,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             {
                 IsInInfoState = false;
                 IsSaveAsBackstageTabSelected = true;
-                if (!m_ProjectPropertiesService.HasProjectName)
+                if (!m_ProjectPropertiesService.IsProjectOpen || !m_ProjectPropertiesService.HasProjectName)
                 {
                     GenerateDefaultProjectName();
                 }
@@ -1166,7 +1162,8 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             catch (Exception exception)
             {
                 m_LoggerFacade.Error("Opening project failed", exception);
-                throw new DeviceMissingException("Opening project failed", exception);
+                m_MessageBoxService.ShowError($"{ApplicationTexts.OpenProjectFailed}{Environment.NewLine}{exception.Message}");
+                m_BackstageService.OpenStartStage();
             }
             finally
             {

@@ -15,9 +15,10 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
 
     using Cinch;
 
-    internal class PackageViewModel : ViewModelBase, IPackageViewModel
+    internal class PackageViewModel : TelriRa.Common.Mvvm.ViewModelBase, IPackageViewModel
     {
         private readonly PortalPackageModel packageModel;
+        private readonly IPackageService packageService;
         private bool showAllVersions;
         private readonly IEnumerable<StorePackageViewModel> storePackages;
 
@@ -30,6 +31,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
             IMessageBoxService messageBoxService)
         {
             this.packageModel = packageModel;
+            this.packageService = packageService;
             this.Name = packageModel.Name;
             if (!string.IsNullOrEmpty(packageModel.PimParentId))
             {
@@ -39,7 +41,8 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
 
                 this.storePackages = availablePackages.Where(package => package.ParentId == packageModel.PimParentId)
                                 .OrderByDescending(package => package.Version)
-                                .Select(package => new StorePackageViewModel(portalProjectOperationsService, messageBoxService, packageService, package, () => this.IsInstalled, packageGuiBusyService));
+                                .Select(package => new StorePackageViewModel(portalProjectOperationsService, messageBoxService, packageService, package, () => this.IsInstalled, packageGuiBusyService))
+                                .ToList();
 
                 if (storePackage != null)
                 {
@@ -97,8 +100,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
         {
             get
             {
-                var isPackageInstalled = true; 
-                return isPackageInstalled;
+                return this.packageService.PortalPackages.Any(package => package.PimParentId == this.PimParentId);
             }
         }
 

@@ -24,7 +24,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
     /// Represents a package in the store view.
     /// </summary>
     [CLSCompliant(false)]
-    public class StorePackageViewModel : ViewModelBase
+    public class StorePackageViewModel : TelriRa.Common.Mvvm.ViewModelBase
     {
         private const string ConfirmUninstallPackageDialogChoiceName = "ConfirmUninstallPackageDialogChoiceName";
 

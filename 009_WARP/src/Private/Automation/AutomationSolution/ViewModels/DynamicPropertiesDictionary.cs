@@ -49,7 +49,7 @@ namespace TelriRa.AutomationPortal.AutomationSolution.Private.ViewModels
         protected virtual void SetProperty(string name, object value)
         {
             m_DynamicProperties[name] = value;
-            FirePropertyChanged("CustomData");
+            FirePropertyChanged("Item[]");
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using TelriRa.Common.Mvvm;
 using TelriRa.AutomationPortal.Api.ComponentModel;
 using TelriRa.AutomationPortal.Api.Devices;
-using TelriRa.AutomationPortal.Api.AutomationSolution.Services.CustomUI;
 
 namespace TelriRa.AutomationPortal.AutomationSolution.Private.ViewModels
 {

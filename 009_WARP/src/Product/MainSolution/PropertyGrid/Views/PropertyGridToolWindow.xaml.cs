@@ -12,9 +12,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     internal partial class PropertyGridToolWindow
 
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", 
-        Justification = "Field m_PropertyGridView is used by XAML")]
-        internal PropertyGridView m_PropertyGridView;
         public PropertyGridToolWindow()
         {
             InitializeComponent();

@@ -16,7 +16,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Behaviors
         /// <summary>
         /// This function will be executed when a new project of a compatible profile has been opened.
         /// </summary>
-        public void ProjectOpened() => AssociatedObject.ResetZoomAndPan();
+        public void ProjectOpened() => AssociatedObject.Reset();
 
         /// <summary>
         /// This function will be executed when a project is closing.

@@ -22,6 +22,11 @@ namespace TelriRa.AutomationPortal.BusyLockService
         private static readonly object DefaultLock = new object();
 
         /// <summary>
+        /// The area that a lock without areas books: it covers every area.
+        /// </summary>
+        private const string DefaultArea = BusyLockArea.All;
+
+        /// <summary>
         /// A class collection of currently booked areas together with the class type booking them.
         /// </summary>
         private readonly ConcurrentDictionary<string, Type> classAreas;
@@ -66,7 +71,7 @@ namespace TelriRa.AutomationPortal.BusyLockService
         /// <inheritdoc />
         public BusyLockToken Get(Type type)
         {
-            return this.Get(type, string.Empty);
+            return this.Get(type, DefaultArea);
         }
 
         /// <inheritdoc />
@@ -89,7 +94,7 @@ namespace TelriRa.AutomationPortal.BusyLockService
                 }
 
                 // The default area can not be acquired while other areas are booked.
-                if (areasArray.Any(x => x == string.Empty) && this.classAreas.Any())
+                if (areasArray.Any(x => x == DefaultArea) && this.classAreas.Any())
                 {
                     this.CheckType(type, areasArray, "Trying to acquire busy lock for the default area together with other areas.", "Get");
                 }
@@ -132,7 +137,7 @@ namespace TelriRa.AutomationPortal.BusyLockService
 
             if (type == null)
             {
-                this.CheckType(type, new[] { string.Empty });
+                this.CheckType(type, new[] { DefaultArea });
             }
 
             lock (BusyLockService.DefaultLock)
@@ -195,13 +200,14 @@ namespace TelriRa.AutomationPortal.BusyLockService
         /// <returns><see langword="true"/> if any of the areas is busy.</returns>
         private bool IsBusyLocked(string[] areas)
         {
-            if (areas.Any(x => x == string.Empty))
+            if (areas.Any(x => x == DefaultArea))
             {
                 return this.IsBusyLocked();
             }
-            else
+
+            lock (BusyLockService.DefaultLock)
             {
-                return this.IsBusyLocked(areas.Union(new[] { string.Empty }).ToArray());
+                return areas.Union(new[] { DefaultArea }).Any(this.classAreas.ContainsKey);
             }
         }
 

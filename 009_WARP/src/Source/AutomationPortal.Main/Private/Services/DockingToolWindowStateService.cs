@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 
 using Cinch;
 
-using TelriRa.Common.DockingWindow;
 
 namespace TelriRa.AutomationPortal.Main.Private.Services
 {

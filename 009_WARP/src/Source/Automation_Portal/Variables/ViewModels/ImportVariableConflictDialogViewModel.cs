@@ -63,9 +63,9 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
 
         public ICollectionView NewVariablesView => this.m_NewVariablesCollectionViewSource.View;
 
-        public ImportVariableAction ImportVariableAction { get; private set; }
+        public ImportVariableAction SelectedAction { get; private set; }
 
-        public void Initialize(VariableViewModel foundExisting, VariableViewModel variableViewModelForComparison, string oldName, IVariableContext importedVariables)
+        public void Init(VariableViewModel foundExisting, VariableViewModel variableViewModelForComparison, string oldName, IVariableContext importedVariables)
         {
             this.Conflicts.Clear();
             this.Revisions.Clear();
@@ -109,7 +109,7 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
 
         private void ChangeNameExecute()
         {
-            this.ImportVariableAction = ImportVariableAction.Rename;
+            this.SelectedAction = ImportVariableAction.Rename;
             if (this.m_VariableContext.Variables.FirstOrDefault(this.IsChangeNameDuplicate) == null)
             {
                 this.RaiseCloseRequest(true);
@@ -138,19 +138,19 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
 
         private void CancelExecute()
         {
-            this.ImportVariableAction = ImportVariableAction.Cancel;
+            this.SelectedAction = ImportVariableAction.Cancel;
             this.RaiseCloseRequest(false);
         }
 
         private void SkipExecute()
         {
-            this.ImportVariableAction = ImportVariableAction.Skip;
+            this.SelectedAction = ImportVariableAction.Skip;
             this.RaiseCloseRequest(true);
         }
 
         private void OverwriteExecute()
         {
-            this.ImportVariableAction = ImportVariableAction.Overwrite;
+            this.SelectedAction = ImportVariableAction.Overwrite;
             this.RaiseCloseRequest(true);
         }
     }

@@ -12,9 +12,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     internal partial class WorkspaceWindow
 
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", 
-        Justification = "Field m_WorkSpaceDesignerView is used by XAML")]
-        internal WorkspaceDesignerView m_WorkSpaceDesignerView;
 
         public WorkspaceWindow()
 

@@ -10,6 +10,7 @@ using System.Windows.Data;
 using TelriRa.Common.Messages;
 using TelriRa.Common.Mvvm;
 using MEFedMVVM.ViewModelLocator;
+using Microsoft.Practices.Prism.Commands;
 
 namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
 {
@@ -220,6 +221,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
 
             // Get a hold of the message service
             this.messageService = messageService;
+            showInformations = showWarnings = showErrors = true;
 
             filterTimePeriods = new Dictionary<string, Func<DateTime>>
             {
@@ -229,11 +231,11 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
             };
 
             // Populate the collection of MessageCategories, which will give us access to the collections of messages that we want to display
-            if (messageService.MessageCategories is INotifyCollectionChanged categoryChanges)
+            if (messageService.Categories is INotifyCollectionChanged categoryChanges)
             {
                 categoryChanges.CollectionChanged += messageCategories_CollectionChanged;
             }
-            foreach (var cat in messageService.MessageCategories)
+            foreach (var cat in messageService.Categories)
             {
                 cat.Messages.CollectionChanged += messages_CollectionChanged;
                 messageCategories.Add(cat);
@@ -246,9 +248,9 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
             filterTimeStamp = messageService.LastGenerateTime;
 
             // Set up the commands
-            toggleShowInformationsCommand = new RelayCommand(() => ShowInformations = !ShowInformations);
-            toggleShowWarningsCommand = new RelayCommand(() => ShowWarnings = !ShowWarnings);
-            toggleShowErrorsCommand = new RelayCommand(() => ShowErrors = !ShowErrors);
+            toggleShowInformationsCommand = new DelegateCommand(() => ShowInformations = !ShowInformations);
+            toggleShowWarningsCommand = new DelegateCommand(() => ShowWarnings = !ShowWarnings);
+            toggleShowErrorsCommand = new DelegateCommand(() => ShowErrors = !ShowErrors);
 
             messageService.MessagesReloaded += (s, e) => 
             {

@@ -27,7 +27,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private
         {
             return new RegionFilter()
             {
-                Enabled = input[0] == '1',
+                Enabled = input[0] == '*',
                 Region = input.Substring(1)
             };
         }

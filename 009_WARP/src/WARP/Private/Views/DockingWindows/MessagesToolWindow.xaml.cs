@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using TelriRa.AutomationPortal.Core.Api.Contract;
 using System.ComponentModel.Composition;
 using Cinch;
 

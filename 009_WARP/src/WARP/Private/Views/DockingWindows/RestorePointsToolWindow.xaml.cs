@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel.Composition;
-using TelriRa.AutomationPortal.PackageBuilder;
 using Cinch;
 
 namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows

@@ -3,6 +3,7 @@ using System.Linq;
 using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Undo.UndoUnits;
+using TelriRa.AutomationPortal.Variables.Interfaces;
 using Cinch;
 using Portal.Api.Contract;
 
@@ -17,6 +18,14 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels.Contexts
         public override bool CanDeleteVariable => true;
 
         private readonly PropertyObserver<IPortalObject> deviceObserver;
+
+        public DeviceVariableContext(IPortalObject device, IVariableContext parentContext)
+            : base(device.Name, device.ImageUri, parentContext)
+        {
+            Device = device as IHasVariables;
+            deviceObserver = new PropertyObserver<IPortalObject>(device)
+                .RegisterHandler(o => o.Name, o => Name = o.Name);
+        }
 
         public override VariableViewModel CreateVariable(string type = null, string name = null)
         {

@@ -88,9 +88,9 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels.Contexts
             }
         }
 
-        internal void AddVariables(IEnumerable<Variable> variables)
+        internal void AddVariablesSorted(IEnumerable<Variable> variables)
         {
-            foreach (var variable in variables)
+            foreach (var variable in variables.OrderBy(v => v.Name))
                 AddVariable(variable);
         }
 
@@ -106,7 +106,7 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels.Contexts
                     return viewModel;
                 case StructVariable structVariable:
                     newContext = new StructVariableContext(structVariable, this);
-                    newContext.AddVariables(structVariable.Variables);
+                    newContext.AddVariablesSorted(structVariable.Variables);
                     Contexts.Add(newContext);
                     break;
             }

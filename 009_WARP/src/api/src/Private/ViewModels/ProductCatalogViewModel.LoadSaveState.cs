@@ -13,7 +13,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels {
       var items = regionsFilterProperty.Split(new[] { '|' });
       for (var i = 0; i < items.Length; i++) {
         var str = items[i];
-        var filter = RegionFilter.Parse(str);
+        var filter = RegionFilter.FromString(str);
         if (filter.Enabled) {
           foreach (var item in this.RegionsFilter.Where(r => r.Region == filter.Region)) {
             item.Enabled = true;

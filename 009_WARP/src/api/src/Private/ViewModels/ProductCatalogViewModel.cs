@@ -272,7 +272,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels {
         return;
       }
 
-      this.deviceService.Remove(name);
+      this.deviceService.Remove(vm.Id);
     }
 
     private bool IsDeviceSelected() {

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using TelriRa.AutomationPortal.Api.Data;
+using TelriRa.AutomationPortal.Api.Documents;
 using TelriRa.AutomationPortal.Api.IO;
 using TelriRa.AutomationPortal.Api.Selection;
 using TelriRa.AutomationPortal.Api.Project;
@@ -62,6 +63,7 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Private.ViewModels
             _projectPropertiesService = projectPropertiesService;
             _openFileService = openFileService;
             _importedDocuments = new List<Document>();
+            _collectionViewSource = new CollectionViewSource { Source = _importedDocuments };
             projectOperationsService.ProjectOpened += (sender, e) =>
             {
                 UpdateDocuments();

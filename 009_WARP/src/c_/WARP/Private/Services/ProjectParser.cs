@@ -12,6 +12,7 @@ using TelriRa.CommonSystemServices.Assertion;
 using TelriRa.CommonSystemServices.IO;
 using TelriRa.Common.Application;
 using Cinch;
+using re = TelriRa.Rosetta.Repository.ELRepository;
 
 namespace TelriRa.AutomationPortal.Project.Private.Services
 {

@@ -55,18 +55,18 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
     private static int GetDeviceType(XContainer document, XNamespace ns)
     {
-      return short.Parse(document.Descendants(ns + "SupportedProfiles").Select(x => x.Element(ns + "ProfileInfo"))
+      return short.Parse(document.Descendants(ns + "DeviceIdentification").Select(x => x.Element(ns + "Type"))
         .First().Value);
     }
 
     private static string GetDeviceId(XContainer document, XNamespace ns)
     {
-      return document.Descendants(ns + "Identification").Select(x => x.Element(ns + "Id")).First().Value;
+      return document.Descendants(ns + "DeviceIdentification").Select(x => x.Element(ns + "Id")).First().Value;
     }
 
     private static string GetDeviceVersion(XContainer document, XNamespace ns)
     {
-      return document.Descendants(ns + "Identification").Select(x => x.Element(ns + "Version")).First().Value;
+      return document.Descendants(ns + "DeviceIdentification").Select(x => x.Element(ns + "Version")).First().Value;
     }
   }
 }

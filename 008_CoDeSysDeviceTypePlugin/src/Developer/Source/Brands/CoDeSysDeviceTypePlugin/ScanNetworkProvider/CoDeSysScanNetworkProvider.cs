@@ -24,6 +24,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
     {
       _pluginService.ScanNetworkDeviceDetected += DeviceDetected;
       _pluginService.ScanNetworkCompleted += ScanCompleted;
+      DoScan();
     }
 
     private void ScanCompleted(object sender, EventArgs e)
@@ -34,11 +35,14 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
     public override void Stop()
     {
       _pluginService.ScanNetworkDeviceDetected -= DeviceDetected;
+      _pluginService.ScanNetworkCompleted -= ScanCompleted;
     }
 
     public override void DoScan()
     {
       Devices.Clear();
+      // Only a running CODESYS scans; the channel stays open for the scan's callbacks.
+      _pluginService.GetPluginCommunicationChannel(_startable, 0, true)?.Service.ScanNetwork();
     }
 
     private void DeviceDetected(object sender, ScannedNetworkDeviceEventArgs e)

@@ -57,7 +57,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Repositories
 
         public async Task SaveAsync(Stream stream)
         {
-            loggerFacade.Debug(GetType().Name, nameof(SaveAsync), "Saving designer objects.");
+            loggerFacade.Debug("Saving designer objects.", GetType().Name, nameof(SaveAsync));
             var modelBasesToSave = modelBaseRepositoryInitializer.GetAll().ToArray();
             await serializationService.SerializeAsync(stream, modelBasesToSave);
             this.dirtyService.Reset(this.modelBaseRepositoryInitializer);

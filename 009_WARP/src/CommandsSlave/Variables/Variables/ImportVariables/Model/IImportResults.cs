@@ -2,9 +2,9 @@ namespace TelriRa.AutomationPortal.Variables
 {
     internal enum ImportVariableAction
     {
-        GoToExistingVariable,
-        EditExistingVariable,
-        OverwriteExistingVariable,
+        Rename,
+        Overwrite,
+        Skip,
         Cancel,
     }
 }

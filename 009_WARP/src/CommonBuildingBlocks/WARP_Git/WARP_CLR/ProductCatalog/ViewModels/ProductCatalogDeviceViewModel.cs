@@ -161,6 +161,11 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
         }
 
         /// <summary>
+        /// Gets the id of the device
+        /// </summary>
+        public string Id => _device.Id;
+
+        /// <summary>
         /// Gets the version of the device
         /// </summary>
         public string Version
@@ -246,7 +251,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
             Version latestDeviceVersionInfo = _deviceInformationService.GetLatestDeviceVersion(_device.Name);
             if (latestDeviceVersionInfo == null)
             {
-                return false;
+                return true;
             }
             return new Version(Version) == latestDeviceVersionInfo;
         }

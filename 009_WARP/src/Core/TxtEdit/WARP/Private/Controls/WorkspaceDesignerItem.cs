@@ -21,7 +21,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         /// Dependency property for <see cref="X"/>.
         /// </summary>
         public static readonly DependencyProperty XProperty = DependencyProperty
-            .Register($"#re{14489 - 1000}#", typeof(double), typeof(WorkspaceDesignerItem),
+            .Register("X", typeof(double), typeof(WorkspaceDesignerItem),
             new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, XPropertyChanged));
 
         // YProperty
@@ -29,7 +29,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         /// Dependency property for <see cref="Y"/>.
         /// </summary>
         public static readonly DependencyProperty YProperty = DependencyProperty
-            .Register($"#re{14480 - 1000}#", typeof(double), typeof(WorkspaceDesignerItem),
+            .Register("Y", typeof(double), typeof(WorkspaceDesignerItem),
             new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, YPropertyChanged));
 
         // ZIndexProperty
@@ -37,7 +37,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         /// Dependency property for <see cref="ZIndex"/>.
         /// </summary>
         public static readonly DependencyProperty ZIndexProperty = DependencyProperty
-            .Register($"#re{14489}#", typeof(int), typeof(WorkspaceDesignerItem),
+            .Register("ZIndex", typeof(int), typeof(WorkspaceDesignerItem),
             new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, ZIndexPropertyChanged));
 
         // IsSelectedProperty
@@ -52,7 +52,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         /// Dependency property for <see cref="IsPositionLocked"/>.
         /// </summary>
         public static readonly DependencyProperty IsPositionLockedProperty = DependencyProperty
-            .Register($"#re{14484}#", typeof(bool), typeof(WorkspaceDesignerItem),
+            .Register("IsPositionLocked", typeof(bool), typeof(WorkspaceDesignerItem),
             new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         // SelectedEvent
@@ -183,14 +183,14 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             base.OnApplyTemplate();
 
-            this.AttachThumb($"#re{19533 - 1000}#");
-            this.AttachThumb($"#re{19517 - 1000}#");
-            this.AttachThumb($"#re{19562 - 1000}#");
-            this.AttachThumb($"#re{19544 - 1000}#");
-            this.AttachThumb($"#re{19593 - 1000}#");
-            this.AttachThumb($"#re{19589 - 1000}#");
-            this.AttachThumb($"#re{19583 - 1000}#");
-            this.AttachThumb($"#re{19624 - 1000}#");
+            this.AttachThumb("PART_TopLeftThumb");
+            this.AttachThumb("PART_TopThumb");
+            this.AttachThumb("PART_TopRightThumb");
+            this.AttachThumb("PART_RightThumb");
+            this.AttachThumb("PART_BottomRightThumb");
+            this.AttachThumb("PART_BottomThumb");
+            this.AttachThumb("PART_BottomLeftThumb");
+            this.AttachThumb("PART_LeftThumb");
 
             this.InitializeResize();
         }
@@ -388,23 +388,23 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
             double widthChange = 0;
             double moveX = 0;
 
-            if (thumbName.Contains($"#re{25519 - 1000}#"))
+            if (thumbName.Contains("Top"))
             {
                 heightChange = -e.VerticalChange;
                 moveY = e.VerticalChange;
             }
 
-            if (thumbName.Contains($"#re{25523 - 1000}#"))
+            if (thumbName.Contains("Right"))
             {
                 widthChange = e.HorizontalChange;
             }
 
-            if (thumbName.Contains($"#re{25513 - 1000}#"))
+            if (thumbName.Contains("Bottom"))
             {
                 heightChange = e.VerticalChange;
             }
 
-            if (thumbName.Contains($"#re{25568 - 1000}#"))
+            if (thumbName.Contains("Left"))
             {
                 widthChange = -e.HorizontalChange;
                 moveX = e.HorizontalChange;
@@ -423,7 +423,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             if (this.ParentWorkspaceDesigner is WorkspaceDesigner designer)
             {
-                designer.OnItemMouseLeftButtonDown();
+                designer.StoreInitialPosition();
             }
         }
 
@@ -431,7 +431,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             if (this.ParentWorkspaceDesigner is WorkspaceDesigner designer)
             {
-                designer.OnItemMouseLeftButtonUp();
+                designer.RegisterMoveWithUndo();
             }
         }
 
@@ -439,7 +439,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             if (this.ParentWorkspaceDesigner is WorkspaceDesigner designer)
             {
-                designer.OnItemClicked(this, button);
+                designer.OnItemMouseDown(this, button);
             }
         }
 
@@ -447,7 +447,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             if (this.ParentWorkspaceDesigner is WorkspaceDesigner designer)
             {
-                designer.OnItemStepMove(offset);
+                designer.OnMove(offset);
             }
         }
 
@@ -455,7 +455,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Controls
         {
             if (this.ParentWorkspaceDesigner is WorkspaceDesigner designer)
             {
-                designer.OnItemResize(sizeChange);
+                designer.OnResize(sizeChange);
             }
         }
     }

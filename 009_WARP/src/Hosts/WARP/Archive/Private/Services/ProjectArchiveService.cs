@@ -12,9 +12,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
     using AutomationPortal.Api.Progress;
     using AutomationPortal.Api.Project;
     using AutomationPortal.Api.Repository;
-    using AutomationPortal.Archive.PWS.Services;
-    using AutomationPortal.DeviceEditor.Private.ViewModels;
-    using AutomationPortal.Services;
+    using AutomationPortal.Api.WindowHandling;
     using TelriRa.Common.Messages;
     using Brand;
     using Cinch;
@@ -131,7 +129,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
 
             var projectFilePath = Directory.EnumerateFiles(
                     destination,
-                    "*." + ApplicationBrandTexts.ProjectFileExtension,
+                    "*" + ApplicationBrandTexts.ProjectFileExtension,
                     SearchOption.TopDirectoryOnly)
                 .FirstOrDefault();
 
@@ -153,7 +151,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
                     // Extract the project entries first
                     foreach (var entry in archive.Entries.Where(entry => entry.FullName.StartsWith(ProjectPackageContract.PortalObjectsDirectory)))
                     {
-                        relativePath = entry.FullName.Replace(ProjectPackageContract.PortalObjectsDirectory, string.Empty).TrimStart('/', '\\');
+                        relativePath = entry.FullName.Substring(ProjectPackageContract.PortalObjectsDirectory.Length).TrimStart('/', '\\');
                         fullDestFile = Path.Combine(destination, relativePath);
 
                         if (!IsInsideFolder(destination, fullDestFile))
@@ -176,7 +174,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
 
                     foreach (var entry in archive.Entries.Where(entry => entry.FullName.StartsWith(ProjectPackageContract.ResourcesFolderName)))
                     {
-                        relativePath = entry.FullName.Replace(ProjectPackageContract.ResourcesFolderName, string.Empty).TrimStart('/', '\\');
+                        relativePath = entry.FullName.Substring(ProjectPackageContract.ResourcesFolderName.Length).TrimStart('/', '\\');
                         fullDestFile = Path.Combine(_deviceResourceService.ResourcePath, relativePath);
 
                         if (!IsInsideFolder(_deviceResourceService.ResourcePath, fullDestFile))
@@ -204,7 +202,8 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
             }
             catch (Exception exception)
             {
-                Console.WriteLine(exception);
+                _messageService.AddMessage(ApplicationTexts.ProjectArchive, exception.Message, LogLevel.Error);
+                throw;
             }
         }
 
@@ -230,7 +229,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
                         continue;
                     }
 
-                    var entryName = EditedDeviceViewModel.GetRelativeFilename(_projectPropertiesService.ProjectPath, filePath);
+                    var entryName = NativeWin32.GetRelativePath(_projectPropertiesService.ProjectPath, filePath);
 
                     try
                     {
@@ -261,12 +260,12 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
 
                 foreach (var devicePath in devices.Select(device => device.DeviceFilePath).Distinct())
                 {
-                    archive.CreateEntryFromFile(devicePath, Path.Combine(ProjectPackageContract.ResourcesFolderName, EditedDeviceViewModel.GetRelativeFilename(_deviceResourceService.ResourcePath, devicePath)));
+                    archive.CreateEntryFromFile(devicePath, Path.Combine(ProjectPackageContract.ResourcesFolderName, NativeWin32.GetRelativePath(_deviceResourceService.ResourcePath, devicePath)));
                 }
 
                 foreach (var filePath in devices.SelectMany(device => device.IncludedFiles ?? Enumerable.Empty<string>()).Distinct())
                 {
-                    archive.CreateEntryFromFile(filePath, Path.Combine(ProjectPackageContract.ResourcesFolderName, EditedDeviceViewModel.GetRelativeFilename(_deviceResourceService.ResourcePath, filePath)));
+                    archive.CreateEntryFromFile(filePath, Path.Combine(ProjectPackageContract.ResourcesFolderName, NativeWin32.GetRelativePath(_deviceResourceService.ResourcePath, filePath)));
                 }
 
                 var dirs = new Dictionary<string, string>();
@@ -278,7 +277,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
                         var relativePath = dir;
                         if (Path.IsPathRooted(dir))
                         {
-                            relativePath = EditedDeviceViewModel.GetRelativeFilename(_deviceResourceService.ResourcePath, dir);
+                            relativePath = NativeWin32.GetRelativePath(_deviceResourceService.ResourcePath, dir);
                         }
 
                         var path2 = Path.Combine(_deviceResourceService.ResourcePath, relativePath);
@@ -291,7 +290,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
                         {
                             foreach (var file in Directory.EnumerateFiles(path2, "*", SearchOption.AllDirectories))
                             {
-                                var s = EditedDeviceViewModel.GetRelativeFilename(path2, file);
+                                var s = NativeWin32.GetRelativePath(path2, file);
                                 dirs[file] = Path.Combine(ProjectPackageContract.ResourcesFolderName, relativePath, s);
                             }
                         }
@@ -340,7 +339,8 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
             if (folderName == ApplicationBrandTexts.RestorePointFolderName ||
                 folderName == ProjectPackageContract.ResourcesFolderName)
             {
-                return !Directory.EnumerateFiles(Path.Combine(directory, ApplicationBrandTexts.DeviceFolderName), ApplicationBrandTexts.AlertFileSearchPattern, SearchOption.TopDirectoryOnly).Any();
+                var deviceFolder = Path.Combine(directory, ApplicationBrandTexts.DeviceFolderName);
+                return !Directory.Exists(deviceFolder) || !Directory.EnumerateFiles(deviceFolder, ApplicationBrandTexts.AlertFileSearchPattern, SearchOption.TopDirectoryOnly).Any();
             }
 
             return true;

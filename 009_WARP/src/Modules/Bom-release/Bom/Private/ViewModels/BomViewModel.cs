@@ -18,6 +18,7 @@ using TelriRa.AutomationPortal.Data.Private;
 using TelriRa.AutomationPortal.Project;
 using TelriRa.Common.Project;
 using Cinch;
+using MEFedMVVM.ViewModelLocator;
 using Microsoft.Practices.Prism.Commands;
 using OfficeOpenXml;
 using System.Windows.Forms;

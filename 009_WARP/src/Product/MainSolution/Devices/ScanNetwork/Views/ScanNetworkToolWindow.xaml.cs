@@ -12,8 +12,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     [Export]
     internal partial class ScanNetworkToolWindow
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", Justification = "Field m_ScanNetworkView is used by XAML")]
-        internal ScanNetworkView m_ScanNetworkView;
         public ScanNetworkToolWindow()
         {
             InitializeComponent();

@@ -12,9 +12,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     internal partial class ProductCatalogToolWindow
 
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", 
-        Justification = "Field m_ProductCatalogView is used by XAML")]
-        internal ProductCatalogView m_ProductCatalogView;
         public ProductCatalogToolWindow()
         {
             InitializeComponent();

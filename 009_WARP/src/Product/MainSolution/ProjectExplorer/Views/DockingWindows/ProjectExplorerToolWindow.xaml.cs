@@ -13,9 +13,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     internal partial class ProjectExplorerToolWindow
 
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields",
-        Justification = "Field m_ProjectExplorerView is used by XAML")]
-        internal ProjectExplorerView m_ProjectExplorerView;
         public ProjectExplorerToolWindow()
         {
             InitializeComponent();

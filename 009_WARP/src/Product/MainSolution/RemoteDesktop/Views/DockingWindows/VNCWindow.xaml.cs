@@ -13,9 +13,6 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     [Export]
     internal partial class VncWindow : IDisposable
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields",
-            Justification = "Field m_RemoteDesktopWpf is used by XAML")]
-        internal RemoteDesktopWpf m_RemoteDesktopWpf;
         public VncWindow()
         {
             InitializeComponent();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using TelriRa.AutomationPortal.Api.Connection;
-using TelriRa.AutomationPortal.Api.Constants;
+using TelriRa.AutomationPortal.Workspace.Private.Settings;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Drawing;
 using TelriRa.AutomationPortal.Api.Menu;
@@ -96,7 +96,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
     public bool IsHitTestVisible => IsConnected && IsLocked == false;
 
     public string Type => FullyCreatedDestinationConnectorViewModel != null
-      && (FullyCreatedDestinationConnectorViewModel.Type == ConnectionType.Ethernet.ToString() || FullyCreatedDestinationConnectorViewModel.Type == "<unreadable>")
+      && (FullyCreatedDestinationConnectorViewModel.Type == AutomationPortalConstants.EthernetConnectorType || FullyCreatedDestinationConnectorViewModel.Type == AutomationPortalConstants.EtherCatConnectorType)
       ? FullyCreatedDestinationConnectorViewModel.Type
       : SourceConnectorViewModel.Type;
 
@@ -123,12 +123,12 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         {
           model.SourceConnector = SourceConnectorViewModel.Connector;
           var observedParent = (WorkspaceDevice)GetModelBase(model.SourceConnector.Id);
-          SourcePoint = GetConnectionPoint(observedParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.ConnectorSize);
+          SourcePoint = GetConnectionPoint(observedParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.Size);
           sourceConnectorObserver = new PropertyObserver<WorkspaceDevice>(observedParent)
             .RegisterHandler(p => p.Top, OnSourceConnectorTopChange)
             .RegisterHandler(p => p.Left, OnSourceConnectorLeftChange);
           sourceConnectorConnectorObserver = new PropertyObserver<Connector>(SourceConnectorViewModel.Connector)
-            .RegisterHandler(x => x.RelativePositionToDevice, x => SourcePoint = GetConnectionPoint(observedParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.ConnectorSize));
+            .RegisterHandler(x => x.RelativePositionToDevice, x => SourcePoint = GetConnectionPoint(observedParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.Size));
         }
       }
     }
@@ -143,12 +143,12 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         {
           model.DestinationConnector = FullyCreatedDestinationConnectorViewModel.Connector;
           var observedParent = (WorkspaceDevice)GetModelBase(model.DestinationConnector.Id);
-          DestinationPoint = GetConnectionPoint(observedParent, FullyCreatedDestinationConnectorViewModel.RelativePositionToDevice, FullyCreatedDestinationConnectorViewModel.ConnectorSize);
+          DestinationPoint = GetConnectionPoint(observedParent, FullyCreatedDestinationConnectorViewModel.RelativePositionToDevice, FullyCreatedDestinationConnectorViewModel.Size);
           destinationConnectorObserver = new PropertyObserver<WorkspaceDevice>(observedParent)
             .RegisterHandler(p => p.Top, OnDestinationConnectorTopChange)
             .RegisterHandler(p => p.Left, OnDestinationConnectorLeftChange);
           destinationConnectorConnectorObserver = new PropertyObserver<Connector>(FullyCreatedDestinationConnectorViewModel.Connector)
-            .RegisterHandler(x => x.RelativePositionToDevice, x => DestinationPoint = GetConnectionPoint(observedParent, FullyCreatedDestinationConnectorViewModel.RelativePositionToDevice, FullyCreatedDestinationConnectorViewModel.ConnectorSize));
+            .RegisterHandler(x => x.RelativePositionToDevice, x => DestinationPoint = GetConnectionPoint(observedParent, FullyCreatedDestinationConnectorViewModel.RelativePositionToDevice, FullyCreatedDestinationConnectorViewModel.Size));
         }
       }
     }
@@ -172,7 +172,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
             floatingConnectorViewModel.PropertyChanged += OnDestinationConnectorConnectionPointChange;
 
-            DestinationPoint = floatingConnectorViewModel.ConnectionPoint;
+            DestinationPoint = floatingConnectorViewModel.Position;
           }
         }
       }
@@ -297,12 +297,12 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
       ConnectionPoints = new List<Point> { sourcePoint, destinationPoint };
 
-      var sourcePathFinderConnector = CreatePathFinderConnector(sourcePoint, SourceConnectorViewModel.ConnectorSize, CalculateBreakPointOrientation(sourcePoint, destinationPoint), SourceConnectorViewModel);
+      var sourcePathFinderConnector = CreatePathFinderConnector(sourcePoint, SourceConnectorViewModel.Size, CalculateBreakPointOrientation(sourcePoint, destinationPoint), SourceConnectorViewModel);
       PathFinderConnector destinationPathFinderConnector;
 
       if (IsConnected)
       {
-        destinationPathFinderConnector = CreatePathFinderConnector(destinationPoint, FullyCreatedDestinationConnectorViewModel.ConnectorSize, sourcePathFinderConnector.Orientation.GetOpposite(), FullyCreatedDestinationConnectorViewModel);
+        destinationPathFinderConnector = CreatePathFinderConnector(destinationPoint, FullyCreatedDestinationConnectorViewModel.Size, sourcePathFinderConnector.Orientation.Opposed(), FullyCreatedDestinationConnectorViewModel);
         ConnectionPoints = pathFinder.GetConnectionLine(sourcePathFinderConnector, destinationPathFinderConnector, true);
         return;
       }
@@ -330,7 +330,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
       if (sourceParent != null)
       {
-        SourcePoint = GetConnectionPoint(sourceParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.ConnectorSize);
+        SourcePoint = GetConnectionPoint(sourceParent, SourceConnectorViewModel.RelativePositionToDevice, SourceConnectorViewModel.Size);
       }
 
       if (!(DestinationConnectorViewModel is FullyCreatedConnectorViewModel fullyCreatedConnectorViewModel))
@@ -342,7 +342,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
       if (destinationParent != null)
       {
-        DestinationPoint = GetConnectionPoint(destinationParent, DestinationConnectorViewModel.RelativePositionToDevice, DestinationConnectorViewModel.ConnectorSize);
+        DestinationPoint = GetConnectionPoint(destinationParent, DestinationConnectorViewModel.RelativePositionToDevice, DestinationConnectorViewModel.Size);
       }
     }
 
@@ -413,7 +413,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
     private void OnDestinationConnectorConnectionPointChange(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-      DestinationPoint = ((FloatingConnectorViewModel)sender).ConnectionPoint;
+      DestinationPoint = ((FloatingConnectorViewModel)sender).Position;
     }
   }
 }

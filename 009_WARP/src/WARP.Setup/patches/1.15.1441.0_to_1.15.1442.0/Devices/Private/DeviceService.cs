@@ -23,7 +23,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
         private readonly IExtraTypesImportingSerializationService _extraTypesImportingSerializationService;
         private readonly IEnumerable<IDeviceProvider> _deviceProviders;
         private readonly TypeBasedProviders<IDeviceLocalizer> _deviceLocalizers;
-        private readonly IDictionary<string, DeviceData> _devices;
+        private readonly ConcurrentDictionary<string, DeviceData> _devices;
         private readonly IDeviceInformationProvider _deviceInformationProvider;
         private EventHandler _devicesUpdated;
 
@@ -65,7 +65,8 @@ namespace TelriRa.AutomationPortal.Devices.Private
 
         public IDevice Get(string id, bool clone = true)
         {
-            var device = _devices[id];
+            if (!_devices.TryGetValue(id, out var device))
+                return null;
             if (clone)
             {
                 var d = DeepClone(device.Device);
@@ -116,19 +117,19 @@ namespace TelriRa.AutomationPortal.Devices.Private
             }
 
             var deviceData = _devices[id];
-            await SaveDeviceAsync(deviceData.FileName, device);
+            await WriteDeviceFileAsync(deviceData.FileName, device);
         }
 
         public async Task SaveDeviceAsync(Device device)
         {
             if (string.IsNullOrEmpty(device.Name)) return;
-            await SaveDeviceAsync(device.DeviceFilePath, device);
+            await WriteDeviceFileAsync(device.DeviceFilePath, device);
             ReloadDevices();
         }
 
         public async Task SaveDeviceAsAsync(Device device, string fileName)
         {
-            await SaveDeviceAsync(fileName, device);
+            await WriteDeviceFileAsync(fileName, device);
             _devices[device.Id] = new DeviceData(device, fileName);
         }
 
@@ -167,16 +168,8 @@ namespace TelriRa.AutomationPortal.Devices.Private
 
         public void ReloadDevice(IDevice device)
         {
-            if (_devices.ContainsKey(device.Id))
-            {
-                _devices[device.Id] = new DeviceData(device, device.DeviceFilePath);
-                _deviceInformationProvider.AddContextualInformation(device);
-            }
-            else
-            {
-                _devices.Add(device.Id, new DeviceData(device, device.DeviceFilePath));
-                _deviceInformationProvider.AddContextualInformation(device);
-            }
+            _devices[device.Id] = new DeviceData(device, device.DeviceFilePath);
+            _deviceInformationProvider.AddContextualInformation(device);
             OnDeviceUpdated();
         }
 
@@ -187,7 +180,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
             OnDeviceUpdated();
         }
 
-        private async Task SaveDeviceAsync(string fileName, Device device)
+        private async Task WriteDeviceFileAsync(string fileName, Device device)
         {
             try
             {
@@ -215,19 +208,11 @@ namespace TelriRa.AutomationPortal.Devices.Private
         {
             foreach (var d in provider.LoadDevices())
             {
-                if (provider.GetType().Name.Contains(Re.WARP_ZipDeviceProvider))
-                {
-                    var filename = d.Key;
-                    filename = Path.GetInvalidFileNameChars().Concat(Path.GetInvalidPathChars()).Aggregate(filename, (current, c) => current.Replace(c.ToString(), ""));
-
-                    _extraTypesImportingSerializationService.Serialize(Re.WARP_ClipboardManager9999EMV + filename + Re.Xml, (Device)d.Value.Device);
-                }
-                if (_devices.ContainsKey(d.Key))
+                if (!_devices.TryAdd(d.Key, d.Value))
                 {
                     _logger.Warning(Re.WARP_DeviceServiceDeviceWithTheIdIsAlreadyLoaded0ItWillNotBeUsedAgain + d.Key, Re.Warp_DeviceService_Title, Re.WARP_DuplicateDevice);
                     continue;
                 }
-                _devices.Add(d);
                 _deviceInformationProvider.AddContextualInformation(d.Value.Device);
             }
         }

@@ -1,5 +1,6 @@
 using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
 using System;
+using Microsoft.Practices.Prism.Commands;
 
 namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 {

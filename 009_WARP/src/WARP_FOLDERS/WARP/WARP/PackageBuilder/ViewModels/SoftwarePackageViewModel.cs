@@ -12,7 +12,7 @@ using Cinch;
 
 namespace TelriRa.AutomationPortal.Packages.ViewModels
 {
-    internal class SoftwarePackageViewModel : ViewModelBase, IPackageViewModel
+    internal class SoftwarePackageViewModel : TelriRa.Common.Mvvm.ViewModelBase, IPackageViewModel
     {
         private readonly IInstalledSoftwareService installedSoftwareService;
         private readonly PortalPackageModel packageModel;
@@ -23,6 +23,22 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
         private string description;
 
         private List<StorePackageViewModel> storePackages;
+
+        public SoftwarePackageViewModel(IInstalledSoftwareService installedSoftwareService, PortalPackageModel packageModel, List<StorePackage> availablePackages,
+            IPackageService packageService, IBusyLockService busyLockService, IProjectOperationsService projectOperationsService, IMessageBoxService messageBoxService)
+        {
+            this.installedSoftwareService = installedSoftwareService;
+            this.packageModel = packageModel;
+            this.packageService = packageService;
+            Name = packageModel.Name;
+            DisplayImage = packageModel.Image;
+            Description = availablePackages.FirstOrDefault(package => package.ParentId == packageModel.PimParentId)?.Description;
+            StorePackages = availablePackages.Where(package => package.ParentId == packageModel.PimParentId)
+                .OrderByDescending(package => package.Version)
+                .Select(package => new StorePackageViewModel(projectOperationsService, messageBoxService, packageService, package,
+                    () => IsPackageInstalled(availablePackages, package.Version), busyLockService, packageModel.CanUninstall))
+                .ToList();
+        }
 
         public string PimId => packageModel.PimId;
 

@@ -150,7 +150,7 @@ namespace TelriRa.AutomationPortal.Devices.ScanNetwork.ViewModels
 
         public Task<IDragDataContext> CreateDataContextAsync()
         {
-            string iconImage = IsValid ? _hardwareDevice.AbsoluteImageUri : "/Weldera.AutomationPortal.Resource.Common;component/Images/device_unknown.png";
+            string iconImage = IsValid ? _hardwareDevice.AbsoluteImageUri : "/WARP;component/Images/device_unknown.png";
             return Task.FromResult<IDragDataContext>(new ScannedDragDataContext(this) { ImageUrl = iconImage });
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using TelriRa.AutomationPortal.Api.Commands;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Interfaces;
 using TelriRa.AutomationPortal.Api.Logging;

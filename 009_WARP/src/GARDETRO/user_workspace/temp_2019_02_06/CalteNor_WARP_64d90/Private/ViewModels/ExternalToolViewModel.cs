@@ -44,7 +44,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         {
             if (this.externalTool.IsBuildRequired)
             {
-                var result = this.rememberChoiceMessageBoxService.ShowYesNoCancelOrGetStoredChoice(nameof(Localization.ApplicationTexts.GenerateProject), Localization.ApplicationTexts.ExternalToolGenerateQuestion, Localization.ApplicationTexts.ExternalToolGenerateProjectBeforeOpen);
+                var result = this.rememberChoiceMessageBoxService.ShowYesNoCancelOrGetStoredChoice("GenerateProject", TelriRa.Localization.ApplicationTexts.ExternalToolGenerateQuestion, TelriRa.Localization.ApplicationTexts.ExternalToolGenerateProjectBeforeOpen);
                 
                 if (result.HasValue)
                 {   

@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using Microsoft.Practices.Prism.Commands;
 using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
 using TelriRa.AutomationPortal.Api.Interfaces;
 using TelriRa.CommonSystemServices.Assertion;

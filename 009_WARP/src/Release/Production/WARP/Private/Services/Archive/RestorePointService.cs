@@ -9,7 +9,7 @@ using TelriRa.AutomationPortal.Api.Repository;
 using TelriRa.AutomationPortal.Api.Serialization;
 using TelriRa.AutomationPortal.Project;
 using TelriRa.Brand;
-using TelriRa.Common.Extensions;
+using TelriRa.AutomationPortal.Builder.Private;
 using TelriRa.Common.Messages;
 using TelriRa.Common.Project;
 using TelriRa.CommonSystemServices.IO;
@@ -147,7 +147,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
             restorePoint.PropertyChanged -= this.OnRestorePointPropertyChanged;
             this.RestorePoints.Remove(restorePoint);
 
-            string archiveFileBakPath = restorePoint.ArchivePath + ".bak";
+            string archiveFileBakPath = restorePoint.ArchivePath + ".tmp";
 
             if (File.Exists(archiveFileBakPath))
             {

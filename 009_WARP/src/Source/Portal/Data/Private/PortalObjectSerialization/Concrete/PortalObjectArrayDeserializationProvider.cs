@@ -25,7 +25,7 @@ namespace TelriRa.AutomationPortal.Data.Private.PortalObjectSerialization.Concre
 
         public override async Task<(IPortalObject[] portalObjects, IEnumerable<string> errors)> DeserializeAsync(Stream stream)
         {
-            var portalObjects = await serializer.DeserializeAsync<PortalObject[]>(stream); // Deserialize as base class to ensure that derived types are not deserialized
+            var portalObjects = await _extraTypesImportingSerializationService.DeserializeAsync<PortalObject[]>(stream); // Deserialize as base class to ensure that derived types are not deserialized
             return (portalObjects, Enumerable.Empty<string>());
         }
     }

@@ -29,7 +29,7 @@ namespace TelriRa.AutomationPortal.Data.Private.PortalObjectSerialization.Concre
 
         public override async Task<(IPortalObject[] portalObjects, IEnumerable<string> errors)> DeserializeAsync(Stream stream)
         {
-            var serializablePortalObjectArray = await serializer.DeserializeAsync<SerializablePortalObjectArray>(stream);
+            var serializablePortalObjectArray = await _extraTypesImportingSerializationService.DeserializeAsync<SerializablePortalObjectArray>(stream);
             return (serializablePortalObjectArray.ToOriginalArray(), GetErrors(serializablePortalObjectArray));
         }
 

@@ -91,23 +91,24 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
 		private async void OnDownloadBegin(object sender, DownloadBeginEventArgs e)
 		{
 			var package = m_StorePackagesService.StorePackages.Result.FirstOrDefault(p => p.ContentDownloadUri == e.Info.Url.ToString());
+			var progress = new PackageDownload { Name = package != null ? package.Name : "N/A", ProgressMax = 0, ProgressValue = 0 };
 			AwesomiumPackageDownload packageDownload = new AwesomiumPackageDownload(e.Info)
 			{
-				ProgressReporter = new PackageDownload { Name = package != null ? package.Name : "N/A", ProgressMax = 0, ProgressValue = 0 },
+				ProgressReporter = progress,
 			};
 
-			PackageDownloads.Add(packageDownload.ProgressReporter);
+			PackageDownloads.Add(progress);
 			Application.Current.Dispatcher.Invoke(() => FirePropertyChanged(() => HasDownloads));
 			try
 			{
 				await m_PackageServiceLazy.Value.InstallPackageAsync(packageDownload).ConfigureAwait(false);
-				Application.Current.Dispatcher.Invoke(() => PackageDownloads.Remove(packageDownload.ProgressReporter));
+				Application.Current.Dispatcher.Invoke(() => PackageDownloads.Remove(progress));
 				Application.Current.Dispatcher.Invoke(() => FirePropertyChanged(() => HasDownloads));
 			}
 			catch (Exception)
 			{
 				Application.Current.Dispatcher.Invoke(() => MessageBox.Show(Application.Current.MainWindow, Properties.Resources.PackageDownloadStoreUnavailable, Properties.Resources.MessageBoxHeaderError, MessageBoxButton.OK, MessageBoxImage.Error));
-				Application.Current.Dispatcher.Invoke(() => PackageDownloads.Remove(packageDownload.ProgressReporter));
+				Application.Current.Dispatcher.Invoke(() => PackageDownloads.Remove(progress));
 				Application.Current.Dispatcher.Invoke(() => FirePropertyChanged(() => HasDownloads));
 			}
 		}

@@ -30,7 +30,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.Views
             };
 
             Binding sourceBind = new Binding();
-            sourceBind.Path = new PropertyPath("Source");
+            sourceBind.Path = new PropertyPath("BrowserUrl");
             sourceBind.Source = this.DataContext;
             BindingOperations.SetBinding(m_WebControl, WebControl.SourceProperty, sourceBind);
 

@@ -51,7 +51,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.Views
                 WebSession = WebCore.CreateWebSession(cachePath, WebPreferences.Default)
             };
             Binding sourceBind = new Binding();
-            sourceBind.Path = new PropertyPath("Source");
+            sourceBind.Path = new PropertyPath("NewsUrl");
             sourceBind.Source = this.DataContext;
             BindingOperations.SetBinding(wc, WebControl.SourceProperty, sourceBind);
 

@@ -13,13 +13,7 @@ namespace TelriRa.AutomationPortal.Main.Private.Views.DockingWindows
     internal partial class DeviceEditorToolWindow
 
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields", 
-        Justification = "Field m_DeviceEditorView is used by XAML")]
-        internal DeviceEditorView m_DeviceEditorView;
 
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields",
-        Justification = "Field m_SolutionEditorView is used by XAML")]
-        internal SolutionEditorView m_SolutionEditorView;
         public DeviceEditorToolWindow()
         {
             InitializeComponent();

@@ -1,4 +1,3 @@
-using PackageBuilder.ObjectStorePackage;
 using System.ComponentModel;
 
 namespace TelriRa.AutomationPortal.Packages

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using TelriRa.AutomationPortal.Api.Data;
-using TelriRa.AutomationPortal.Api.Settings;
 using TelriRa.AutomationPortal.Packages.Models;
 using TelriRa.AutomationPortal.Packages.ViewModels;
-using IMessage = TelriRa.AutomationPortal.Api.Messages.IMessage;
 
 namespace TelriRa.AutomationPortal.Packages
 {

@@ -1,4 +1,3 @@
-using TelriRa.AutomationPortal.Api.CopyPaste;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.CopyPaste.Private;
 using System.Threading.Tasks;

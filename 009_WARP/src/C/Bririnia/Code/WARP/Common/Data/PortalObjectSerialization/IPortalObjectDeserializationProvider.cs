@@ -10,6 +10,6 @@ namespace TelriRa.AutomationPortal.Data.Private.PortalObjectSerialization
     {
         bool SupportsVersion(Version applicationVersion, Version projectVersion);
 
-        Task<(IPortalObject[] portalObjects, IEnumerable<string> properitesNotFound)> DeserializeAsync(Stream stream);
+        Task<(IPortalObject[] portalObjects, IEnumerable<string> errors)> DeserializeAsync(Stream stream);
     }
 }

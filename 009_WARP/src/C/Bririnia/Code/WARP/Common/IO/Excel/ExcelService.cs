@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriRa.PortalV3.Common.Logging;
 using OfficeOpenXml;
 
 namespace TelriRa.AutomationPortal.Excel

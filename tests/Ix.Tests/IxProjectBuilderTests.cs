@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Threading.Tasks;
+using System.Windows;
+using Cinch;
+using Neo.ApplicationFramework.AutomationExtensions.Automation.Data;
+using Neo.ApplicationFramework.AutomationExtensions.Automation.Data.Controller.DriverSettings;
+using Neo.ApplicationFramework.AutomationExtensions.Automation.Services;
+using Portal.Api.Contract;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
+using TelriRa.AutomationPortal.Api.Builder;
+using TelriRa.AutomationPortal.Api.Connection;
+using TelriRa.AutomationPortal.Api.Connection.Protocols;
+using TelriRa.AutomationPortal.Api.Data;
+using TelriRa.AutomationPortal.Api.Devices;
+using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
+using TelriRa.AutomationPortal.Api.IOs;
+using TelriRa.AutomationPortal.Api.Logging;
+using TelriRa.AutomationPortal.Api.Naming;
+using TelriRa.AutomationPortal.Api.Project;
+using TelriRa.AutomationPortal.Api.Repository;
+using TelriRa.AutomationPortal.Api.UserSettings;
+using TelriRa.Common.Messages;
+using TelriRa.CommonSystemServices.IO;
+using TelriRa.CommonSystemServices.Registry;
+using TelriRa.IxDeviceTypePlugin;
+using TelriRa.IxDeviceTypePlugin.Api;
+using TelriRa.IxDeviceTypePlugin.Script;
+using TelriRa.IxDeviceTypePlugin.Tags.Private;
+using Xunit;
+
+namespace Ix.Tests
+{
+    /// <summary>
+    /// The iX builder (build, deploy, retrieve) against a fake iX Developer: an in-process IProjectService handed to the
+    /// builder through the plug-in's own IIxApiService.
+    /// </summary>
+    public sealed class IxProjectBuilderTests : IDisposable
+    {
+        /// <summary>
+        /// Portal and connection objects (PortalObject) hold WPF brush and colour fields, which Mono cannot load.
+        /// </summary>
+        internal const string NeedsPresentationCore = "PortalObject's Brush and Color fields need PresentationCore, which Mono lacks";
+
+        private readonly string m_ProjectPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly List<Variable> m_Variables = new List<Variable>();
+        private readonly Fake<IIxBuildable> m_Panel;
+        private readonly Fake<IProjectService> m_Ix;
+        private readonly Fake<IMessageService> m_Messages = new Fake<IMessageService>();
+        private readonly IBuilder m_Builder;
+        private string m_FilePath = Path.Combine("Panel", "Panel.neo");
+        private EventHandler<DeployResult> m_TransferCompleted;
+        private DeployResult m_Transfer = new DeployResult { Success = true };
+        private object m_Connections;
+        private List<ControllerDto> m_Controllers;
+
+        public IxProjectBuilderTests()
+        {
+            var device = new Fake<IIxDevice>(c => c.MethodName == "get_ExternalTools" ? new List<IExternalTool>() : null);
+            m_Panel = new Fake<IIxBuildable>(c => Panel(c, device.Object));
+            m_Ix = new Fake<IProjectService>(Ix);
+
+            var properties = new Fake<IProjectPropertiesService>(c => c.MethodName == "get_ProjectPath" ? m_ProjectPath : (object)(c.MethodName == "get_ObjectNamePrefix" ? string.Empty : null)).Object;
+            var channel = new Fake<IIxApiCommunicationChannel>(c => c.MethodName == "get_Service" ? m_Ix.Object : null).Object;
+            var api = new Fake<IIxApiService>(c =>
+            {
+                if (c.MethodName == "add_TransferCompleted")
+                {
+                    m_TransferCompleted += (EventHandler<DeployResult>)c.Args[0];
+                }
+
+                return c.MethodName == "GetPluginCommunicationChannelFromPath" ? channel : null;
+            }).Object;
+            var logger = new Fake<ILoggerFacade>(c =>
+            {
+                if (c.MethodName == "TimeAction")
+                {
+                    ((System.Action)c.Args[0])();
+                }
+
+                return null;
+            }).Object;
+            var names = new CompositionContainer(new TypeCatalog(Type.GetType("TelriRa.AutomationPortal.Api.Naming.UniqueNameCreator, TelriRa.AutomationPortal.Api")))
+                .GetExportedValue<IUniqueNameCreator>();
+            var hmiTarget = new HmiProtocolTarget { DriverProgId = "Modbus", AbsoluteCfgFileTemplatePath = "modbus.cfg" };
+            var negotiator = new Fake<IProtocolNegotiator>(c => ((IConnectedObject)c.Args[1]).PortName == "None" ? null : new Protocol { ProtocolTargets = { hmiTarget } });
+
+            m_Builder = new IxProjectBuilder(new Fake<IRepository<IPortalObject>>(c => m_Connections).Object, properties, logger,
+                new Fake<IFileService>(c => c.MethodName == "ReadTextAsync" ? Task.FromResult("template") : null).Object, negotiator.Object,
+                api, new IxNameService(names, properties), new Fake<IMessageBoxService>().Object, m_Messages.Object, new ISoftControlConnection[0],
+                new Fake<ISolutionsService>().Object, new Fake<IIOService>(c => new[] { new Fake<IHasVariables>(v => m_Variables).Object }).Object,
+                new Fake<ISolutionBuilder>().Object, new Fake<IInstalledSoftwareService>().Object, new Fake<IIxExternalToolProvider>().Object, new NeoVariableAdapter(),
+                new IxScriptObjectProvider(logger, api, new Fake<IDeviceResourceService>().Object, m_Messages.Object, new Fake<IUserSettings>().Object, properties));
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(m_ProjectPath))
+            {
+                Directory.Delete(m_ProjectPath, true);
+            }
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void BuildMapsConnectionsAndVariablesIntoTheIxProject()
+        {
+            var panel = Panel();
+            var plc = Device("PLC", "ETH1", "5");
+            m_Connections = new ConnectionObject[]
+            {
+                new SerialConnectionObject(new ConnectedObject(panel, "COM1"), new ConnectedObject(plc, "COM1")) { BaudRate = 19200, DataBits = 8, Parity = Parity.Even },
+                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(plc, "ETH1"))
+            };
+            m_Variables.Add(new StandardVariable { Name = "Speed", Type = "INT", Ix = true });
+            m_Variables.Add(new StandardVariable { Name = "Hidden", Type = "INT" });
+
+            m_Builder.BuildAsync(new IBuildable[] { panel }).Wait();
+
+            var serial = (SerialConnectionSettings)m_Controllers[0].ConnectionSettings;
+            var station = ((EthernetConnectionSettings)m_Controllers[1].ConnectionSettings).Stations.Single();
+            Assert.Equal(new object[] { "Modbus_Runtime_Modbus.1", 1, 19200, Parity.Even }, new object[] { m_Controllers[0].DriverProgId, serial.Port, serial.BaudRate, serial.Parity });
+            Assert.Equal(new object[] { "Modbus_Runtime_Modbus.1", 5, "127.0.0.1" }, new object[] { m_Controllers[1].DriverProgId, station.StationNumber, station.Ip });
+            Assert.Equal(new[] { "Controller1", "Controller2" }, ((ConnectionObject[])m_Connections).Select(c => c.FirstDriverName));
+            Assert.Contains("SetResolution 800 480", m_Ix.Calls);
+            Assert.Contains(m_Ix.Calls, c => c.StartsWith("SetComPortMode COM1 "));
+            Assert.Contains("AddTag Application_WARP_GVL_Speed Controller Application.WARP_GVL.Speed INT16  False", m_Ix.Calls);
+            Assert.DoesNotContain(m_Ix.Calls, c => c.Contains("Hidden"));
+            Assert.Equal(new[] { "DeleteTag Application_WARP_GVL_Old" }, m_Ix.Calls.Where(c => c.StartsWith("DeleteTag")));
+            Assert.Equal(new[] { "Save ", "BuildProject " }, m_Ix.Calls.Where(c => c == "Save " || c == "BuildProject "));
+            Assert.False(((IIxBuildable)panel).IsIxBuildRequired);
+        }
+
+        [Fact(Skip = NeedsPresentationCore)]
+        public void EthernetConnectionWithoutProtocolSkipsOnlyItself()
+        {
+            var panel = Panel();
+            m_Connections = new ConnectionObject[]
+            {
+                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(Device("Unknown", "None", "1"), "None")),
+                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(Device("PLC", "ETH1", "2"), "ETH1"))
+            };
+
+            m_Builder.BuildAsync(new IBuildable[] { panel }).Wait();
+
+            Assert.Equal(2, ((EthernetConnectionSettings)m_Controllers.Single().ConnectionSettings).Stations.Single().StationNumber);
+        }
+
+        [Fact]
+        public void DeployEndsWithTheTransferCallback()
+        {
+            m_Builder.DeployAsync("127.0.0.1", new IBuildable[] { m_Panel.Object }).Wait();
+
+            Assert.Contains("Deploy 127.0.0.1 " + Path.Combine(m_ProjectPath, "Panel", "Output", "Project.zip"), m_Ix.Calls);
+            Assert.DoesNotContain(m_Messages.Calls, c => c.EndsWith("Error"));
+        }
+
+        [Fact]
+        public void RetrieveTakesTheProjectFileThatArrived()
+        {
+            m_Builder.RetrieveAsync("127.0.0.1", new IBuildable[] { m_Panel.Object }).Wait();
+
+            Assert.Equal(Path.Combine("Panel", "Retrieved.neo"), m_FilePath);
+        }
+
+        [Fact]
+        public void FailedTransferIsReported()
+        {
+            m_Transfer = new DeployResult { Success = false };
+
+            m_Builder.DeployAsync("127.0.0.1", new IBuildable[] { m_Panel.Object }).Wait();
+
+            Assert.Contains("AddMessage Deploy " + Texts.DeployFailedMessage + " Error", m_Messages.Calls);
+        }
+
+        [Fact]
+        public void RetrieveWithoutCallbackEndsAsFailed()
+        {
+            m_Transfer = null;
+            var timeout = IxProjectBuilder.s_transferTimeout;
+            IxProjectBuilder.s_transferTimeout = TimeSpan.FromMilliseconds(100);
+            try
+            {
+                m_Builder.RetrieveAsync("127.0.0.1", new IBuildable[] { m_Panel.Object }).Wait();
+            }
+            finally
+            {
+                IxProjectBuilder.s_transferTimeout = timeout;
+            }
+
+            Assert.Contains("AddMessage Retrieve " + Texts.RetrieveFailedMessage + " Error", m_Messages.Calls);
+        }
+
+        private static IxPanelObject Panel()
+        {
+            var panel = new IxPanelObject { FilePath = Path.Combine("Panel", "Panel.neo"), IsBuildRequired = true, Name = "Panel" };
+            panel.Device = new IxDevice { Name = "iX T7A", IsResolutionEditable = true };
+            panel.ResolutionSettings.Resolution = new Size(800, 480);
+            panel.SerialPorts = new[] { new TelriRa.AutomationPortal.Api.Connection.SerialPort { PortName = "COM1", Enabled = true } };
+            return panel;
+        }
+
+        private static DevicePortalObject Device(string name, string portName, string stationNumber)
+        {
+            return new DevicePortalObject { Name = name, EthernetPorts = new[] { new EthernetPort { PortName = portName, StationNumber = stationNumber, IPAddress = "127.0.0.1" } } };
+        }
+
+        private object Panel(IMethodCallMessage call, IIxDevice device)
+        {
+            switch (call.MethodName)
+            {
+                case "get_Device":
+                    return device;
+                case "get_FilePath":
+                    return m_FilePath;
+                case "set_FilePath":
+                    m_FilePath = (string)call.Args[0];
+                    return null;
+                default:
+                    return null;
+            }
+        }
+
+        private object Ix(IMethodCallMessage call)
+        {
+            switch (call.MethodName)
+            {
+                case "CreateProject":
+                    m_Controllers = ((IEnumerable<ControllerDto>)call.Args[2]).ToList();
+                    return m_Controllers.Select(c => new ControllerResultDto { Name = c.Name, ActualName = c.Name, Result = ControllerResult.Success }).ToList();
+                case "BuildProject":
+                    return Task.FromResult(true);
+                case "GetTags":
+                    return new[] { new DataItemDto("Application_WARP_GVL_Old", string.Empty), new DataItemDto("Manual", string.Empty) };
+                case "GetLoadedProject":
+                    return new ProjectDto { ProjectPath = Path.Combine(m_ProjectPath, m_FilePath) };
+                case "RetrieveProject":
+                    File.WriteAllText(Path.Combine((string)call.Args[1], "Retrieved.neo"), string.Empty);
+                    goto case "Deploy";
+                case "Deploy":
+                    var completed = m_TransferCompleted;
+                    var transfer = m_Transfer;
+                    if (transfer != null)
+                    {
+                        Task.Run(() => completed(this, transfer));
+                    }
+
+                    return null;
+                default:
+                    return null;
+            }
+        }
+    }
+}
