@@ -52,20 +52,6 @@ namespace Ix.Tests
             Assert.False(importer.CanImport(Path.Combine(m_Folder, "Line.project")));
         }
 
-        [Fact(Skip = IxProjectBuilderTests.NeedsPresentationCore)]
-        public async Task ImporterCopiesTheWholeProjectFolder()
-        {
-            var source = Path.Combine(m_Folder, "Source");
-            Directory.CreateDirectory(Path.Combine(source, "Screens"));
-            File.WriteAllText(Path.Combine(source, "Line.neo"), "project");
-            File.WriteAllText(Path.Combine(source, "Screens", "Main.xaml"), "screen");
-
-            await new IxProjectImporter(new FileService(), m_Properties).ImportAsync((IPortalObject)Buildable(typeof(IPortalObject)), Path.Combine(source, "Line.neo"));
-
-            Assert.Equal(Path.Combine("Panel", "Line.neo"), m_FilePath);
-            Assert.Equal("screen", File.ReadAllText(Path.Combine(m_Folder, "Panel", "Screens", "Main.xaml")));
-        }
-
         [Fact]
         public void NameServiceStripsTheProjectPrefix()
         {

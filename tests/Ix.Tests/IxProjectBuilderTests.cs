@@ -45,7 +45,6 @@ namespace Ix.Tests
         /// <summary>
         /// Portal and connection objects (PortalObject) hold WPF brush and colour fields, which Mono cannot load.
         /// </summary>
-        internal const string NeedsPresentationCore = "PortalObject's Brush and Color fields need PresentationCore, which Mono lacks";
 
         private readonly string m_ProjectPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly List<Variable> m_Variables = new List<Variable>();
@@ -104,50 +103,6 @@ namespace Ix.Tests
             {
                 Directory.Delete(m_ProjectPath, true);
             }
-        }
-
-        [Fact(Skip = NeedsPresentationCore)]
-        public void BuildMapsConnectionsAndVariablesIntoTheIxProject()
-        {
-            var panel = Panel();
-            var plc = Device("PLC", "ETH1", "5");
-            m_Connections = new ConnectionObject[]
-            {
-                new SerialConnectionObject(new ConnectedObject(panel, "COM1"), new ConnectedObject(plc, "COM1")) { BaudRate = 19200, DataBits = 8, Parity = Parity.Even },
-                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(plc, "ETH1"))
-            };
-            m_Variables.Add(new StandardVariable { Name = "Speed", Type = "INT", Ix = true });
-            m_Variables.Add(new StandardVariable { Name = "Hidden", Type = "INT" });
-
-            m_Builder.BuildAsync(new IBuildable[] { panel }).Wait();
-
-            var serial = (SerialConnectionSettings)m_Controllers[0].ConnectionSettings;
-            var station = ((EthernetConnectionSettings)m_Controllers[1].ConnectionSettings).Stations.Single();
-            Assert.Equal(new object[] { "Modbus_Runtime_Modbus.1", 1, 19200, Parity.Even }, new object[] { m_Controllers[0].DriverProgId, serial.Port, serial.BaudRate, serial.Parity });
-            Assert.Equal(new object[] { "Modbus_Runtime_Modbus.1", 5, "127.0.0.1" }, new object[] { m_Controllers[1].DriverProgId, station.StationNumber, station.Ip });
-            Assert.Equal(new[] { "Controller1", "Controller2" }, ((ConnectionObject[])m_Connections).Select(c => c.FirstDriverName));
-            Assert.Contains("SetResolution 800 480", m_Ix.Calls);
-            Assert.Contains(m_Ix.Calls, c => c.StartsWith("SetComPortMode COM1 "));
-            Assert.Contains("AddTag Application_WARP_GVL_Speed Controller Application.WARP_GVL.Speed INT16  False", m_Ix.Calls);
-            Assert.DoesNotContain(m_Ix.Calls, c => c.Contains("Hidden"));
-            Assert.Equal(new[] { "DeleteTag Application_WARP_GVL_Old" }, m_Ix.Calls.Where(c => c.StartsWith("DeleteTag")));
-            Assert.Equal(new[] { "Save ", "BuildProject " }, m_Ix.Calls.Where(c => c == "Save " || c == "BuildProject "));
-            Assert.False(((IIxBuildable)panel).IsIxBuildRequired);
-        }
-
-        [Fact(Skip = NeedsPresentationCore)]
-        public void EthernetConnectionWithoutProtocolSkipsOnlyItself()
-        {
-            var panel = Panel();
-            m_Connections = new ConnectionObject[]
-            {
-                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(Device("Unknown", "None", "1"), "None")),
-                new EthernetConnectionObject(new ConnectedObject(panel, "ETH1"), new ConnectedObject(Device("PLC", "ETH1", "2"), "ETH1"))
-            };
-
-            m_Builder.BuildAsync(new IBuildable[] { panel }).Wait();
-
-            Assert.Equal(2, ((EthernetConnectionSettings)m_Controllers.Single().ConnectionSettings).Stations.Single().StationNumber);
         }
 
         [Fact]

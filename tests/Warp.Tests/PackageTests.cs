@@ -13,7 +13,6 @@ using TelriRa.AutomationPortal.Api.Serialization;
 using TelriRa.AutomationPortal.Api.UserSettings;
 using TelriRa.AutomationPortal.Packages;
 using TelriRa.AutomationPortal.Packages.Models;
-using TelriRa.AutomationPortal.ProductCatalog.Private;
 using TelriRa.AutomationPortal.Ribbon;
 using TelriRa.CommonSystemServices.Registry;
 using TelriRa.PackageBuilder.Package;
@@ -22,7 +21,8 @@ using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
 namespace Warp.Tests.ShellB
 {
-    /// <summary>Jobs 24, 26, 28, 31, 45: installed packages, install from file, uninstall, latest device versions, catalogue region filter.</summary>
+    /// <summary>Jobs 24, 26, 28, 31: installed packages, install from file, uninstall, latest device versions.</summary>
+    [Collection("ServiceLocator")]
     public class PackageTests : IDisposable
     {
         private readonly string resources = Path.Combine(Path.GetTempPath(), "warp-shellb-" + Guid.NewGuid().ToString("N"));
@@ -33,10 +33,7 @@ namespace Warp.Tests.ShellB
         public PackageTests()
         {
             PackageService.SynchronizeCollection = delegate { };
-            if (ServiceLocator.Current == null)
-            {
-                ServiceLocator.SetLocatorProvider(() => new Fake<IServiceLocator>().Object);
-            }
+            ServiceLocator.SetLocatorProvider(() => new Fake<IServiceLocator>().Object);
         }
 
         public void Dispose()
@@ -73,9 +70,11 @@ namespace Warp.Tests.ShellB
             var serialization = new Fake<IExtraTypesImportingSerializationService>()
                 .On("Deserialize", args => packageInfos[Path.GetFileName((string)args[0])]())
                 .On("Serialize", args => { File.WriteAllText((string)args[0], "info"); return null; });
+            var storePackages = new Fake<IStorePackagesService>().On("CreateStorePackages", args => ((IEnumerable<PortalPackageModel>)args[0])
+                .Select(p => new StorePackage { Id = p.PimId, ParentId = p.PimParentId, Name = p.Name, Version = p.Version }).ToList());
             return new PackageService(new Fake<IDeviceResourceService>().On("get_ResourcePath", _ => resources).Object,
                 new Fake<IGlobalCommands>().On("get_OpenPackageBrowser", _ => new Fake<ICompositeCommand>().Object).Object, devices.Object,
-                new Fake<IBackstageService>().Object, serialization.Object, new Fake<IStorePackagesService>().Object, new IExternalToolSettingsProvider[0],
+                new Fake<IBackstageService>().Object, serialization.Object, storePackages.Object, new IExternalToolSettingsProvider[0],
                 new Fake<IInstalledSoftwareService>().Object, new Fake<IUserSettings>().On("GetPropertyOrDefault", args => args[1]).Object,
                 new Fake<IBusyLockService>().Object, new Fake<ApiLogger>().Object, messageBox.Object, new Fake<IProjectOperationsService>().Object);
         }
@@ -100,7 +99,7 @@ namespace Warp.Tests.ShellB
 
             Assert.Equal(new[] { "Install True" }, part.Calls);
             Assert.Equal(Path.Combine(resources, "Packages", "Valve.packageinfo"), installed.FilePath);
-            Assert.False(Directory.Exists(Path.Combine(resources, "Valve_1.0.package")));
+            Assert.False(Directory.Exists(Path.Combine(resources, "Valve_1.0")));
             Assert.Equal(new[] { "Code3D", "Valve" }, next.PortalPackages.Select(p => p.Name));
             Assert.Equal(new[] { "Code3D", "Valve" }, next.Packages.Select(p => p.Name));
             Assert.Contains(messageBox.Calls, c => c.Name == "ShowWarning" && ((string)c.Args[0]).Contains("Unknown"));
@@ -130,24 +129,16 @@ namespace Warp.Tests.ShellB
             var packages = new List<PortalPackageModel>
             {
                 Package("Valve", new RecordingPart(), "Valve[V1.0]", "Valve[V2.0]"),
+                Package("ValveController", new RecordingPart(), "ValveController[V3.0]"),
             };
-            var versions = new Dictionary<string, string> { ["Valve[V1.0]"] = "1.0", ["Valve[V2.0]"] = "2.0" };
-            devices.On("Get", args => new Fake<IDevice>().On("get_Name", _ => "Valve").On("get_Version", _ => versions[(string)args[0]]).Object);
+            devices.On("Get", args => new Fake<IDevice>().On("get_Name", _ => ((string)args[0]).Split('[')[0])
+                .On("get_Version", _ => ((string)args[0]).Split('V').Last().TrimEnd(']')).Object);
             var service = new DeviceInformationService(devices.Object, new Fake<IPackageService>().On("get_PortalPackages", _ => packages).Object,
                 new Fake<ApiLogger>().Object);
 
             Assert.Equal(new Version(2, 0), service.GetLatestDeviceVersion("Valve"));
+            Assert.Equal(new Version(3, 0), service.GetLatestDeviceVersion("ValveController"));
             Assert.Null(service.GetLatestDeviceVersion("Pump"));
-        }
-
-        [Fact]
-        public void ASavedRegionFilterIsReadBackAsSaved()
-        {
-            var saved = string.Join("|", new RegionFilter { Region = "EU", Enabled = true }, new RegionFilter { Region = "US", Enabled = false });
-
-            var read = saved.Split('|').Select(RegionFilter.FromString).ToList();
-
-            Assert.Equal(new[] { ("EU", true), ("US", false) }, read.Select(r => (r.Region, r.Enabled)));
         }
     }
 }

@@ -12,6 +12,7 @@ using TelriRa.AutomationPortal.Api.Progress;
 using TelriRa.AutomationPortal.Api.Project;
 using TelriRa.AutomationPortal.Api.Repository;
 using TelriRa.AutomationPortal.Api.Serialization;
+using TelriRa.AutomationPortal.Api.StringTemplate;
 using TelriRa.AutomationPortal.Archive.Private.Services;
 using TelriRa.AutomationPortal.Data;
 using TelriRa.AutomationPortal.ExternalToolProjects;
@@ -19,6 +20,7 @@ using TelriRa.AutomationPortal.IO;
 using TelriRa.AutomationPortal.Project;
 using TelriRa.AutomationPortal.Project.Private.Services;
 using TelriRa.AutomationPortal.Ribbon;
+using TelriRa.AutomationPortal.StringTemplate;
 using TelriRa.AutomationPortal.Workspace;
 using TelriRa.Common.Messages;
 using TelriRa.Common.Project;
@@ -196,6 +198,17 @@ namespace Warp.Tests.ShellB
 
             Assert.Empty(Directory.GetFiles(Path.Combine(project, "RestorePoints"), "Before*"));
             Assert.Empty(service.RestorePoints);
+        }
+
+        [Fact]
+        public void StringTemplatesExpandEnvironmentVariablesThenEveryProvider()
+        {
+            Environment.SetEnvironmentVariable("WARP_SHELLB_PLANT", "Plant");
+            var provider = new Fake<IStringVariableProvider>().On("ExpandVariables", args => ((string)args[0]).Replace("$part", (string)args[1]));
+
+            var expanded = new StringVariablesService(new[] { provider.Object }).ExpandVariables("%WARP_SHELLB_PLANT%/$part", "Valve");
+
+            Assert.Equal("Plant/Valve", expanded);
         }
     }
 }

@@ -2,14 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.AutomationPortal.Api.Plugin;
+using TelriRa.AutomationPortal.DocumentExplorer.Private;
 using TelriRa.AutomationPortal.Api.Selection;
 using TelriRa.AutomationPortal.ExternalToolProjects;
 using TelriRa.AutomationPortal.Main;
 using TelriRa.AutomationPortal.Main.Private.Services;
+using TelriRa.AutomationPortal.Packages;
 using TelriRa.AutomationPortal.RemoteControl.Vnc;
 using TelriRa.AutomationPortal.Ribbon;
 using TelriRa.CommonSystemServices.IO;
@@ -109,6 +115,50 @@ namespace Warp.Tests
             await service.SaveAllAs("old", "new");
             Assert.Equal(1, clean.Calls("SaveOpenProjectAsAsync"));
             Assert.Equal(1, dirty.Calls("SaveOpenProjectAsAsync"));
+        }
+
+        [Fact]
+        public async Task DocumentsOfADeviceAreReadPageByPageOnceAndThenComeFromTheCache()
+        {
+            int port;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            var requests = new List<string>();
+            Task server = Task.Run(async () =>
+            {
+                foreach (string page in new[] { "{'Hits':[{'Name':'a'},{'Name':'b'}],'HitsEnd':2,'TotalHits':3}", "{'Hits':[{'Name':'c'}],'HitsEnd':3,'TotalHits':3}" })
+                {
+                    HttpListenerContext context = await listener.GetContextAsync();
+                    requests.Add(context.Request.Url.PathAndQuery);
+                    byte[] body = Encoding.UTF8.GetBytes(page.Replace('\'', '"'));
+                    context.Response.ContentType = "application/json";
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            var store = new Fake<IStoreService>().With("WelderaUrl", $"http://127.0.0.1:{port}/").With("DocumentsApiPath", "dsdownload/document/");
+            var service = new DocumentService(new Fake<IGlobalSelectionService>().Object, null, new DocumentCache(null), store.Object, new Fake<ILoggerFacade>().Object)
+            {
+                DocumentContexts = new[] { new DocumentRequest("Pump 2") },
+            };
+
+            try
+            {
+                Assert.Equal(new[] { "a", "b", "c" }, (await service.UpdateAsync()).Select(d => d.Name));
+                await server;
+                Assert.Equal(new[] { "a", "b", "c" }, (await service.UpdateAsync()).Select(d => d.Name));
+                Assert.Equal(2, requests.Count);
+                Assert.All(requests, r => Assert.StartsWith("/dsdownload/document/?D=Pump+2&S=", r));
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         private sealed class StateLog

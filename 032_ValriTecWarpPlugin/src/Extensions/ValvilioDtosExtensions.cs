@@ -2,10 +2,11 @@ using TelriRa.ValriTec.WarpPlugin.Dtos;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dtos = Valvilio.AdminCenter.Client.Models;
 
 namespace TelriRa.ValriTec.WarpPlugin.Extensions
 {
+    using Dtos = Valvilio.AdminCenter.Client.Models;
+
     internal static class ValvilioDtosExtensions
     {
 
@@ -19,7 +20,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Extensions
                 Description = description,
                 TransferMultiplier = 1,
                 SampleIntervalInSeconds = 10,
-                Deadband = 0.001M,
+                Deadband = 0.001,
                 LogValues = true,
             });
         }

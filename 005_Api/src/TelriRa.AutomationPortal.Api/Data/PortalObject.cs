@@ -128,6 +128,9 @@ namespace TelriRa.AutomationPortal.Api.Data
             set { m_NewerDeviceVersionExists = value; FirePropertyChanged(() => NewerDeviceVersionExists); }
         }
 
+        [XmlIgnore]
+        public bool ModelInitialized { get; set; }
+
         public virtual string ImageUri
         {
             get { return Device != null ? Device.AbsoluteImageUri : string.Empty; }

@@ -530,7 +530,7 @@ namespace TelriRa.AutomationPortal.Packages
           PimParentId = "59832B1D-B4E4-4A9F-811B-E5D057CADEFE",
           Name = "Code3D",
           Version = Assembly.GetEntryAssembly()?.GetName().Version.ToString(),
-          Image = "Code3D-logo.png",
+          Image = "pack://application:,,,/WARP;component/Code3D-logo.png",
           CanUninstall = false,
           CloseApplication = true,
           IsSoftware = true,
@@ -715,7 +715,7 @@ namespace TelriRa.AutomationPortal.Packages
       if (targetDirectory == null)
         throw new InvalidOperationException();
 
-      targetDirectory = Path.Combine(targetDirectory, Path.GetFileNameWithoutExtension(packageFilePath + ".zip"));
+      targetDirectory = Path.Combine(targetDirectory, Path.GetFileNameWithoutExtension(packageFilePath));
 
       await ExtractPackageAsync(packageFilePath, targetDirectory, 0);
 
@@ -767,7 +767,7 @@ namespace TelriRa.AutomationPortal.Packages
       var workingDirectory = Path.GetDirectoryName(file);
       if (workingDirectory == null)
         throw new InvalidOperationException();
-      var filesDirectory = Path.Combine(workingDirectory, Path.GetFileNameWithoutExtension(file + ".zip"));
+      var filesDirectory = Path.Combine(workingDirectory, Path.GetFileNameWithoutExtension(file));
       Directory.Delete(filesDirectory, true);
     }
 

@@ -58,9 +58,9 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
         /// <summary>Gets the IoT data sources.</summary>
         /// <param name="ixPortalObject"> The IX Portal Object.</param>
         /// <returns>DataSources.</returns>
-        async Task<CloudTagDto[]> IIxCloudService.GetIoTDataSources(IPortalObject ixPortalObject)
+        async Task<CloudTagDto[]> IIxCloudService.GetIxTags(IPortalObject ixPortalObject)
         {
-            var dataSources = await GetDataSources(ixPortalObject);
+            var dataSources = await GetDataSources(this.ixAssociatedObjectService.GetFor<ISupportsExternalTools>(ixPortalObject, ExcludeNullObjectScope.YourselfAndParents));
             return dataSources?.Select(p => new CloudTagDto
             {
                 Id   = Guid.NewGuid(),

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
-using ValriTec.WarpPlugin.Core.Api.Workspace.Entities;
 using TelriRa.ValriTec.WarpPlugin.Exceptions;
 using TelriRa.ValriTec.WarpPlugin.Services;
 using TelriRa.ValriTec.WarpPlugin.Texts;

@@ -16,6 +16,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
     /// </summary>
     public sealed class EditTagsCommand : NamespaceListenerCommandBase
     {
+        public const string CommandName = nameof(EditTagsCommand);
+
         private readonly Lazy<IAuthenticationService> authenticationService;
         private readonly Lazy<IOrganizationService> organizationService;
         private readonly Lazy<INamespaceService> namespaceService;

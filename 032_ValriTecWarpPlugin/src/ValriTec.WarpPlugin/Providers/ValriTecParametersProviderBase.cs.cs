@@ -18,7 +18,7 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
             _loggerLazy = loggerLazy;
         }
 
-        public bool IsAvailable
+        public bool Persistent
         {
             get => _isAvailable;
             protected set => _isAvailable = value;
@@ -27,18 +27,18 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
         /// <summary>
         ///     The name of the resource this instance is describing.
         /// </summary>
-        protected abstract string ProviderName { get; }
+        protected abstract string ParametersFileName { get; }
 
         /// <summary>
         ///     Type describing this instance
         /// </summary>
-        protected abstract string ProviderType { get; }
+        protected abstract string ParametersResourceName { get; }
 
         async Task<IEnumerable<IValriTecParameters>> IValriTecParametersProvider.GetParametersAsync()
         {
             var returnValues = new List<IValriTecParameters>();
 
-            foreach (var configurationName in GetResourceNames())
+            foreach (var configurationName in GetParametersFilesInAssemblyBinariesPath())
             {
                 var parameters = await GetParametersByName(configurationName);
 
@@ -55,26 +55,26 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
 
                 returnValues.Add(parameters);
             }
-            _loggerLazy.Value.Debug($"Found {returnValues.Count} parameters found for {ProviderName}", nameof(IValriTecParametersProvider), nameof(IValriTecParametersProvider.GetParametersAsync));
+            _loggerLazy.Value.Debug($"Found {returnValues.Count} parameters found for {ParametersFileName}", nameof(IValriTecParametersProvider), nameof(IValriTecParametersProvider.GetParametersAsync));
             return returnValues;
         }
 
         /// <summary>
         ///     An enumerable of configuration names one can fetch the results
         /// </summary>
-        protected abstract IEnumerable<string> GetResourceNames();
+        protected abstract IEnumerable<string> GetParametersFilesInAssemblyBinariesPath();
 
         /// <summary>
         ///     Get the resource value based on its path/name
         /// </summary>
         /// <param name="resourceName"></param>
         /// <returns></returns>
-        protected abstract Task<string> GetResourceValueByIdentifierAsync(string resourceName);
+        protected abstract Task<string> GetParametersFileAsync(string resourceName);
 
         private async Task<IValriTecParameters> GetParametersByName(string resourceName)
         {
-            _loggerLazy.Value.Debug($"Trying to fetch resource of provider {ProviderName} of type {ProviderType} with identifier [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
-            var result = await GetResourceValueByIdentifierAsync(resourceName);
+            _loggerLazy.Value.Debug($"Trying to fetch resource of provider {ParametersFileName} of type {ParametersResourceName} with identifier [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+            var result = await GetParametersFileAsync(resourceName);
             if (string.IsNullOrWhiteSpace(result))
             {
                 _loggerLazy.Value.Error($"Please see error statements above this one for further information. No JSON string was found for the instance name [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
@@ -90,7 +90,7 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
                 }
                 else
                 {
-                    _loggerLazy.Value.Debug($"The {nameof(IValriTecParameters)} of type [{returnParameters.Type}] has been created based on the source from the provider [{ProviderName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
+                    _loggerLazy.Value.Debug($"The {nameof(IValriTecParameters)} of type [{returnParameters.Type}] has been created based on the source from the provider [{ParametersFileName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
                 }
 
                 return returnParameters;

@@ -27,12 +27,12 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Services
 
         IEnumerable<string> IAssemblyManifestResourceService.GetResourceNames(string suffix)
         {
-            if (suffix == "<supported suffix>")
+            if (suffix == nameof(Providers.ValriTecProductionParametersProvider))
             {
-                return new List<string> { "<resource name>" };
+                return new List<string> { "ValriTec.WarpPlugin.ValriTecParameters.Providers.valritecparameters.json" };
             }
 
-            throw new NotSupportedException("<unsupported suffix message> " + suffix + " <unsupported suffix message end>");
+            throw new NotSupportedException("No resources are read by " + suffix + ".");
         }
     }
 }

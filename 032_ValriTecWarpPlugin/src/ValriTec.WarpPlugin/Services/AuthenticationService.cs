@@ -49,6 +49,20 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
             return authenticator?.IsAuthenticated ?? false;
         }
 
+        async Task IAuthenticationService.InitializeAuthenticatorOnLoadAsync(ICloudPortalObject cloudPortalObject)
+        {
+            var authenticator = GetAuthenticatorForCloudCategory(cloudPortalObject);
+            await (authenticator?.InitializeAsync() ?? Task.CompletedTask).ConfigureAwait(true);
+        }
+
+        async Task<(string accessToken, string errorMessage)> IAuthenticationService.RetrieveAccessTokenAsync(IPortalObject portalObject)
+        {
+            var (authenticator, reason) = GetAuthenticator(portalObject);
+            return authenticator is null
+                ? (string.Empty, string.IsNullOrEmpty(reason) ? NoCloudConnected : reason)
+                : await authenticator.RetrieveAccessTokenAsync().ConfigureAwait(true);
+        }
+
         async Task IAuthenticationService.LogoutAsync(ICloudPortalObject cloudPortalObject)
         {
             var cloudAuthenticator = GetAuthenticatorForCloudCategory(cloudPortalObject);

@@ -127,6 +127,10 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
             return await this.ValidateOrganization(accessToken, cloudPortalObject);
         }
 
+        Task<(bool success, string failedMessage)> IOrganizationService.ValidateCloudOrganizationAsync(
+            string accessToken,
+            ICloudPortalObject cloudPortalObject) => this.ValidateOrganization(accessToken, cloudPortalObject);
+
         async Task<(bool success, string failedMessage)> IOrganizationService.FillInCloudOrganizationAsync(
             string accessToken,
             ICloudPortalObject cloudPortalObject)

@@ -47,6 +47,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Workspace
             return Task.CompletedTask;
         }
 
+        Task<bool> IPortalObjectMutator.MutateOnCreatedAsync(IPortalObject portalObject) => Authorize(portalObject);
+
         async Task IPortalObjectMutator.MutateOnLoadAsync(IPortalObject portalObject)
         {
             if(portalObject is ICloudPortalObject cloudPortalObject)

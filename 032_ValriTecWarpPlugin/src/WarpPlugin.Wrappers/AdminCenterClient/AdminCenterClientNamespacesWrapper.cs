@@ -46,18 +46,18 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
 
                 if (response.Body.Errors?.Count > 0)
                 {
-                    return (Enumerable.Empty<CloudNamespaceDto>(), MapErrors(response.Body.Errors));
+                    return (Enumerable.Empty<CloudNamespaceDto>(), ToErrorEnumerable(response.Body.Errors));
                 }
 
                 return (response.Body.Success.Namespaces.Select(cnd => new CloudNamespaceDto {Id = cnd.Id, Name = cnd.Name}), Enumerable.Empty<string>());
             }
             catch (Exception e)
             {
-                return (Enumerable.Empty<CloudNamespaceDto>(), MapErrors(e.Message));
+                return (Enumerable.Empty<CloudNamespaceDto>(), ToMessageEnumerable(e.Message));
             }
         }
 
-        async Task<(Guid NamespaceId, IEnumerable<string> Errors)> IAdminCenterClientNamespacesWrapper.CreateAsync(string accessToken, string name, Guid organization)
+        async Task<(Guid NamespaceId, IEnumerable<string> Errors)> IAdminCenterClientNamespacesWrapper.CreateAsync(Guid organization, string name, string accessToken)
         {
             using var factory = new TransientApiClientFactory<IAdminCenterClient, Valvilio.AdminCenter.Client.AdminCenterClient>(_config);
 
@@ -77,14 +77,14 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
                 var response = await client.Namespaces.PostAsync(requestBody).ConfigureAwait(false);
                 if (response.Errors?.Count > 0)
                 {
-                    return (Guid.Empty, MapErrors(response.Errors));
+                    return (Guid.Empty, ToErrorEnumerable(response.Errors));
                 }
 
                 return (response.Success.NamespaceProperty.Id, Enumerable.Empty<string>());
             }
             catch (Exception ex)
             {
-                return (Guid.Empty, MapErrors(ex.Message));
+                return (Guid.Empty, ToMessageEnumerable(ex.Message));
             }
         }
     }

@@ -31,6 +31,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
     [Serializable]
     public sealed class AddTagsCommand : ICommand
     {
+        public const string CommandName = nameof(AddTagsCommand);
+
         /// <summary>
         /// Service for generating cloud configurations.
         /// </summary>
@@ -237,11 +239,11 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
 
                         m_ProgressService.Value.ShowProgress(
                             new ProgressInformation(
-                                header: PluginTexts.AddTagsContextMenuItemHeader,
+                                title: PluginTexts.AddTagsContextMenuItemHeader,
                                 description: PluginTexts.UploadCloudTagsProgress,
-                                failedMessage: PluginTexts.UploadCloudTagsFailed,
-                                progressTask: addNewCloudTagsTask,
-                                shouldAnimateOwner: true));
+                                errorMessage: PluginTexts.UploadCloudTagsFailed,
+                                task: addNewCloudTagsTask,
+                                showMessages: true));
 
                         var updatedAllTags = await addNewCloudTagsTask;
                         if (updatedAllTags == false)
@@ -290,11 +292,11 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
 
             m_ProgressService.Value.ShowProgress(
                 new ProgressInformation(
-                    header: PluginTexts.NamespaceName,
+                    title: PluginTexts.NamespaceName,
                     description: PluginTexts.NamespaceNameProgress,
-                    failedMessage: PluginTexts.RetrieveCloudNamespacesFailed,
-                    progressTask: retrieveCloudNamespacesTask,
-                    shouldAnimateOwner: true));
+                    errorMessage: PluginTexts.RetrieveCloudNamespacesFailed,
+                    task: retrieveCloudNamespacesTask,
+                    showMessages: true));
 
             var namespaces = await retrieveCloudNamespacesTask;
 
@@ -316,13 +318,13 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
 
             m_ProgressService.Value.ShowProgress(
                 new ProgressInformation(
-                    header: PluginTexts.AddTagsContextMenuItemHeader,
+                    title: PluginTexts.AddTagsContextMenuItemHeader,
                     description: PluginTexts.AddTagsProgress,
-                    failedMessage: PluginTexts.UploadCloudTagsFailed,
-                    progressTask: getCloudTagsTask,
-                    shouldAnimateOwner: true));
+                    errorMessage: PluginTexts.UploadCloudTagsFailed,
+                    task: getCloudTagsTask,
+                    showMessages: true));
 
-            var telemetryItems = getCloudTagsTask.Result;
+            var telemetryItems = await getCloudTagsTask;
 
             if (telemetryItems is null)
             {

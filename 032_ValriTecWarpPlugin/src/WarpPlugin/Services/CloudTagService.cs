@@ -37,7 +37,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
                 $", {GetTextPart(nameof(namespaceId), namespaceId.ToString())}" +
                 $", {GetTextPart(nameof(projectName), projectName)}" +
                 $", {GetTextPart(nameof(tagId), tagId == Guid.Empty ? string.Empty : tagId.ToString())}",
-                nameof(AdminCenterClientApiProvider<IAdminCenterClientCloudTagsWrapper>),
+                nameof(IAdminCenterClientApiProvider<IAdminCenterClientCloudTagsWrapper>),
                 nameof(CloudTagService));
         }
 
@@ -56,8 +56,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
             return await Task.FromResult(result.Item1);
         }
 
-        async Task ICloudTagService.UploadCloudTagsAsync(Uri apiUri, CloudNamespaceDto cloudNamespaceDto,
-            CloudDeviceDto cloudDeviceDto, string accessToken, Guid deviceSelectorInstanceId)
+        async Task ICloudTagService.UploadCloudTagsAsync(Uri apiUri, string accessToken,
+            CloudDeviceDto cloudDeviceDto, Guid deviceSelectorInstanceId, CloudNamespaceDto cloudNamespaceDto)
         {
             if (string.IsNullOrWhiteSpace(cloudNamespaceDto.Name))
                 throw new ValriTecException(PluginTexts.NamespaceNameIsEmpty ?? string.Empty);

@@ -59,7 +59,7 @@ namespace BFIDeviceTypePlugin.Connections
                 StopBits = (short)(serialPort.StopBits ?? 0),
                 Parity = serialPort.Parity ?? 0,
                 CoDeSysDeviceInfos = new List<CoDeSysDeviceInfo>(protocol.CoDeSysDeviceInfos),
-                GeneratedCoDeSysGuid = destination.PortalObject.GeneratedCoDeSysGuid,
+                GeneratedCoDeSysGuid = ((TelriRa.AutomationPortal.Api.IOs.ICoDeSysMappable)destination.PortalObject).GeneratedCoDeSysGuid,
                 StationNumber = serialPort.StationNumber,
                 StructDefinition = slotStructDefinition,
             };

@@ -83,7 +83,7 @@ namespace BFIDeviceTypePlugin.Connections
                 DeviceId = destination.PortalObject.Device.Id,
                 Name = destination.PortalObject.Name,
                 CoDeSysDeviceInfos = new List<CoDeSysDeviceInfo>(protocol.CoDeSysDeviceInfos),
-                GeneratedCoDeSysGuid = destination.PortalObject.GeneratedCoDeSysGuid,
+                GeneratedCoDeSysGuid = ((TelriRa.AutomationPortal.Api.IOs.ICoDeSysMappable)destination.PortalObject).GeneratedCoDeSysGuid,
                 SlaveIpAddress = ethernetPort.IPAddress,
                 StationNumber = ethernetPort.StationNumber,
                 StructDefinition = slotStructDefinition,

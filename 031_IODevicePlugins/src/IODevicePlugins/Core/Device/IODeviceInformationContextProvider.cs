@@ -25,7 +25,7 @@ namespace TelriRa.IODeviceTypePlugin
 
             try
             {
-                var dictionary = Application.LoadComponent(new Uri("IODeviceTypePlugin.Core;component/UI/Themes/Generic.xaml", UriKind.RelativeOrAbsolute)) as ResourceDictionary;
+                var dictionary = Application.LoadComponent(new Uri("/IODeviceTypePlugin.Core;component/UI/Themes/Generic.xaml", UriKind.RelativeOrAbsolute)) as ResourceDictionary;
 
                 this.resourceDictionaryInjectorService.RegisterResourceDictionary(dictionary);
             }

@@ -5,6 +5,7 @@ using TelriRa.AutomationPortal.Api.ResourceDictionary;
 using TelriRa.Common.Messages;
 using TelriRa.CoDeSysDeviceTypePlugin.Api;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
+using SlotType = TelriRa.AutomationPortal.Api.IOs.SlotType;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -50,7 +51,7 @@ namespace TelriRa.IODeviceTypePlugin
                         channelsEntry.StructEntries.Add(new SlotStructEntry()
                         {
                             Index = pinIndex.ToString(),
-                            Name = String.Format("Channel_{0}", GetPinDataSourceTypeAsString(ioSlotDevice), pinIndex),
+                            Name = String.Format("Channel_{0}_{1}", GetPinDataSourceTypeAsString(ioSlotDevice), pinIndex),
                             BitLen = 16,
                             DataType = "UINT",
                             IsInput = ioSlotDevice.SlotType == SlotType.Input || ioSlotDevice.SlotType == SlotType.InputDiagnosticsSingleTask
@@ -79,7 +80,7 @@ namespace TelriRa.IODeviceTypePlugin
                         diagnosticsEntry.StructEntries.Add(new SlotStructEntry()
                         {
                             Index = pinIndex.ToString(),
-                            Name = String.Format("Channel_{0}", GetPinDataSourceTypeAsString(ioSlotDevice), pinIndex),
+                            Name = String.Format("Channel_{0}_{1}", GetPinDataSourceTypeAsString(ioSlotDevice), pinIndex),
                             BitLen = 1,
                             DataType = "BOOL",
                             IsInput = ioSlotDevice.SlotType == SlotType.Input || ioSlotDevice.SlotType == SlotType.InputDiagnosticsSingleTask

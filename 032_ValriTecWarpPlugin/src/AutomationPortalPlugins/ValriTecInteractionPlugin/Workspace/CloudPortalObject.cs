@@ -30,6 +30,12 @@ namespace TelriRa.ValriTec.WarpPlugin.Workspace
 
         #endregion Constructors
 
+        public bool CanHandleDroppedSource(object source) => false;
+
+        public void HandleDroppedSource(object source)
+        {
+        }
+
         public bool IsValidDropTargetForObject(object obj)
         {
             return false;

@@ -71,8 +71,8 @@ internal sealed partial class ValriTecParametersService : IValriTecParametersSer
 
         try
         {
-            var persistedParameters = await _providers.First(provider => provider.Value.Persistent).Value.GetValriTecParametersAsync();
-            _persistedParameters = MergeParameters(persistedParameters, await _providers.First(provider => provider.Value.Persistent == false).Value.GetValriTecParametersAsync()).ToList();
+            var persistedParameters = await _providers.First(provider => provider.Value.Persistent).Value.GetParametersAsync();
+            _persistedParameters = MergeParameters(persistedParameters, await _providers.First(provider => provider.Value.Persistent == false).Value.GetParametersAsync()).ToList();
 
             LogPersistedParameters();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using TelriRa.Common.Messages;
-using TelriRa.Common.Requires;
 using TelriRa.ValriTec.WarpPlugin.Core.Api.Authentication;
 using TelriRa.AutomationPortal.Api.AssociatedObject;
 using TelriRa.AutomationPortal.Api.Data;

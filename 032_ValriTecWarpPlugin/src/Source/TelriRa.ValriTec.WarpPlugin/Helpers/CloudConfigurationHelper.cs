@@ -14,6 +14,18 @@ namespace TelriRa.ValriTec.WarpPlugin.Helpers
     /// </summary>
     internal static class CloudConfigurationHelper
     {
+        /// <summary>
+        /// The selector's items: the tags already in the cloud (<see cref="MapTags"/>: selected where the iX device still has them,
+        /// all disabled), then the iX tags not in the cloud yet, enabled for upload and not selected.
+        /// </summary>
+        public static IEnumerable<TelemetryItemViewModel> Merge(IEnumerable<CloudTagDto> cloudTags, IEnumerable<CloudTagDto> ixTags)
+        {
+            var ix = ixTags.ToList();
+            var inCloud = new HashSet<string>(cloudTags.Select(tag => tag.Name), StringComparer.CurrentCultureIgnoreCase);
+            return MapTags(ix, cloudTags).Concat(ix.Where(tag => !inCloud.Contains(tag.Name))
+                .Select(tag => new TelemetryItemViewModel { Id = tag.Id, Name = tag.Name, IsEnabled = true }));
+        }
+
 	    public static IEnumerable<TelemetryItemViewModel> MapTags(IEnumerable<CloudTagDto> cloudTags, IEnumerable<CloudTagDto> cloudTagsToMap)
 	    {
 		    if (cloudTags == null)

@@ -1,5 +1,4 @@
 using TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Services;
-using TelriRa.ValriTec.WarpPlugin.Constants;
 using TelriRa.ValriTec.WarpPlugin.Dtos;
 using TelriRa.ValriTec.WarpPlugin.Exceptions;
 using TelriRa.ValriTec.WarpPlugin.Texts;
@@ -186,11 +185,18 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
             return (true, string.Empty);
         }
 
+        async Task<(bool, string)> INamespaceService.ValidateNamespaceExistsInValriTecAsync(ICloudPortalObject cloudPortalObject, IPortalObject portalObject, string accessToken)
+        {
+            var apiUri = _valriTecParametersService.Value.GetApiUri(cloudPortalObject);
+            var namespaces = await ((INamespaceService)this).RetrieveCloudNamespacesAsync(apiUri, accessToken, cloudPortalObject.Organization.Id);
+            return ((INamespaceService)this).ValidateNamespace(portalObject, namespaces.Select(cloudNamespace => cloudNamespace.Id));
+        }
+
         async Task<System.Collections.Generic.IEnumerable<CloudNamespaceDto>> INamespaceService.RetrieveCloudNamespacesAsync(Uri apiUri,
             string accessToken, Guid organizationId)
         {
             var (namespaceDtos, warnings) =
-                await _namespacesWrapperProvider.Provide(apiUri).GetAsync(organizationId, accessToken: accessToken);
+                await _namespacesWrapperProvider.Provide(apiUri).GetAsync(organizationId, null, accessToken);
 
             foreach (var warning in warnings)
                 throw new ValriTecException(string.Format(PluginTexts.RetrieveCloudNamespacesFailed, warning));

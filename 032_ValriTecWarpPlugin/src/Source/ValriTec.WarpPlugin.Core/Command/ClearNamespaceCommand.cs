@@ -14,6 +14,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
 {
     public sealed class ClearNamespaceCommand : NamespaceListenerCommandBase
     {
+        public const string CommandName = nameof(ClearNamespaceCommand);
+
         private readonly Lazy<INamespaceService> _namespaceService;
         private readonly Lazy<INotificationsService> _notificationsService;
         private readonly Lazy<IPortalMessageBoxService> _messageBoxService;

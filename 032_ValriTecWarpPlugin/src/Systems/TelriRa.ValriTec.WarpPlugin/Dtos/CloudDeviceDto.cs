@@ -4,7 +4,6 @@ namespace TelriRa.ValriTec.WarpPlugin.Dtos
     using System.Diagnostics.CodeAnalysis;
 
     using AutomationPortal.Api.Data;
-    using AutomationPortal.Api.ErrorLogging;
 
     [Serializable]
     public sealed class CloudDeviceDto

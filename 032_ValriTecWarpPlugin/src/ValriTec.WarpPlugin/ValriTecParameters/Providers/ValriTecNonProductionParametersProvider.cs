@@ -25,7 +25,7 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
 			: base(logger)
 		{
 			_directoryService = directoryService;
-			IsResourceAssembly = false;
+			Persistent = false;
 			_fileService = fileService;
 			_logger = logger;
 		}

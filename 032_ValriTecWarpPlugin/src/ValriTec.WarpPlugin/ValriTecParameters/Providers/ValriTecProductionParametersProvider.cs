@@ -20,7 +20,7 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
 			: base(logger)
 		{
 			this.assemblyManifestResourceService = assemblyManifestResourceService;
-			IsResourceAssembly = true;
+			Persistent = true;
 		}
 
 		protected override string ParametersFileName => "ValriTec.WarpPlugin.ValriTecParameters.Providers.valritecparameters.json";

@@ -2,6 +2,7 @@ using TelriRa.ValriTec.WarpPlugin.Dtos;
 using TelriRa.ValriTec.WarpPlugin.Extensions;
 using Valvilio.AdminCenter.Client;
 using Valvilio.AdminCenter.Client.Models;
+using CloudTagDto = TelriRa.ValriTec.WarpPlugin.Dtos.CloudTagDto;
 using Valvilio.BaseApiClient.Abstractions.Config;
 using Valvilio.BaseApiClient.Autorest;
 using System;
@@ -36,14 +37,14 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
 
           if ((result.Body.Errors is not null) && (result.Body.Errors.Count > 0))
           {
-            return (Enumerable.Empty<CloudTagDto>(), result.Body.Errors.ToStringCollection());
+            return (Enumerable.Empty<CloudTagDto>(), AdminCenterClientHelper.ToErrorEnumerable(result.Body.Errors));
           }
 
-          return (result.Body.Success.CloudTags.ToDtos(), Enumerable.Empty<string>());
+          return (result.Body.Success.CloudTags.ToCloudTagDtos(), Enumerable.Empty<string>());
         }
         catch (Exception exception)
         {
-          return (Enumerable.Empty<CloudTagDto>(), exception.Message.ToStringCollection());
+          return (Enumerable.Empty<CloudTagDto>(), AdminCenterClientHelper.ToMessageEnumerable(exception.Message));
         }
       }
     }
@@ -52,7 +53,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
     {
       var request = new CloudTagsCreateRequest()
       {
-        CloudTags = cloudTagsToCreate.ToCreateDtos(namespaceId, projectName).ToList()
+        CloudTags = cloudTagsToCreate.ToValvilioCloudTagCreateDtos(namespaceId, projectName).ToList()
       };
 
       using (var clientFactory = new TransientApiClientFactory<IAdminCenterClient, Valvilio.AdminCenter.Client.AdminCenterClient>(_config))
@@ -64,14 +65,14 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
 
           if ((result.Body.Errors is not null) && (result.Body.Errors.Count > 0))
           {
-            return (Enumerable.Empty<CloudTagDto>(), result.Body.Errors.ToStringCollection());
+            return (Enumerable.Empty<CloudTagDto>(), AdminCenterClientHelper.ToErrorEnumerable(result.Body.Errors));
           }
 
-          return (result.Body.Success.CloudTags.ToDtos(), Enumerable.Empty<string>());
+          return (result.Body.Success.CloudTags.ToCloudTagDtos(), Enumerable.Empty<string>());
         }
         catch (Exception exception)
         {
-          return (Enumerable.Empty<CloudTagDto>(), exception.Message.ToStringCollection());
+          return (Enumerable.Empty<CloudTagDto>(), AdminCenterClientHelper.ToMessageEnumerable(exception.Message));
         }
       }
     }

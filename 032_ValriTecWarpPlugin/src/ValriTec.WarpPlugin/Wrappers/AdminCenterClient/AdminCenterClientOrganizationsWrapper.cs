@@ -6,6 +6,7 @@ using TelriRa.ValriTec.WarpPlugin.Dtos;
 using TelriRa.ValriTec.WarpPlugin.Extensions;
 using Valvilio.AdminCenter.Client;
 using Valvilio.AdminCenter.Client.Models;
+using OrganizationDto = TelriRa.ValriTec.WarpPlugin.Dtos.OrganizationDto;
 using Valvilio.BaseApiClient.Abstractions.Config;
 using Valvilio.BaseApiClient.Autorest;
 
@@ -24,7 +25,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
             };
         }
 
-        public async Task<(IEnumerable<OrganizationDto>, IEnumerable<string>)> GetOrganizationsAsync(string accessToken)
+        public async Task<(IEnumerable<OrganizationDto>, IEnumerable<string>)> GetAsync(string accessToken)
         {
             using (var factory = new TransientApiClientFactory<IAdminCenterClient, global::Valvilio.AdminCenter.Client.AdminCenterClient>(_config))
             using (var apiClient = factory.CreateWithExistingAuthentication(accessToken))
@@ -34,13 +35,13 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
                     var response = await apiClient.Organizations.GetWithHttpMessagesAsync().ConfigureAwait(false);
                     if (response.Body.Errors != null && response.Body.Errors.Count > 0)
                     {
-                        return (Enumerable.Empty<OrganizationDto>(), response.Body.Errors.ToErrorMessagesDtoToLines());
+                        return (Enumerable.Empty<OrganizationDto>(), AdminCenterClientHelper.ToErrorEnumerable(response.Body.Errors));
                     }
                     return (response.Body.Success.Organizations.ToOrganizationDtos(), Enumerable.Empty<string>());
                 }
                 catch (Exception e)
                 {
-                    return (Enumerable.Empty<OrganizationDto>(), AdminCenterClientHelper.ToErrorMessageToLines(e.Message));
+                    return (Enumerable.Empty<OrganizationDto>(), AdminCenterClientHelper.ToMessageEnumerable(e.Message));
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Workspace.Services
                 });
 
             view.DataContext = viewModel;
-            var viewResult = await view.ShowAsync();
+            var viewResult = await view.ShowDialogAsync();
 
             var dialogOk = viewResult == true; // note that this might also be null something else then true, so equal true is explicitely used here.
             return new SelectOrganizationResult

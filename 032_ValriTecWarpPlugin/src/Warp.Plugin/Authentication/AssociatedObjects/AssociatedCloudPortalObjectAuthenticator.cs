@@ -6,10 +6,11 @@ using TelriRa.ValriTec.WarpPlugin.Workspace;
 using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.Common.Messages;
 
-using Core = TelriRa.ValriTec.WarpPlugin.Core.Api.Authentication;
 
 namespace TelriRa.ValriTec.WarpPlugin.Authentication.AssociatedObjects
 {
+    using Core = TelriRa.ValriTec.WarpPlugin.Core.Api.Authentication;
+
     internal sealed class AssociatedCloudPortalObjectAuthenticator : ICloudAuthenticator
     {
         private readonly ICloudPortalObject _cloudPortalObject;
@@ -18,7 +19,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication.AssociatedObjects
         private readonly ILoggerFacade _logger;
         private Core.AuthenticationInformation _authenticationInformation;
 
-        bool ICloudAuthenticator.IsLoggedIn
+        bool ICloudAuthenticator.IsAuthenticated
         {
             get
             {
@@ -40,7 +41,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication.AssociatedObjects
             _logger = logger;
         }
 
-        async Task ICloudAuthenticator.LoginSilentAsync()
+        async Task ICloudAuthenticator.InitializeAsync()
         {
             try
             {
@@ -59,11 +60,11 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication.AssociatedObjects
             }
         }
 
-        async Task<(string accessToken, string message)> ICloudAuthenticator.LoginAsync()
+        async Task<(string accessToken, string errorMessage)> ICloudAuthenticator.RetrieveAccessTokenAsync()
         {
             try
             {
-                if (!((ICloudAuthenticator)this).IsLoggedIn)
+                if (!((ICloudAuthenticator)this).IsAuthenticated)
                 {
                     _authenticationInformation = await _authenticator.LoginAsync();
                     UpdateUserLoginDisplayNameOnCloudObject();

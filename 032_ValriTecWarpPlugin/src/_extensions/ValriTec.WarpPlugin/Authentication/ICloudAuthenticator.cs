@@ -6,7 +6,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication
 
         bool IsAuthenticated { get; }
 
-        System.Threading.Tasks.Task<(string, string)> RetrieveAccessTokenAsync();
+        System.Threading.Tasks.Task<(string accessToken, string errorMessage)> RetrieveAccessTokenAsync();
 
         System.Threading.Tasks.Task LogoutAsync();
     }

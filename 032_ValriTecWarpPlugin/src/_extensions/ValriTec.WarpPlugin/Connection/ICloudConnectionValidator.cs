@@ -5,6 +5,6 @@ namespace TelriRa.ValriTec.WarpPlugin.Connection
 {
     public interface ICloudConnectionValidator
     {
-        Task<(bool, string)> ValidateAsync(IConnectionObject connection);
+        Task<(bool ConnectionIsPossible, string ErrorMessage)> ValidateAsync(IConnectionObject connection);
     }
 }

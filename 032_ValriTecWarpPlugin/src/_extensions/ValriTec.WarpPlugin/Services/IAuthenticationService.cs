@@ -8,7 +8,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
     {
         Task InitializeAuthenticatorOnLoadAsync(ICloudPortalObject cloudPortalObject);
         bool IsAuthenticated(ICloudPortalObject cloudPortalObject);
-        Task<(string userLoginName, string accessToken)> RetrieveAccessTokenAsync(IPortalObject portalObject);
+        Task<(string accessToken, string errorMessage)> RetrieveAccessTokenAsync(IPortalObject portalObject);
         Task LogoutAsync(ICloudPortalObject cloudPortalObject);
     }
 }

@@ -18,7 +18,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
         void AddDefaultProperties(IPortalObject portalObject);
         void RemoveDefaultProperties(IPortalObject portalObject);
         Task<(bool, string)> ValidateNamespaceExistsInValriTecAsync(ICloudPortalObject cloudPortalObject, IPortalObject portalObject, string accessToken);
-        (bool, string) ValidateNamespace(IPortalObject portalObject, IEnumerable<Guid> existingNamespaceIds);
+        (bool IsNamespaceValid, string Reason) ValidateNamespace(IPortalObject portalObject, IEnumerable<Guid> existingNamespaceIds);
         Task<Guid> CreateCloudNamespaceAsync(Uri apiUri, string accessToken, Guid organizationId, string namespaceName);
         Task<IEnumerable<CloudNamespaceDto>> RetrieveCloudNamespacesAsync(Uri apiUri, string accessToken, Guid organizationId);
     }

@@ -10,8 +10,8 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
     public interface IOrganizationService
     {
         Task<IEnumerable<OrganizationDto>> RetrieveCloudOrganizationsAsync(Uri apiUri, string accessToken);
-        Task<(bool, string)> ValidateCloudOrganizationAsync(string accessToken, IPortalObject portalObject);
-        Task<(bool, string)> ValidateCloudOrganizationAsync(string accessToken, ICloudPortalObject cloudPortalObject);
-        Task<(bool, string)> FillInCloudOrganizationAsync(string accessToken, ICloudPortalObject cloudPortalObject);
+        Task<(bool success, string failedMessage)> ValidateCloudOrganizationAsync(string accessToken, IPortalObject portalObject);
+        Task<(bool success, string failedMessage)> ValidateCloudOrganizationAsync(string accessToken, ICloudPortalObject cloudPortalObject);
+        Task<(bool success, string failedMessage)> FillInCloudOrganizationAsync(string accessToken, ICloudPortalObject cloudPortalObject);
     }
 }

@@ -10,6 +10,6 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
 
         IPortalObject GetNonCloudPortalObject(IConnectionObject connectionObject);
 
-        (ICloudPortalObject, IPortalObject) GetCloudAndNonCloudPortalObjects(IConnectionObject connection);
+        (ICloudPortalObject cloudPortalObject, IPortalObject nonCloudPortalObject) GetCloudAndNonCloudPortalObjects(IConnectionObject connection);
     }
 }

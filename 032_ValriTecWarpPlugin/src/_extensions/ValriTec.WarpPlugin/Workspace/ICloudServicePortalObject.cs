@@ -1,4 +1,3 @@
-using TelriRa.AutomationPortal.Api.AdministrationCenter;
 using TelriRa.AutomationPortal.Api.AssociatedObject;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.AutomationPortal.Api.Data;

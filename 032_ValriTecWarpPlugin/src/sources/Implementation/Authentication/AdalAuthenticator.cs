@@ -10,6 +10,9 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication
     {
         private const int InternetOptionEndBrowserSession = 42;
 
+        /// <summary>The redirect address of a native client: the sign-in service's own prompt returns there.</summary>
+        private static readonly Uri NativeClientRedirectUri = new Uri("urn:ietf:wg:oauth:2.0:oob");
+
         private readonly SsoConfig _ssoConfig;
         private readonly Lazy<IEncryptionService> _encryptionService;
         private readonly AuthenticationContext _authContext;
@@ -53,6 +56,18 @@ namespace TelriRa.ValriTec.WarpPlugin.Authentication
                 "<authentication-salt>",
                 "<authentication-password>");
             return output;
+        }
+
+        async Task<AuthenticationInformation> IAuthenticator.LoginAsync()
+        {
+            var authenticationResult = await _authContext.AcquireTokenAsync(
+                    _ssoConfig.Resource,
+                    Decrypt(_ssoConfig.ClientId),
+                    NativeClientRedirectUri,
+                    new PlatformParameters(PromptBehavior.Auto))
+                .ConfigureAwait(false);
+
+            return FormatAuthenticationResult(authenticationResult);
         }
 
         async Task<AuthenticationInformation> IAuthenticator.LoginAsync(string userName, string password)

@@ -20,7 +20,7 @@ namespace IoT.TelemetrySelector.ViewModels
         /// <summary>
         ///     The maximum of telemetry tags that will be exported within one dashboard.
         /// </summary>
-        private static readonly int MaximumTelemetryTagsWarning = IntHelper.es(7);
+        private static readonly int MaximumTelemetryTagsWarning = 500;
 
         /// <summary>
         ///     The <see cref="ICollectionView" /> that is used to filter the <see cref="TelemetryItems" />.
@@ -162,9 +162,9 @@ namespace IoT.TelemetrySelector.ViewModels
                 this.telemetryNamespace.Name = value;
                 this.NamespaceNameErrorMessage = this.IsNamespaceNameValid ? string.Empty : PluginTexts.ErrorNamespaceAlreadyExists;
 
-                this.RaisePropertyChanged(StringResourceLoader.LookupString(20004));
-                this.RaisePropertyChanged(StringResourceLoader.LookupString(20022));
-                this.RaisePropertyChanged(StringResourceLoader.LookupString(20033));
+                this.RaisePropertyChanged(nameof(IsNamespaceNameChangeable));
+                this.RaisePropertyChanged(nameof(IsNamespaceNameEmpty));
+                this.RaisePropertyChanged(nameof(IsNamespaceNameValid));
             }
         }
 
@@ -284,8 +284,8 @@ namespace IoT.TelemetrySelector.ViewModels
                 this.filterText = value;
                 this.filteredCollectionView.Refresh();
 
-                this.RaisePropertyChanged(StringResourceLoader.LookupString(20145));
-                this.RaisePropertyChanged(StringResourceLoader.LookupString(20166));
+                this.RaisePropertyChanged(nameof(FilterText));
+                this.RaisePropertyChanged(nameof(AreAllItemsSelected));
             }
         }
 
@@ -366,7 +366,7 @@ namespace IoT.TelemetrySelector.ViewModels
 
             this.DoForAllHighlightedItems(this.HighlightedItems.OfType<TelemetryItemViewModel>(), x => x.IsSelected = telemetryDtoChanged.IsSelected);
             this.SetMaxTelemetryTagsWarningMessage();
-            this.RaisePropertyChanged(StringResourceLoader.LookupString(20199));
+            this.RaisePropertyChanged(nameof(AreAllItemsSelected));
         }
 
         /// <summary>

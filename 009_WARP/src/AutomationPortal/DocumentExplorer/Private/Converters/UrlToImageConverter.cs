@@ -14,7 +14,7 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Private.Converters
    public class UrlToImageConverter : IValueConverter
     {
         private static readonly Dictionary<string, BitmapSource> resourceDictionary = new Dictionary<string, BitmapSource>();
-        private readonly BitmapSource m_MissingIcon = new BitmapImage(new Uri("pack://application:,,,/TelriRa.AutomationPortal.DocumentExplorer;Component/Images/Default%20Icon.png", UriKind.Absolute));
+        private readonly BitmapSource m_MissingIcon = new BitmapImage(new Uri("pack://application:,,,/WARP;component/Images/Default%20Icon.png", UriKind.Absolute));
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Windows.Data;
 
 namespace TelriRa.ValriTec.WarpPlugin.Workspace.Converters
@@ -12,6 +14,10 @@ namespace TelriRa.ValriTec.WarpPlugin.Workspace.Converters
 
         private T True { get; }
         private T False { get; }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) => value is true ? True : False;
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => Equals(value, True);
 
     }
 }

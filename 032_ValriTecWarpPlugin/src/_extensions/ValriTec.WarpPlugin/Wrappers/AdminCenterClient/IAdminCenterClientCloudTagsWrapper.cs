@@ -7,10 +7,10 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
 {
     public interface IAdminCenterClientCloudTagsWrapper
     {
-        Task<(IEnumerable<CloudTagDto>, IEnumerable<string>)> GetAsync(
+        Task<(IEnumerable<CloudTagDto> Success, IEnumerable<string> Failures)> GetAsync(
             Guid namespaceId, string accessToken);
 
-        Task<(IEnumerable<CloudTagDto>, IEnumerable<string>)> CreateBatchAsync(
+        Task<(IEnumerable<CloudTagDto> Success, IEnumerable<string> Failures)> CreateBatchAsync(
             List<CloudTagDto> cloudTagsToCreate, Guid namespaceId, string projectName, string accessToken);
     }
 }

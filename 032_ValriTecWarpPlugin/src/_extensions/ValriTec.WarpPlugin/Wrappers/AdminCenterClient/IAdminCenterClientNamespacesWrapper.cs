@@ -7,10 +7,10 @@ namespace TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient
 {
     public interface IAdminCenterClientNamespacesWrapper
     {
-        Task<(IEnumerable<CloudNamespaceDto>, IEnumerable<string>)> GetAsync(
+        Task<(IEnumerable<CloudNamespaceDto> Namespaces, IEnumerable<string> Errors)> GetAsync(
             Guid organizationId, string namespaceName, string accessToken);
 
-        Task<(Guid, IEnumerable<string>)> CreateAsync(
+        Task<(Guid NamespaceId, IEnumerable<string> Errors)> CreateAsync(
             Guid organizationId,
             string namespaceName,
             string accessToken);

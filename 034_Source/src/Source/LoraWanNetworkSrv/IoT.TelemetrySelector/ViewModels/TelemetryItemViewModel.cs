@@ -80,7 +80,7 @@ namespace IoT.TelemetrySelector.ViewModels
                 if (_id != value)
                 {
                     _id = value;
-                    OnPropertyChanged(PropertyChangeArgs.Tags);
+                    OnPropertyChanged(new PropertyChangedEventArgs(nameof(Id)));
                 }
             }
         }

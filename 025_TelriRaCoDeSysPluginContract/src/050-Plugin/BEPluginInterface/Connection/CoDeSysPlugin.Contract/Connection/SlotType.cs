@@ -27,6 +27,10 @@ namespace TelriRa.CoDeSysPlugin.Contract.Connection
         CoDeSysParameterSet,
         [EnumMember]
         SoftMotionParameterSet,
+        [EnumMember]
+        Input,
+        [EnumMember]
+        Output,
     }
 
     public enum Trigger
