@@ -24,7 +24,7 @@ using Xunit;
 
 namespace Warp.Tests
 {
-    /// <summary>Shell, backstage, selection, tool windows, user settings, VNC and external tool projects (W-shell-A).</summary>
+    /// <summary>Shell, backstage, selection, tool windows, user settings, VNC and external tool projects.</summary>
     public class ShellTests
     {
         [Fact]

@@ -28,7 +28,8 @@ using Xunit;
 
 namespace Warp.Tests
 {
-    /// <summary>Workspace, data, undo, busy lock and associated objects (W-core-A).</summary>
+    /// <summary>Workspace, data, undo, busy lock and associated objects.</summary>
+    [Collection("ServiceLocator")]
     public class WorkspaceTests
     {
         [Fact]

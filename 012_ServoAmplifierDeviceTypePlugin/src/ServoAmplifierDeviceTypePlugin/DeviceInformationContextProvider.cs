@@ -40,7 +40,7 @@ namespace TelriRa.ServoAmplifierDeviceTypePlugin
 
         protected override string GetDefaultCatalogImageUri()
         {
-	        return "pack://application:,,,/ServoAmplifierDeviceTypePlugin.Brand;component/Resources/Assets/ServoAmplifier.png";
+	        return "pack://application:,,,/ServoAmplifierDeviceTypePlugin;component/Resources/Assets/ServoAmplifier.png";
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.IOs;
+using TelriRa.AutomationPortal.Api.Target;
 
 namespace TelriRa.ServoAmplifierDeviceTypePlugin
 {
@@ -11,7 +12,7 @@ namespace TelriRa.ServoAmplifierDeviceTypePlugin
 
         public override bool SupportsTarget(string targetName)
         {
-            if (targetName == "CoDeSys")
+            if (targetName == TargetSupportId.CODESYS)
             {
                 return true;
             }

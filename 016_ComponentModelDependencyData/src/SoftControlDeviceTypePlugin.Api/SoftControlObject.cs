@@ -170,7 +170,7 @@ namespace TelriRa.SoftControlDeviceTypePlugin.Api
             this.IsIxBuildRequired = true;
         }
 
-        EthernetPort[] ISupportsRemoteControl.EthernetPorts { set => this.EthernetPorts = value; }
+        EthernetPort[] ISupportsRemoteControl.EthernetPorts => this.EthernetPorts;
 
         bool IBuildable.IsBuilding { get => this.IsBuilding; set => this.IsBuilding = value; }
     }

@@ -3,7 +3,6 @@ namespace TelriRa.SoftControlDeviceTypePlugin.Api
     using System;
 
     using AutomationPortal.Api.Connection;
-    using AutomationPortal.Api.ExtensionHelpers;
 
     [Serializable]
     public class SoftControlSerialConnectionObject : SerialConnectionObject

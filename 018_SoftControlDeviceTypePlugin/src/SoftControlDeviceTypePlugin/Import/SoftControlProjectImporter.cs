@@ -51,8 +51,8 @@ namespace TelriRa.SoftControlDeviceTypePlugin.Import
 
         public bool AllProjectsGenerated(IPortalObject portalObject)
         {
-            return File.Exists(((SoftControlObject)portalObject).IxFilePath)
-                   && File.Exists(((SoftControlObject)portalObject).CoDeSysFilePath);
+            return this.ixExternalProjectImporter.AllProjectsGenerated(portalObject)
+                   && this.coDeSysProjectImporter.AllProjectsGenerated(portalObject);
         }
     }
 }

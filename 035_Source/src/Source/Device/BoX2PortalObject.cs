@@ -7,10 +7,8 @@ using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.ComponentModel;
 using TelriRa.AutomationPortal.Api.Connection;
 using TelriRa.AutomationPortal.Api.Data;
-using TelriRa.AutomationPortal.Api.Messaging;
 using TelriRa.AutomationPortal.Api.Serialization;
 using TelriRa.AutomationPortal.Api.Solutions;
-using TelriRa.AutomationPortal.Api.UpdateHandler;
 using TelriRa.IxDeviceTypePlugin.Api;
 using TelriRa.IxDeviceTypePlugin.Api.Resolution;
 using TelriRa.IxDeviceTypePlugin.Api.Texts;
@@ -221,9 +219,9 @@ namespace TelriRa.BoX2DeviceTypePlugin.Api
 
         EthernetPort[] ISupportsRemoteControl.EthernetPorts
         {
-            set
+            get
             {
-                base.EthernetPorts = value;
+                return base.EthernetPorts;
             }
         }
     }

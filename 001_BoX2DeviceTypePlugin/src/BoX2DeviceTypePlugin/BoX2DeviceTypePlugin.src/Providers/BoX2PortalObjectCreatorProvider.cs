@@ -9,7 +9,7 @@ using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
 using TelriRa.AutomationPortal.Api.Project;
 using TelriRa.BoX2DeviceTypePlugin.Api;
 using TelriRa.BoX2DeviceTypePlugin.Brand.TelriRa;
-using TelriRa.CommonSystemServices;
+using Assertion = TelriRa.CommonSystemServices.Assertion;
 
 namespace TelriRa.BoX2DeviceTypePlugin
 {

@@ -156,7 +156,7 @@ namespace TelriRa.BoX2DeviceTypePlugin.PropertyGrid
         public override void SetModel(IPortalObject portalObject)
         {
             if (portalObject == null)
-                throw new ArgumentNullException("knxGatewayObject");
+                throw new ArgumentNullException(nameof(portalObject));
 
             base.SetModel(portalObject);
 

@@ -50,7 +50,7 @@ namespace TelriRa.BoX2DeviceTypePlugin.Import
         }
         public bool AllProjectsGenerated(IPortalObject portalObject)
         {
-            return File.Exists(((BoX2PortalObject)portalObject).IxFilePath);
+            return ixExternalProjectImporter.AllProjectsGenerated(portalObject);
         }
     }
 }

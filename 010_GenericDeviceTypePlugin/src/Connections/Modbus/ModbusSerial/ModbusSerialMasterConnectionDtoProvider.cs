@@ -22,15 +22,15 @@ namespace GenericDeviceTypePlugin.Connections
         public Type SupportedConnectionType => typeof(SerialPort);
         public string SupportedProtocolName => @"Modbus SL";
 
-        private static int ConvertParityToInt(string v)
+        private static int GetPortNumber(string portName)
         {
-            if (v == @"Parity.None")
+            if (portName == @"COM1")
                 return 1;
-            else if (v == @"Parity.Even")
+            else if (portName == @"RS485:1")
                 return 2;
-            else if (v == @"Parity.Mark")
+            else if (portName == @"RS485:2")
                 return 3;
-            else if (v == @"Parity.Odd")
+            else if (portName == @"RS485:3")
                 return 4;
             else
                 return 0;
@@ -44,7 +44,7 @@ namespace GenericDeviceTypePlugin.Connections
             {
                 Name = destination.PortalObject.Name,
                 BaudRate = serialPort.BaudRate ?? 0,
-                Port = ConvertParityToInt(source.PortName),
+                Port = GetPortNumber(source.PortName),
                 DataBits = serialPort.DataBits ?? 0,
                 StopBits = (short)(serialPort.StopBits.GetValueOrDefault()),
                 Parity = (System.IO.Ports.Parity)(serialPort.Parity.GetValueOrDefault()),

@@ -1,0 +1,15 @@
+namespace TelriRa.SoftControlDeviceTypePlugin.Brand
+{
+    /// <summary>
+    /// The branded texts of the SoftControl and SoftMotion plug-in.
+    /// </summary>
+    internal static class PluginBrandTexts
+    {
+        public const string DefaultSoftControlName = "SoftControl";
+        public const string DefaultSoftMotionName = "SoftMotion";
+        public const string DefaultIxProjectName = "iX";
+        public const string DefaultCoDeSysProjectName = "CODESYS";
+        public const string IxProjectFileExtension = ".neo";
+        public const string CatalogProductImage48 = "pack://application:,,,/SoftControlDeviceTypePlugin;component/Images/CatalogProductImage48.png";
+    }
+}

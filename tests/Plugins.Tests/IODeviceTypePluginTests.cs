@@ -1,0 +1,31 @@
+using System.Linq;
+using System.Runtime.Serialization;
+using TelriRa.AutomationPortal.Api.IOs;
+using TelriRa.CoDeSysDeviceTypePlugin.Api;
+using TelriRa.IODeviceTypePlugin;
+using Xunit;
+
+namespace Plugins.Tests
+{
+    /// <summary>
+    /// The IO plug-in's default slot structs. Creating IO heads and slots runs on portal objects, which Mono cannot load (WPF brush).
+    /// </summary>
+    public class IODeviceTypePluginTests
+    {
+        [Fact]
+        public void SlotWithoutStructsGetsOneNamedUintChannelPerPinForEachProtocol()
+        {
+            // The provider's constructor registers its WPF theme; the struct generation does not need it.
+            var provider = (IOSlotDeviceInformationContextProvider)FormatterServices.GetUninitializedObject(typeof(IOSlotDeviceInformationContextProvider));
+            var slot = new IOSlotDevice { SlotType = SlotType.Input, NumberOfPins = 2 };
+
+            provider.AddContextualInformation(slot);
+
+            Assert.Equal(new[] { "BEP_ID", "CAN", "BYTE_ID" }, slot.StructDefinitions.Select(d => d.Protocols.Single()));
+            var channels = slot.StructDefinitions[0].StructEntries.Single().StructEntries;
+            Assert.Equal(new[] { "Channel_Input_0", "Channel_Input_1" }, channels.Select(c => c.Name));
+            Assert.All(channels, c => Assert.True(c.IsInput && c.BitLen == 16 && c.DataType == "UINT"));
+            Assert.Equal(channels, slot.StructDefinitions[2].StructEntries);
+        }
+    }
+}
