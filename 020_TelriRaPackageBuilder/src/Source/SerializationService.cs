@@ -15,7 +15,7 @@ namespace TelriRa.PackageBuilder.Serialization {
 	using PackageModel;
 	
 	[Export(typeof(ISerializationService))]
-    internal class SerializationService : ISerializationService {
+    public class SerializationService : ISerializationService {
 		private readonly IDirectoryService m_DirectoryService;
 		private readonly IFileService m_FileService;
 		private readonly XmlSerializerCache m_Cache;
