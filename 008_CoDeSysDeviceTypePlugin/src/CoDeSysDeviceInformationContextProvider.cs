@@ -66,7 +66,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
         protected override string GetDefaultCatalogImageUri()
         {
-            return "pack://application:,,,/Bifrost_DeviceTypePresentation_CoDeSys3;component/Images/CoDeSys_device_48.png";
+            return "pack://application:,,,/CoDeSysDeviceTypePlugin;component/Images/CoDeSys_device_48.png";
         }
     }
 }

@@ -247,7 +247,7 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
                 }
                 catch (EndpointNotFoundException ex)
                 {
-                    var message = PluginTexts.BuildFail;
+                    var message = string.Format(PluginTexts.BuildFail, PluginBrandTexts.BcsProductName);
                     this.loggerFacade.Error(message, ex, PluginTexts.BuildPluginTitle, UiTexts.StopPerforming);
                     channel.Abort();
 
@@ -362,7 +362,7 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
                 {
                     var message = string.Format(PluginTexts.BuildFail, PluginBrandTexts.BcsProductName);
 
-                    this.loggerFacade.Error(message, UiTexts.StopPerforming, PluginTexts.BuildPluginTitle);
+                    this.loggerFacade.Error(message, ex, PluginTexts.BuildPluginTitle, UiTexts.StopPerforming);
                     channel.Abort();
 
                     throw new BuildPartException(message, ex);

@@ -88,6 +88,8 @@ namespace Ix.Tests
 
             Assert.Equal("open " + Path.Combine(m_Folder, m_FilePath), provider.ExpandVariables("open %command_ix_fully_qualified_file_path%", Buildable()));
             Assert.Equal("%COMMAND_IX_FULLY_QUALIFIED_FILE_PATH%", provider.ExpandVariables("%COMMAND_IX_FULLY_QUALIFIED_FILE_PATH%", new object()));
+            m_FilePath = Path.Combine("Pa$0nel", "Panel.neo");
+            Assert.Equal("open " + Path.Combine(m_Folder, m_FilePath), provider.ExpandVariables("open %command_ix_fully_qualified_file_path%", Buildable()));
         }
 
         [Fact]
@@ -102,7 +104,7 @@ namespace Ix.Tests
 
                 new SetIxWindowSizeSettings().SetMinWindowSize(400, 300);
 
-                Assert.Equal("10,20,400,600", XDocument.Load(file).Root.Element("PortalSettings").Attribute("MainWindowBounds").Value);
+                Assert.Equal("10,20,410,620", XDocument.Load(file).Root.Element("PortalSettings").Attribute("MainWindowBounds").Value);
             }
             finally
             {

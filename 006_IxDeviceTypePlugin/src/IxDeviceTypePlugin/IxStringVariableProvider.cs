@@ -28,7 +28,7 @@ namespace TelriRa.IxDeviceTypePlugin
 
             var absoluteFilePath = Path.Combine(projectPropertiesService.ProjectPath, objectWithFilePath.FilePath);
 
-            return Regex.Replace(template, "%COMMAND_IX_FULLY_QUALIFIED_FILE_PATH%", absoluteFilePath, RegexOptions.IgnoreCase);
+            return Regex.Replace(template, "%COMMAND_IX_FULLY_QUALIFIED_FILE_PATH%", match => absoluteFilePath, RegexOptions.IgnoreCase);
         }
     }
 }

@@ -30,8 +30,8 @@ namespace TelriRa.IxDeviceTypePlugin
 
                 var values = attribute.Value.Split(',').Select(int.Parse).ToArray();
                 var newValue = string.Format(WindowSizeValueTemplate, values[0], values[1],
-                    Math.Max(values[2] - values[0], width),
-                    Math.Max(values[3] - values[1], height));
+                    values[0] + Math.Max(values[2] - values[0], width),
+                    values[1] + Math.Max(values[3] - values[1], height));
 
                 attribute.SetValue(newValue);
                 xDocument.Save(portalSettingsFileName);

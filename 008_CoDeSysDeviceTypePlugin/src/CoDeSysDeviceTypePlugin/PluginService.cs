@@ -42,6 +42,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         private EventHandler<EventArgs> scanNetworkCompletedEvent;
 
         private IPluginCommunicationChannel pluginCommunicationChannel;
+        private string pluginCommunicationPipe;
 
         #region Constructors
         [ImportingConstructor]
@@ -137,6 +138,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                 {
                     this.pluginCommunicationChannel = CreateChannel(pipe);
                     this.pluginCommunicationChannel.Service.SetNamingPrefix("");
+                    this.pluginCommunicationPipe = pipe;
                     isConnectionSucceeded = true;
                 }
                 catch (Exception)
@@ -165,6 +167,9 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
         public IPluginCommunicationChannel GetOpenPluginCommunicationChannel()
         {
+            // The last channel may have been disposed by its caller: connect anew to the same instance.
+            if (this.pluginCommunicationChannel is ICommunicationObject { State: CommunicationState.Closed or CommunicationState.Faulted })
+                this.pluginCommunicationChannel = CreateChannel(this.pluginCommunicationPipe);
             return this.pluginCommunicationChannel;
         }
 

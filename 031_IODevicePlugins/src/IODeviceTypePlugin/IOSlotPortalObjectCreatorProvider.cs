@@ -43,7 +43,7 @@ namespace TelriRa.IODeviceTypePlugin
             ioSlot.RawMin = ioSlotDevice.RawMin;
             ioSlot.RawMax = ioSlotDevice.RawMax;
 
-            var slots = this.Unpack(ioSlotDevice.StructDefinitions.SelectMany(structDef => structDef.StructEntries));
+            var slots = this.Unpack(ioSlotDevice.StructDefinitions.Take(1).SelectMany(structDef => structDef.StructEntries));
 
             foreach (var slot in slots)
             {

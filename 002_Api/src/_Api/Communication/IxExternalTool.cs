@@ -75,18 +75,18 @@ namespace TelriRa.IxDeviceTypePlugin.Api
         }
 
         /// <summary>
-        /// Gets the default path to IX before the environment variable is replaced.
+        /// Gets the default path to the IX executable, with the environment variable replaced.
         /// </summary>
         public static string IxDefaultPath
         {
             get { return ixDefaultPath; }
         }
 
-        /// <summary>Returns the path to the IX executable before the environment variable is replaced.</summary>
-        /// <returns>Path to the NE before the environment variable is replaced.</returns>
+        /// <summary>Returns the path to the IX executable, with the environment variable replaced.</summary>
+        /// <returns>Path to the NE, with the environment variable replaced.</returns>
         private static string GetIxDefaultPath()
         {
-            return @"%ProgramFiles(x86)%\TelriRa\";
+            return Environment.ExpandEnvironmentVariables(@"%ProgramFiles(x86)%\TelriRa\NeoIDE.exe");
         }
 
         /// <summary>

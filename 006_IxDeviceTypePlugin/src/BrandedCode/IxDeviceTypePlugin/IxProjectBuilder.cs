@@ -287,7 +287,7 @@ namespace TelriRa.IxDeviceTypePlugin
             {
                 var currentHash = ComputeProjectHash(projectFilePath);
 
-                if (currentHash != ixBuildable.ProjectFileHash && string.IsNullOrEmpty(currentHash))
+                if (currentHash != ixBuildable.ProjectFileHash && !string.IsNullOrEmpty(currentHash))
                 {
                     m_messageService.AddMessage(Texts.DebugMessageHeader, string.Format(BuildTexts.ProjectDirectoryMismatchForBuildable, ((IPortalObject)ixBuildable).Name), LogLevel.Warning);
                 }

@@ -1,3 +1,5 @@
+using System;
+using System.ServiceModel;
 using TelriRa.AutomationPortal.Api.CommunicationChannel;
 
 namespace TelriRa.IxDeviceTypePlugin.Private
@@ -23,14 +25,17 @@ namespace TelriRa.IxDeviceTypePlugin.Private
 
         public void Abort()
         {
+            ((ICommunicationObject)_service).Abort();
         }
 
         public void Close()
         {
+            ((ICommunicationObject)_service).Close();
         }
 
         public void Dispose()
         {
+            ((IDisposable)_service).Dispose();
         }
     }
 }

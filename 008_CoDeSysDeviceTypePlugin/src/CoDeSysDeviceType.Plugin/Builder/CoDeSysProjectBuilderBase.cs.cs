@@ -112,7 +112,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                 programmableIoDto,
                 ioSlotObject.Slots,
                 devDescriptionsDescFiles,
-                nameof(CoDeSysProjectBuilderBase));
+                "eO");
 
             connectionDtos.Add(programmableIoDto);
         }

@@ -100,6 +100,10 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections
 
                     CodesysObjectManager.Commit(moNew);
                 }
+                else
+                {
+                    CodesysObjectManager.Revert(metaObject2);
+                }
             }
 
             CodesysObjectManager.Commit(mo);

@@ -95,7 +95,7 @@ namespace TelriRa.BoX2DeviceTypePlugin
                 RelativeDataTemplateKey = string.Empty
             };
 
-            m_ExternalToolService.AddExternalTools(boX2PortalObject, new ExternalToolArgs {Args = new [] {projectPaths[0],projectPaths[1] } });
+            m_ExternalToolService.AddExternalTools(boX2PortalObject, new ExternalToolArgs {Args = new [] {projectPaths[0] } });
 
             return boX2PortalObject;
         }

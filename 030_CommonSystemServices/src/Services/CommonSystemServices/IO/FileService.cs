@@ -45,7 +45,7 @@ namespace TelriRa.CommonSystemServices.IO
         /// </param>
         public void Create(string path)
         {
-            File.Create(path);
+            File.Create(path).Dispose();
         }
 
         /// <summary>

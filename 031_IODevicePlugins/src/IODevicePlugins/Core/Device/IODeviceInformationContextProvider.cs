@@ -61,7 +61,7 @@ namespace TelriRa.IODeviceTypePlugin
 
         protected override string GetDefaultCatalogImageUri()
         {
-            return "IODeviceTypePlugin.Core;component/UI/Images/IODeviceIcon.png";
+            return "/IODeviceTypePlugin.Core;component/UI/Images/IODeviceIcon.png";
         }
     }
 }

@@ -50,14 +50,12 @@ namespace TelriRa.ValriTec.WarpPlugin.Workspace
 
         Task IPortalObjectMutator.MutateOnPasteAsync(IPortalObject portalObject)
         {
-            _namespaceService.Value.ClearNamespace(portalObject);
-            return Task.CompletedTask;
+            return _namespaceService.Value.ClearNamespace(portalObject);
         }
         
         Task IPortalObjectMutator.MutateOnImportAsync(IPortalObject portalObject)
         {
-            _namespaceService.Value.ClearNamespace(portalObject);
-            return Task.CompletedTask;
+            return _namespaceService.Value.ClearNamespace(portalObject);
         }
         
         public Task MutateOnVersionChangeAsync(IPortalObject portalObject, bool preVersionChange)

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using TelriRa.ValriTec.WarpPlugin.Extensions;
 using TelriRa.ValriTec.WarpPlugin.Services;
 using TelriRa.ValriTec.WarpPlugin.Utilities;
+using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Data;
 
 namespace TelriRa.ValriTec.WarpPlugin.Command
@@ -75,7 +76,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Command
         private void OnObjectPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (!(sender is IPortalObject) ||
-                e.PropertyName != nameof(PortalObjectExtensions.IsCloudEnabled))
+                e.PropertyName != nameof(IPropertyOwner.Properties))
             {
                 return;
             }

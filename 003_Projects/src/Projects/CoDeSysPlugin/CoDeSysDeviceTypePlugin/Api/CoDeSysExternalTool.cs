@@ -62,7 +62,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api
             _projectPropertiesService = projectPropertiesService ?? throw new ArgumentNullException(nameof(projectPropertiesService));
             _pluginService = pluginService;
             Name = PluginBrandTexts.CoDeSysProductName;
-            IconImageSource = "pack://application:,,,/CoDeSys.CommonResources;component/Images/CODESYS_logo_white.png";
+            IconImageSource = "pack://application:,,,/TelriRa.CoDeSysDeviceTypePlugin.Api;component/Brand/Images/CODESYS_logo_white.png";
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.Views
         {
             WebControl wc = new WebControl();
             Binding sourceBind = new Binding();
-            sourceBind.Path = new PropertyPath("Source");
+            sourceBind.Path = new PropertyPath("NewsUrl");
             sourceBind.Source = this.DataContext;
             BindingOperations.SetBinding(wc, WebControl.SourceProperty, sourceBind);
 
