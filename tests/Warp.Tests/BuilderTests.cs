@@ -15,7 +15,7 @@ using TelriRa.Common.Messages;
 using Xunit;
 using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
-namespace Warp.Tests.ShellB
+namespace Warp.Tests
 {
     /// <summary>Jobs 39–43: generate, regenerate and deploy through the build service.</summary>
     public class BuilderTests

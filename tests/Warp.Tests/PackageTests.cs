@@ -19,7 +19,7 @@ using TelriRa.PackageBuilder.Package;
 using Xunit;
 using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
-namespace Warp.Tests.ShellB
+namespace Warp.Tests
 {
     /// <summary>Jobs 24, 26, 28, 31: installed packages, install from file, uninstall, latest device versions.</summary>
     [Collection("ServiceLocator")]

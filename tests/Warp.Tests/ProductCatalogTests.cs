@@ -2,7 +2,7 @@ using System.Linq;
 using TelriRa.AutomationPortal.ProductCatalog.Private;
 using Xunit;
 
-namespace Warp.Tests.ShellB
+namespace Warp.Tests
 {
     /// <summary>Job 45: the catalogue's saved region filter (the tree's view models need WPF commands, which Mono lacks).</summary>
     public class ProductCatalogTests

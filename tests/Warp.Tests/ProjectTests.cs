@@ -29,7 +29,7 @@ using Xunit;
 using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 using PrismLogger = Microsoft.Practices.Prism.Logging.ILoggerFacade;
 
-namespace Warp.Tests.ShellB
+namespace Warp.Tests
 {
     /// <summary>Jobs 32–38: project operations and properties, archives, restore points, directory backup.</summary>
     public class ProjectTests : IDisposable

@@ -5,7 +5,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 
-namespace Warp.Tests.ShellB
+namespace Warp.Tests
 {
     /// <summary>
     /// An interface fake for the project/builder/package tests: records the calls, answers through handlers or with empty values
