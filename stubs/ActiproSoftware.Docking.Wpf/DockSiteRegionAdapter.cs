@@ -1,5 +1,6 @@
 // Stand-in for Actipro's Prism region adapter (ActiproSoftware.Windows.Prism.Regions.DockSiteRegionAdapter): the views of a region become windows of a DockSite.
 using System.Collections.Generic;
+using System.Linq;
 using ActiproSoftware.Windows.Controls.Docking;
 using Microsoft.Practices.Prism.Regions;
 
@@ -8,7 +9,8 @@ namespace ActiproSoftware.Windows.Prism.Regions
     /// <summary>
     /// A view that is a <see cref="DockingWindow"/> is added as is; another view is wrapped in a <see cref="ToolWindow"/>
     /// in the region named by the DockSite's RegionManager.RegionName, and in a <see cref="DocumentWindow"/> in any other
-    /// region adapted onto the same DockSite. Removed views are closed; activated views are activated.
+    /// region adapted onto the same DockSite. Removed views are closed; activated views are activated; the view of the
+    /// window that the user selects is activated and the view of the one left is deactivated.
     /// </summary>
     public class DockSiteRegionAdapter : RegionAdapterBase<DockSite>
     {
@@ -64,6 +66,24 @@ namespace ActiproSoftware.Windows.Prism.Regions
                             window.Activate();
                         }
                     }
+                }
+            };
+
+            regionTarget.SelectionChanged += (s, e) =>
+            {
+                if (e.OriginalSource != regionTarget)
+                {
+                    return;
+                }
+
+                foreach (var pair in windows.Where(p => e.RemovedItems.Contains(p.Value)))
+                {
+                    region.Deactivate(pair.Key);
+                }
+
+                foreach (var pair in windows.Where(p => e.AddedItems.Contains(p.Value)))
+                {
+                    region.Activate(pair.Key);
                 }
             };
         }

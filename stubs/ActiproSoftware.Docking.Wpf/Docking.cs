@@ -1,4 +1,4 @@
-// Stand-in for Actipro WPF Docking (ActiproSoftware.Docking.Wpf): a plain dock site that keeps its windows and tells when they open and close; it lays nothing out.
+// Stand-in for Actipro WPF Docking (ActiproSoftware.Docking.Wpf): a plain dock site that shows its open windows as tabs and tells when they open and close; it has no docking layout.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +11,10 @@ using System.Windows.Markup;
 
 namespace ActiproSoftware.Windows.Controls.Docking
 {
-    public class DockSite : Control
+    /// <summary>
+    /// Shows each open window as a tab; the selected tab is the active window.
+    /// </summary>
+    public class DockSite : TabControl
     {
         private readonly List<ToolWindow> m_ToolWindows = new List<ToolWindow>();
 
@@ -68,10 +71,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
     }
 
-    public abstract class DockingWindow : ContentControl
+    /// <summary>
+    /// A tab of its dock site while it is open; its header is its title.
+    /// </summary>
+    public abstract class DockingWindow : TabItem
     {
         public static readonly DependencyProperty TitleProperty =
-            DependencyProperty.Register(nameof(Title), typeof(string), typeof(DockingWindow), new PropertyMetadata(string.Empty));
+            DependencyProperty.Register(nameof(Title), typeof(string), typeof(DockingWindow), new PropertyMetadata(string.Empty, (d, e) => ((DockingWindow)d).Header = e.NewValue));
 
         public string Title
         {
@@ -91,6 +97,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             }
 
             IsOpen = true;
+            DockSite?.Items.Add(this);
             DockSite?.RaiseWindowOpened(this);
         }
 
@@ -102,6 +109,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             }
 
             IsOpen = false;
+            DockSite?.Items.Remove(this);
             DockSite?.RaiseWindowClosed(this);
         }
 
@@ -111,9 +119,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public void Activate()
         {
             Open();
-            if (this is DocumentWindow document && DockSite != null)
+            if (DockSite != null)
             {
-                DockSite.LastActiveDocument = document;
+                DockSite.SelectedItem = this;
+                if (this is DocumentWindow document)
+                {
+                    DockSite.LastActiveDocument = document;
+                }
             }
         }
     }

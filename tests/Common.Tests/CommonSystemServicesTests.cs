@@ -2,7 +2,9 @@ using System;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Threading.Tasks;
+using Microsoft.Win32;
 using TelriRa.CommonSystemServices.IO;
+using TelriRa.CommonSystemServices.Registry;
 using TelriRa.CommonSystemServices.Security;
 using Xunit;
 
@@ -56,6 +58,26 @@ namespace Common.Tests
             await Assert.ThrowsAsync<IOException>(() => service.CopyAllFilesAsync(source, destination));
             await service.CopyAllFilesAsync(source, destination, true);
             Assert.Equal("new", File.ReadAllText(Path.Combine(destination, "top.txt")));
+        }
+
+        [Fact]
+        public void AnInstalledProgramIsFoundByPartOfItsDisplayNameInAnyCase()
+        {
+            const string UninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\CommonTests-CODESYS";
+            using (var program = Registry.LocalMachine.CreateSubKey(UninstallKey))
+            {
+                program.SetValue("DisplayName", "CODESYS V3.5 SP19");
+                program.SetValue("DisplayVersion", "3.5.19.0");
+            }
+
+            try
+            {
+                Assert.Equal(new Version(3, 5, 19, 0), Service<IInstalledSoftwareService>().GetInstalledVersion("CoDeSys"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(UninstallKey);
+            }
         }
     }
 }

@@ -18,6 +18,10 @@ using TelriRa.AutomationPortal.Devices.Private;
 using TelriRa.AutomationPortal.Excel;
 using TelriRa.AutomationPortal.IO.Private;
 using TelriRa.AutomationPortal.Variables;
+using TelriRa.AutomationPortal.Variables.Interfaces;
+using TelriRa.AutomationPortal.Variables.Services;
+using TelriRa.AutomationPortal.Variables.ViewModels;
+using TelriRa.Common.Dialogs.Interfaces;
 using TelriRa.CommonSystemServices.IO;
 using Xunit;
 
@@ -30,27 +34,30 @@ namespace Warp.Tests
     public class DevicesVariablesTests
     {
         [Fact]
-        public void DeviceCatalogueLoadsSavedDeviceFilesAndFindsTheHighestVersion()
+        public void DeviceCatalogueLoadsDeviceFilesFindsTheHighestVersionAndSavesANewDeviceAmongTheCustomOnes()
         {
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "std")).Parent.FullName;
             try
             {
                 var serializer = new XmlSerialization();
                 foreach (var version in new[] { "1.0", "2.0" })
                 {
-                    using (var file = File.Create(Path.Combine(folder, "Pump" + version + ".warpdevice.xml")))
+                    using (var file = File.Create(Path.Combine(folder, "std", "Pump" + version + ".warpdevice.xml")))
                     {
                         serializer.Serialize(file, new Device { Name = "Pump", Version = version });
                     }
                 }
 
-                var resources = new Fake<IDeviceResourceService>().With("ResourcePath", folder).With("CustomDevicesResourcePath", Path.Combine(folder, "none"));
+                var resources = new Fake<IDeviceResourceService>().With("ResourcePath", Path.Combine(folder, "std")).With("CustomDevicesResourcePath", Path.Combine(folder, "custom"));
                 var provider = new DeviceProvider(new FileService(), resources.Object, new Logger(), null, serializer);
-                var service = new DeviceService(new Logger(), serializer, Enumerable.Empty<IDeviceLocalizer>(), new IDeviceProvider[] { provider }, new Fake<IDeviceInformationProvider>().Object);
+                var service = new DeviceService(new Logger(), serializer, Enumerable.Empty<IDeviceLocalizer>(), new IDeviceProvider[] { provider }, new Fake<IDeviceInformationProvider>().Object, resources.Object);
 
                 Assert.Equal("2.0", service.GetByName("Pump").Version);
                 Assert.Equal(2, service.GetAll().Count());
                 Assert.Null(service.Get("Valve|1.0"));
+
+                service.SaveDeviceAsync(new Device { Name = "Valve", Version = "1.0" }).Wait();
+                Assert.Equal(Path.Combine(folder, "custom", "Valve.warpdevice.xml"), service.Get("Valve|1.0").DeviceFilePath);
             }
             finally
             {
@@ -100,7 +107,7 @@ namespace Warp.Tests
         }
 
         [Fact]
-        public void VariablesWrittenToExcelAreReadBackFromTheVariablesSheet()
+        public void VariablesExportedToExcelAreReadBackFromTheVariablesSheetWithEveryColumn()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
             try
@@ -108,20 +115,25 @@ namespace Warp.Tests
                 var excel = new ExcelService(null);
                 var variables = new[]
                 {
-                    new StandardVariable { Name = "Speed", Type = "REAL", ContextFullName = "Pump", IOAddress = "Node.Slot.1", VariableMax = 50, Gain = 2, Comment = "rpm" },
-                    new StandardVariable { Name = "Run", Type = "BOOL", ContextFullName = "Pump.Part" },
+                    new StandardVariable { Name = "Speed", Type = "REAL", IOAddress = "Node.Slot.1", VariableMax = 50, Gain = 2, Comment = "rpm", IsScalable = true, InitialValue = "5" },
+                    new StandardVariable { Name = "Run", Type = "BOOL" },
                 };
+                var dialog = new Fake<ISaveFileDialog>().With("ShowDialog", true).With("FileName", path);
+                var context = new Fake<IVariableContext>().With("FullName", "Pump");
+                new VariablesToExcelExporterService(dialog.Object, new ExcelVariablesHelper(), excel, new Fake<IProcessService>().Object)
+                    .ExportToExcel(variables.Select(v => new VariableViewModel(v, context.Object)));
 
-                Assert.True(excel.Export(path, ExcelVariablesHelper.VariablesWorksheetName, variables, ExcelVariablesHelper.Columns));
                 var read = excel.Import(path, ExcelVariablesHelper.VariablesWorksheetName, ExcelVariablesHelper.Columns, () => new StandardVariable()).ToList();
 
                 Assert.Equal(new[] { "Speed", "Run" }, read.Select(v => v.Name));
-                Assert.Equal(new[] { "Pump", "Pump.Part" }, read.Select(v => v.ContextFullName));
+                Assert.Equal(new[] { "Pump", "Pump" }, read.Select(v => v.ContextFullName));
                 Assert.Equal("REAL", read[0].Type);
                 Assert.Equal("Node.Slot.1", read[0].IOAddress);
                 Assert.Equal(50, read[0].VariableMax);
                 Assert.Equal(2, read[0].Gain);
                 Assert.Equal("rpm", read[0].Comment);
+                Assert.True(read[0].IsScalable);
+                Assert.Equal("5", read[0].InitialValue);
             }
             finally
             {
@@ -198,7 +210,16 @@ namespace Warp.Tests
 
             public void Serialize<T>(string filePath, T value) => throw new NotSupportedException();
 
-            public Task SerializeAsync<T>(string filePath, T value) => throw new NotSupportedException();
+            public Task SerializeAsync<T>(string filePath, T value)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+                using (var file = File.Create(filePath))
+                {
+                    Serialize(file, value);
+                }
+
+                return Task.CompletedTask;
+            }
 
             public object Deserialize(Type type, string text) => throw new NotSupportedException();
 

@@ -32,7 +32,7 @@ namespace Warp.Tests
 
         public PackageTests()
         {
-            PackageService.SynchronizeCollection = delegate { };
+            NoWpfBindings.Install();
             ServiceLocator.SetLocatorProvider(() => new Fake<IServiceLocator>().Object);
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,6 +17,7 @@ using TelriRa.AutomationPortal.Api.Selection;
 using TelriRa.AutomationPortal.ExternalToolProjects;
 using TelriRa.AutomationPortal.Main;
 using TelriRa.AutomationPortal.Main.Private.Services;
+using TelriRa.AutomationPortal.Messages.Private.ViewModels;
 using TelriRa.AutomationPortal.Packages;
 using TelriRa.AutomationPortal.RemoteControl.Vnc;
 using TelriRa.AutomationPortal.Ribbon;
@@ -88,6 +91,23 @@ namespace Warp.Tests
             Assert.True(service.IsMessagesOpen);
             Assert.False(service.IsVariablesOpen);
             Assert.Equal(ToolWindowType.Messages, Assert.Single(log.Types));
+        }
+
+        [Fact]
+        public void CriticalMessagesAndUserErrorsAreCountedAndFilteredWithTheErrors()
+        {
+            // The messages pane's filter (its constructor makes a WPF collection view, which Mono lacks).
+            var model = (MessagesViewModel)FormatterServices.GetUninitializedObject(typeof(MessagesViewModel));
+            typeof(MessagesViewModel).GetField("showErrors", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, true);
+            var filter = typeof(MessagesViewModel).GetMethod("MessageFilter", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            foreach (var level in new[] { TelriRa.Common.Messages.LogLevel.Critical, TelriRa.Common.Messages.LogLevel.UserError })
+            {
+                Assert.True((bool)filter.Invoke(model, new object[] { new Fake<TelriRa.Common.Messages.IMessage>().With("LogLevel", level).Object }));
+            }
+
+            Assert.Equal(2, model.ErrorCount);
+            Assert.Equal(0, model.InformationCount);
         }
 
         [Fact]

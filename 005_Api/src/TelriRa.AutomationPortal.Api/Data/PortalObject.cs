@@ -18,7 +18,7 @@ using TelriRa.CommonSystemServices.Assertion;
 namespace TelriRa.AutomationPortal.Api.Data
 {
     [Serializable]
-    public abstract class PortalObject : NotifyPropertyChanged, IPortalObject
+    public abstract class PortalObject : NotifyPropertyChanged, IPortalObject, IBomItemContainer
     {
 
         #region Ctors

@@ -64,12 +64,6 @@ namespace TelriRa.AutomationPortal.Packages
     /// </summary>
     public static readonly string DownloadFolderName = "Downloads";
 
-    /// <summary>
-    /// Lets WPF bindings read the package list from other threads (a test without WPF sets it to do nothing).
-    /// </summary>
-    internal static Action<System.Collections.IEnumerable, object> SynchronizeCollection =
-      (collection, lockObject) => BindingOperations.EnableCollectionSynchronization(collection, lockObject);
-
     private readonly IDeviceResourceService deviceResourceService;
     private readonly IDeviceService deviceService;
     private readonly IBackstageService backstageService;
@@ -148,7 +142,7 @@ namespace TelriRa.AutomationPortal.Packages
       this.externalToolsSettings = externalToolsSettings;
       globalCommands.OpenPackageBrowser.RegisterCommand(new DelegateCommand(OpenPackageBrowser));
 
-      SynchronizeCollection(this.packages, this.packagesLock);
+      BindingOperations.EnableCollectionSynchronization(this.packages, this.packagesLock);
 
       this.portalPackages = this.LoadPackages().ToList();
       this.storePackages = this.storePackagesService.CreateStorePackages(this.portalPackages);
@@ -584,7 +578,7 @@ namespace TelriRa.AutomationPortal.Packages
           PimId = extToolSettings.PackageId,
           PimParentId = extToolSettings.PackageParentId,
           Name = extToolSettings.Title,
-          Version = version == null || Version.Parse(extToolSettings.RequiredVersion) > version ? extToolSettings.RequiredVersion : version.ToString(),
+          Version = version == null || Version.TryParse(extToolSettings.RequiredVersion, out Version requiredVersion) && requiredVersion > version ? extToolSettings.RequiredVersion : version.ToString(),
           Image = extToolSettings.Image,
           CanUninstall = false,
           IsSoftware = true,

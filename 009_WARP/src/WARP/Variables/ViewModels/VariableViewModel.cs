@@ -112,6 +112,10 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
       }
     }
 
+    public bool IsScalable => _variable.IsScalable;
+
+    public string InitialValue => _variable.InitialValue;
+
     public double Offset
     {
       get => this._variable.Offset;

@@ -37,6 +37,7 @@ namespace TelriRa.CommonSystemServices.Registry
         public List<Version> GetInstalledVersions(string softwareName, bool requireExactNameMatch = false)
         {
             List<Version> installedVersions = new List<Version>();
+            softwareName = softwareName.ToLower();
 
             using (Microsoft.Win32.RegistryKey? key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(UninstallRegistryKeyPath))
             {

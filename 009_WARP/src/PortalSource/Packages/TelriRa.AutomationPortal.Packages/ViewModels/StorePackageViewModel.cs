@@ -165,7 +165,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
                 portalStore.Navigate(this.storePackage.ItemUrl);
             }
 
-            this.backstageService.Open(PortalTexts.MyDownloads);
+            this.backstageService.Open(ApplicationTexts.AppStore);
         }
 
         private async void OnUninstallPackage()

@@ -303,6 +303,8 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
                     WarningCount++;
                     return ShowWarnings;
                 case LogLevel.Error:
+                case LogLevel.Critical:
+                case LogLevel.UserError:
                     ErrorCount++;
                     return ShowErrors;
             }

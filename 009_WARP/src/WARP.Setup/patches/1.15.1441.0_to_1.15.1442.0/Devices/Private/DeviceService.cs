@@ -25,11 +25,13 @@ namespace TelriRa.AutomationPortal.Devices.Private
         private readonly TypeBasedProviders<IDeviceLocalizer> _deviceLocalizers;
         private readonly ConcurrentDictionary<string, DeviceData> _devices;
         private readonly IDeviceInformationProvider _deviceInformationProvider;
+        private readonly IDeviceResourceService _deviceResourceService;
         private EventHandler _devicesUpdated;
 
         [ImportingConstructor]
-        public DeviceService(ILoggerFacade logger, IExtraTypesImportingSerializationService extraTypesImportingSerializationService, [ImportMany] IEnumerable<IDeviceLocalizer> deviceLocalizers, [ImportMany] IEnumerable<IDeviceProvider> deviceProviders, IDeviceInformationProvider deviceInformationProvider)
+        public DeviceService(ILoggerFacade logger, IExtraTypesImportingSerializationService extraTypesImportingSerializationService, [ImportMany] IEnumerable<IDeviceLocalizer> deviceLocalizers, [ImportMany] IEnumerable<IDeviceProvider> deviceProviders, IDeviceInformationProvider deviceInformationProvider, IDeviceResourceService deviceResourceService)
         {
+            _deviceResourceService = deviceResourceService;
             _logger = logger;
             _extraTypesImportingSerializationService = extraTypesImportingSerializationService;
             _deviceProviders = deviceProviders;
@@ -123,6 +125,8 @@ namespace TelriRa.AutomationPortal.Devices.Private
         public async Task SaveDeviceAsync(Device device)
         {
             if (string.IsNullOrEmpty(device.Name)) return;
+            if (device.DeviceFilePath == null)
+                device.DeviceFilePath = Path.Combine(_deviceResourceService.CustomDevicesResourcePath, device.Name + DeviceProvider.DeviceWildcard.TrimStart('*'));
             await WriteDeviceFileAsync(device.DeviceFilePath, device);
             ReloadDevices();
         }
