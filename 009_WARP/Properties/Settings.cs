@@ -19,12 +19,14 @@ namespace TelriRa.AutomationPortal.Properties
         [DefaultSettingValue("")]
         public string WarpDevicesFolder => (string)this[nameof(WarpDevicesFolder)];
 
+        /// <summary>The store's integration layer (packages list and downloads); the local store server (stubs/Store.Server) on port 5081.</summary>
         [ApplicationScopedSetting]
-        [DefaultSettingValue("http://127.0.0.1:5080/")]
+        [DefaultSettingValue("http://127.0.0.1:5081/")]
         public string SmartStoreIntegrationLayerBaseUrl => (string)this[nameof(SmartStoreIntegrationLayerBaseUrl)];
 
+        /// <summary>The store page the portal's store browser opens first; the local store server's packages list.</summary>
         [ApplicationScopedSetting]
-        [DefaultSettingValue("http://127.0.0.1:5080/")]
+        [DefaultSettingValue("http://127.0.0.1:5081/dsdownload/packages/")]
         public string SmartStoreHomePageUrl => (string)this[nameof(SmartStoreHomePageUrl)];
     }
 }
