@@ -39,6 +39,7 @@ namespace Warp.Tests
 
         public StoreTests()
         {
+            NoWpfBindings.Install();
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
