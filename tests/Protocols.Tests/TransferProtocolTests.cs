@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -41,6 +42,39 @@ namespace Protocols.Tests
             Assert.Equal("a+b", Encoding.UTF8.GetString(received.FileInMemory.ToArray()));
             XmlDocument reply = received.Xml;
             Assert.Equal("data.bin", new CommandParser(ref reply).Success);
+        }
+
+        [Fact]
+        public void FileFrameReplacesTheFileInTheTargetFolder()
+        {
+            string target = Directory.CreateDirectory(Path.Combine(m_Folder, "target")).FullName;
+            File.WriteAllText(Path.Combine(target, "data.bin"), "old");
+            string path = Path.Combine(m_Folder, "data.bin");
+            File.WriteAllText(path, "a+b");
+
+            XmlDocument reply = Transfer(new TransferFile(path, target)).Messages[0].Xml;
+
+            Assert.Equal("data.bin", new CommandParser(ref reply).Success);
+            Assert.Equal("a+b", File.ReadAllText(Path.Combine(target, "data.bin")));
+        }
+
+        [Fact]
+        public void TruncatedFileFrameIsAnsweredAsFailedAndKeepsTheOldFile()
+        {
+            string target = Directory.CreateDirectory(Path.Combine(m_Folder, "target")).FullName;
+            File.WriteAllText(Path.Combine(target, "data.bin"), "old");
+            string path = Path.Combine(m_Folder, "data.bin");
+            File.WriteAllBytes(path, new byte[1000]);
+            var frame = new MemoryStream();
+            ((ITransferObject)new TransferFile(path, target)).Send(new BinaryWriter(frame));
+
+            var receiver = new Receiver();
+            receiver.Receive(new MemoryStream(frame.ToArray(), 0, (int)frame.Length - 500));
+
+            XmlDocument reply = receiver.Messages[0].Xml;
+            Assert.Equal("data.bin", new CommandParser(ref reply).Error);
+            Assert.Equal(new[] { "data.bin" }, Directory.GetFiles(target).Select(Path.GetFileName));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(target, "data.bin")));
         }
 
         [Fact]

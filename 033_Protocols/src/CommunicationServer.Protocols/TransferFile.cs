@@ -26,12 +26,21 @@ namespace CommunicationServer.Protocols
         protected override bool WriteFile(BinaryReader reader, long filelength, DateTime fileCreationTime, DateTime fileWriteTime)
         {
             string path = GetFilePathAndName();
+            string partPath = path + ".part";
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-            using (var stream = File.Create(path))
+            using (var stream = File.Create(partPath))
             {
                 CopyStream(reader.BaseStream, stream, filelength);
             }
 
+            if (new FileInfo(partPath).Length != filelength)
+            {
+                File.Delete(partPath);
+                return false;
+            }
+
+            File.Delete(path);
+            File.Move(partPath, path);
             File.SetCreationTimeUtc(path, fileCreationTime);
             File.SetLastWriteTimeUtc(path, fileWriteTime);
             return true;

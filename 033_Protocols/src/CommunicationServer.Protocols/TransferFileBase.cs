@@ -59,6 +59,10 @@ namespace CommunicationServer.Protocols
                 {
                     m_CommandParser.Success = m_Name;
                 }
+                else
+                {
+                    m_CommandParser.Error = m_Name;
+                }
             }
             catch (Exception)
             {
