@@ -11,9 +11,15 @@ using CommunicationServer.Protocols.Interfaces;
 /// </summary>
 internal static class Program
 {
-    private static void Main(string[] args)
+    private static int Main(string[] args)
     {
         string path = Path.GetFullPath(args.Length > 0 ? args[0] : typeof(Program).Assembly.Location);
+        if (!File.Exists(path))
+        {
+            Console.Error.WriteLine($"File not found: {path}");
+            return 1;
+        }
+
         var request = new XmlDocument();
         request.LoadXml("<CommandRoot Type='TerminalInfo'><DirectoryInfo Type='DirectoryInfo'><Drive/></DirectoryInfo></CommandRoot>");
         ((XmlElement)request.SelectSingleNode("//Drive")).SetAttribute("Name", Path.GetDirectoryName(path));
@@ -28,6 +34,7 @@ internal static class Program
         stream.Position = 0;
 
         new Receiver().Receive(stream);
+        return 0;
     }
 
     private sealed class Receiver : MessageReceiverBase
