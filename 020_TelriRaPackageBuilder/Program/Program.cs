@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using TelriRa.CommonSystemServices.IO;
 using TelriRa.PackageBuilder.Common;
 using TelriRa.PackageBuilder.IO;
@@ -35,6 +36,12 @@ namespace TelriRa.PackageBuilder
                 console.WriteLine($"{BrandTexts.Company} {BrandTexts.ProductName}", false, ConsoleColor.Cyan);
 
                 string deviceDir = Path.GetFullPath(paths[0]).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                if (!Directory.Exists(deviceDir))
+                {
+                    console.WriteErrorLine($"The device directory {deviceDir} does not exist.");
+                    return 1;
+                }
+
                 string packageInfoFile = Directory.GetFiles(deviceDir, "*" + PackageBuilderTexts.PackageInfoFileExtension).FirstOrDefault();
                 if (packageInfoFile == null)
                 {
@@ -60,6 +67,11 @@ namespace TelriRa.PackageBuilder
                 catch (Exception e) when (e is Win32Exception || e is DllNotFoundException)
                 {
                     console.WriteErrorLine("Stopped at a step that needs Windows tools (WiX Toolset, signtool, msi.dll): " + e.Message);
+                    return 1;
+                }
+                catch (SerializationException e)
+                {
+                    console.WriteErrorLine($"{packageInfoFile} could not be read: {e.GetBaseException().Message}");
                     return 1;
                 }
             }

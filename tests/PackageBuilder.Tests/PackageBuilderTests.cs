@@ -100,6 +100,16 @@ namespace PackageBuilder.Tests
             Assert.Equal((1, true), Run(deviceDir, "Stopped at a step that needs Windows tools", "--wix=" + m_Root));
         }
 
+        [Fact]
+        public void ConsoleProgramReportsAMissingDirectoryAndAMalformedPackageInfo()
+        {
+            string deviceDir = MakeDeviceDirectory();
+            File.WriteAllText(Path.Combine(deviceDir, "BoX2.packageinfo"), "<PortalPackage>");
+
+            Assert.Equal((1, true), Run(Path.Combine(m_Root, "None"), "does not exist"));
+            Assert.Equal((1, true), Run(deviceDir, "BoX2.packageinfo could not be read"));
+        }
+
         private (int, bool) Run(string deviceDir, string expectedError, string option = "")
         {
             string program = typeof(TelriRa.PackageBuilder.Program).Assembly.Location;
