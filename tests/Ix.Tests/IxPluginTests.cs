@@ -6,10 +6,15 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Cinch;
 using CommunicationServer.Protocols.Interfaces.Events;
 using Portal.Api.Contract;
 using TelriRa.AutomationPortal.Api.Data;
+using TelriRa.AutomationPortal.Api.Devices.ExternalTools;
+using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.AutomationPortal.Api.Project;
+using TelriRa.AutomationPortal.Api.UserSettings;
+using TelriRa.Common.Messages;
 using TelriRa.CommonSystemServices.IO;
 using TelriRa.IxDeviceTypePlugin;
 using TelriRa.IxDeviceTypePlugin.Api;
@@ -24,7 +29,7 @@ namespace Ix.Tests
 {
     /// <summary>
     /// The iX plug-in's services that run without iX Developer: import, names, tags, string templates, iX's window
-    /// settings and the scan for panels (on loopback only).
+    /// settings, the scan for panels (on loopback only) and opening a project where iX Developer is not installed.
     /// </summary>
     public sealed class IxPluginTests : IDisposable
     {
@@ -58,6 +63,17 @@ namespace Ix.Tests
             var names = new IxNameService(new Fake<TelriRa.AutomationPortal.Api.Naming.IUniqueNameCreator>().Object, m_Properties);
 
             Assert.Equal(new[] { "Controller1", "Q_Controller2", null }, new[] { "P_Controller1", "Q_Controller2", null }.Select(names.GetNameWithoutPrefix));
+        }
+
+        [Fact]
+        public void OpeningWithoutIxInstalledEndsInTheToolsOwnError()
+        {
+            IIxStartable notInstalled = new Fake<IIxStartable>().Object;
+            var api = new IxApiService(new Fake<IMessageService>().Object, new Fake<IMessageBoxService>().Object, notInstalled, m_Properties,
+                new Fake<IDirectoryService>().Object, new Fake<ILoggerFacade>().Object);
+            var tool = new IxExternalTool(Buildable(), m_Properties, new Fake<IUserSettings>().Object, api, notInstalled);
+
+            Assert.Throws<OpenExternalToolException>(() => tool.Open());
         }
 
         [Fact]

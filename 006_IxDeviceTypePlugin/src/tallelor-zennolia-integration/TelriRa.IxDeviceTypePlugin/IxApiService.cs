@@ -77,7 +77,11 @@ namespace TelriRa.IxDeviceTypePlugin
             if (ixStartable == null)
                 return null;
 
-            var newProcess = Process.GetProcessById(ixStartable.Start().Id);
+            var startedProcess = ixStartable.Start();
+            if (startedProcess == null)
+                return null;
+
+            var newProcess = Process.GetProcessById(startedProcess.Id);
             return GetOpenIxApiCommunicationChannel(newProcess, 50);
         }
 
