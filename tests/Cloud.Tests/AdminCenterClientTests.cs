@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using AdminCenter.Server;
-using Microsoft.Rest;
 using Valvilio.AdminCenter.Client;
 using Valvilio.AdminCenter.Client.Extensions;
 using Valvilio.AdminCenter.Client.Models;
@@ -97,14 +96,14 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public async Task Unknown_token_raises_an_unauthorized_error_that_is_not_transient()
+        public async Task Unknown_token_is_refused_with_the_servers_error_reply()
         {
             using var client = m_Factory.CreateWithExistingAuthentication("other-token");
 
-            var exception = await Assert.ThrowsAsync<HttpOperationException>(() => client.Organizations.GetWithHttpMessagesAsync());
+            var response = await client.Organizations.GetWithHttpMessagesAsync();
 
-            Assert.Equal(HttpStatusCode.Unauthorized, exception.Response.StatusCode);
-            Assert.False(exception.IsTransient());
+            Assert.Equal(HttpStatusCode.Unauthorized, response.Response.StatusCode);
+            Assert.Equal("Unauthorized", Assert.Single(response.Body.Errors).Code);
         }
 
         private static async Task<Guid> OrganizationAsync(IAdminCenterClient client)

@@ -121,11 +121,11 @@ namespace Cloud.Tests
         }
 
         [Fact]
-        public async Task RefusedTokenIsReportedWithTheServersStatus()
+        public async Task RefusedTokenIsReportedWithTheServersErrorCode()
         {
             var exception = await Assert.ThrowsAsync<ValriTecException>(() => Organizations().RetrieveCloudOrganizationsAsync(m_Server.BaseUri, "other-token"));
 
-            Assert.Equal("Reading the organizations failed: Operation returned an invalid status code 'Unauthorized'", exception.Message);
+            Assert.Equal("Reading the organizations failed: Unauthorized :", exception.Message);
         }
 
         [Fact]

@@ -17,10 +17,21 @@ namespace Valvilio.AdminCenter.Client
     /// <summary>
     /// REST client of the AdminCenter API. Every operation sends JSON to a route relative to <see cref="BaseUri"/>
     /// (the routes are listed in AdminCenterOperations.cs) and reads the <c>{success, errors}</c> envelope of
-    /// a 200 or 400 reply; any other status throws <see cref="HttpOperationException"/>.
+    /// a 200, 400, 401, 403, 404 or 500 reply (the statuses the server answers with one); any other status throws
+    /// <see cref="HttpOperationException"/>.
     /// </summary>
     public class AdminCenterClient : ServiceClient<AdminCenterClient>, IAdminCenterClient
     {
+        private static readonly List<HttpStatusCode> EnvelopeStatusCodes = new List<HttpStatusCode>
+        {
+            HttpStatusCode.OK,
+            HttpStatusCode.BadRequest,
+            HttpStatusCode.Unauthorized,
+            HttpStatusCode.Forbidden,
+            HttpStatusCode.NotFound,
+            HttpStatusCode.InternalServerError,
+        };
+
         /// <summary>
         /// The HTTP client comes from <see cref="Initialize{TCredentials}"/>; its owner (the factory) disposes it.
         /// </summary>
@@ -122,7 +133,7 @@ namespace Valvilio.AdminCenter.Client
 
             var response = await HttpClient.SendAsync(request, cancellationToken).ConfigureAwait(false);
             var responseContent = response.Content == null ? null : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-            if (response.StatusCode != HttpStatusCode.OK && response.StatusCode != HttpStatusCode.BadRequest)
+            if (!EnvelopeStatusCodes.Contains(response.StatusCode))
             {
                 var exception = new HttpOperationException($"Operation returned an invalid status code '{response.StatusCode}'")
                 {
