@@ -92,8 +92,10 @@ namespace Cloud.Tests
                 ["draft"] = "{\"placeholder\": true, \"Type\": \"Draft\", \"ApiUri\": \"http://127.0.0.1:3/\"}",
             };
 
-            var parameters = await ParametersAsync(embedded, new DirectoryService());
+            var log = new Log();
+            var parameters = await ParametersAsync(embedded, new DirectoryService(), log);
 
+            Assert.Empty(log.Errors);
             Assert.Equal("http://127.0.0.1:5080/", parameters.GetParameters<IValriTecParameters>("Production").ApiUri.AbsoluteUri);
             Assert.Equal("http://127.0.0.1:2/", parameters.GetParameters<IValriTecParameters>("Staging").ApiUri.AbsoluteUri);
             Assert.Null(parameters.GetParameters<IValriTecParameters>("Draft"));
@@ -154,14 +156,14 @@ namespace Cloud.Tests
 
         private static CloudDeviceDto Device(params string[] tags) => new CloudDeviceDto { ProjectName = "Panel", CloudTags = tags.Select(name => new CloudTagDto { Name = name }).ToArray() };
 
-        private static async Task<IValriTecParametersService> ParametersAsync(IAssemblyManifestResourceService embedded, IDirectoryService directory)
+        private static async Task<IValriTecParametersService> ParametersAsync(IAssemblyManifestResourceService embedded, IDirectoryService directory, Log log)
         {
             var providers = new IValriTecParametersProvider[]
             {
-                new ValriTecProductionParametersProvider(Lazy(embedded), Lazy<ILoggerFacade>(new Log())),
-                new ValriTecNonProductionParametersProvider(Lazy(directory), Lazy<IFileService>(new FileService()), Lazy<ILoggerFacade>(new Log())),
+                new ValriTecProductionParametersProvider(Lazy(embedded), Lazy<ILoggerFacade>(log)),
+                new ValriTecNonProductionParametersProvider(Lazy(directory), Lazy<IFileService>(new FileService()), Lazy<ILoggerFacade>(log)),
             };
-            var service = new ValriTecParametersService(providers.Select(Lazy), Lazy<ILoggerFacade>(new Log()));
+            var service = new ValriTecParametersService(providers.Select(Lazy), Lazy<ILoggerFacade>(log));
             await ((IPortalApplicationLifecycleHandler)service).OnStartup();
             return service;
         }
@@ -183,11 +185,13 @@ namespace Cloud.Tests
 
         private sealed class Log : ILoggerFacade
         {
+            public readonly List<string> Errors = new List<string>();
+
             public void Debug(string message, string callerFilePath = null, string callerMemberName = null) { }
             public void Info(string message, string callerFilePath = null, string callerMemberName = null) { }
             public void Warning(string message, string callerFilePath = null, string callerMemberName = null) { }
-            public void Error(string message, string callerFilePath = null, string callerMemberName = null) { }
-            public void Error(string message, Exception exception, string callerFilePath = null, string callerMemberName = null) { }
+            public void Error(string message, string callerFilePath = null, string callerMemberName = null) => Errors.Add(message);
+            public void Error(string message, Exception exception, string callerFilePath = null, string callerMemberName = null) => Errors.Add(message);
             public void TimeAction(Action action) => action();
         }
 

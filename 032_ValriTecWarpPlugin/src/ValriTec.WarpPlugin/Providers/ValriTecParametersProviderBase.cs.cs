@@ -68,13 +68,18 @@ namespace TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers
         ///     Get the resource value based on its path/name
         /// </summary>
         /// <param name="resourceName"></param>
-        /// <returns></returns>
+        /// <returns>The JSON, or null for a file that is skipped (a placeholder).</returns>
         protected abstract Task<string> GetParametersFileAsync(string resourceName);
 
         private async Task<IValriTecParameters> GetParametersByName(string resourceName)
         {
             _loggerLazy.Value.Debug($"Trying to fetch resource of provider {ParametersFileName} of type {ParametersResourceName} with identifier [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
             var result = await GetParametersFileAsync(resourceName);
+            if (result == null)
+            {
+                return null;
+            }
+
             if (string.IsNullOrWhiteSpace(result))
             {
                 _loggerLazy.Value.Error($"Please see error statements above this one for further information. No JSON string was found for the instance name [{resourceName}]", nameof(ValriTecParametersProviderBase), nameof(GetParametersByName));
