@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.IO.Ports;
-using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Threading.Tasks;
-using System.Windows;
 using Cinch;
 using Neo.ApplicationFramework.AutomationExtensions.Automation.Data;
-using Neo.ApplicationFramework.AutomationExtensions.Automation.Data.Controller.DriverSettings;
 using Neo.ApplicationFramework.AutomationExtensions.Automation.Services;
-using Portal.Api.Contract;
 using TelriRa.AutomationPortal.Api.AutomationSolution;
 using TelriRa.AutomationPortal.Api.Builder;
 using TelriRa.AutomationPortal.Api.Connection;
@@ -42,12 +36,7 @@ namespace Ix.Tests
     /// </summary>
     public sealed class IxProjectBuilderTests : IDisposable
     {
-        /// <summary>
-        /// Portal and connection objects (PortalObject) hold WPF brush and colour fields, which Mono cannot load.
-        /// </summary>
-
         private readonly string m_ProjectPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        private readonly List<Variable> m_Variables = new List<Variable>();
         private readonly Fake<IIxBuildable> m_Panel;
         private readonly Fake<IProjectService> m_Ix;
         private readonly Fake<IMessageService> m_Messages = new Fake<IMessageService>();
@@ -55,8 +44,6 @@ namespace Ix.Tests
         private string m_FilePath = Path.Combine("Panel", "Panel.neo");
         private EventHandler<DeployResult> m_TransferCompleted;
         private DeployResult m_Transfer = new DeployResult { Success = true };
-        private object m_Connections;
-        private List<ControllerDto> m_Controllers;
 
         public IxProjectBuilderTests()
         {
@@ -64,7 +51,7 @@ namespace Ix.Tests
             m_Panel = new Fake<IIxBuildable>(c => Panel(c, device.Object));
             m_Ix = new Fake<IProjectService>(Ix);
 
-            var properties = new Fake<IProjectPropertiesService>(c => c.MethodName == "get_ProjectPath" ? m_ProjectPath : (object)(c.MethodName == "get_ObjectNamePrefix" ? string.Empty : null)).Object;
+            var properties = new Fake<IProjectPropertiesService>(c => c.MethodName == "get_ProjectPath" ? m_ProjectPath : null).Object;
             var channel = new Fake<IIxApiCommunicationChannel>(c => c.MethodName == "get_Service" ? m_Ix.Object : null).Object;
             var api = new Fake<IIxApiService>(c =>
             {
@@ -84,15 +71,11 @@ namespace Ix.Tests
 
                 return null;
             }).Object;
-            var names = new CompositionContainer(new TypeCatalog(Type.GetType("TelriRa.AutomationPortal.Api.Naming.UniqueNameCreator, TelriRa.AutomationPortal.Api")))
-                .GetExportedValue<IUniqueNameCreator>();
-            var hmiTarget = new HmiProtocolTarget { DriverProgId = "Modbus", AbsoluteCfgFileTemplatePath = "modbus.cfg" };
-            var negotiator = new Fake<IProtocolNegotiator>(c => ((IConnectedObject)c.Args[1]).PortName == "None" ? null : new Protocol { ProtocolTargets = { hmiTarget } });
 
-            m_Builder = new IxProjectBuilder(new Fake<IRepository<IPortalObject>>(c => m_Connections).Object, properties, logger,
-                new Fake<IFileService>(c => c.MethodName == "ReadTextAsync" ? Task.FromResult("template") : null).Object, negotiator.Object,
-                api, new IxNameService(names, properties), new Fake<IMessageBoxService>().Object, m_Messages.Object, new ISoftControlConnection[0],
-                new Fake<ISolutionsService>().Object, new Fake<IIOService>(c => new[] { new Fake<IHasVariables>(v => m_Variables).Object }).Object,
+            m_Builder = new IxProjectBuilder(new Fake<IRepository<IPortalObject>>().Object, properties, logger,
+                new Fake<IFileService>().Object, new Fake<IProtocolNegotiator>().Object,
+                api, new IxNameService(new Fake<IUniqueNameCreator>().Object, properties), new Fake<IMessageBoxService>().Object, m_Messages.Object, new ISoftControlConnection[0],
+                new Fake<ISolutionsService>().Object, new Fake<IIOService>().Object,
                 new Fake<ISolutionBuilder>().Object, new Fake<IInstalledSoftwareService>().Object, new Fake<IIxExternalToolProvider>().Object, new NeoVariableAdapter(),
                 new IxScriptObjectProvider(logger, api, new Fake<IDeviceResourceService>().Object, m_Messages.Object, new Fake<IUserSettings>().Object, properties));
         }
@@ -150,20 +133,6 @@ namespace Ix.Tests
             Assert.Contains("AddMessage Retrieve " + Texts.RetrieveFailedMessage + " Error", m_Messages.Calls);
         }
 
-        private static IxPanelObject Panel()
-        {
-            var panel = new IxPanelObject { FilePath = Path.Combine("Panel", "Panel.neo"), IsBuildRequired = true, Name = "Panel" };
-            panel.Device = new IxDevice { Name = "iX T7A", IsResolutionEditable = true };
-            panel.ResolutionSettings.Resolution = new Size(800, 480);
-            panel.SerialPorts = new[] { new TelriRa.AutomationPortal.Api.Connection.SerialPort { PortName = "COM1", Enabled = true } };
-            return panel;
-        }
-
-        private static DevicePortalObject Device(string name, string portName, string stationNumber)
-        {
-            return new DevicePortalObject { Name = name, EthernetPorts = new[] { new EthernetPort { PortName = portName, StationNumber = stationNumber, IPAddress = "127.0.0.1" } } };
-        }
-
         private object Panel(IMethodCallMessage call, IIxDevice device)
         {
             switch (call.MethodName)
@@ -184,13 +153,8 @@ namespace Ix.Tests
         {
             switch (call.MethodName)
             {
-                case "CreateProject":
-                    m_Controllers = ((IEnumerable<ControllerDto>)call.Args[2]).ToList();
-                    return m_Controllers.Select(c => new ControllerResultDto { Name = c.Name, ActualName = c.Name, Result = ControllerResult.Success }).ToList();
                 case "BuildProject":
                     return Task.FromResult(true);
-                case "GetTags":
-                    return new[] { new DataItemDto("Application_WARP_GVL_Old", string.Empty), new DataItemDto("Manual", string.Empty) };
                 case "GetLoadedProject":
                     return new ProjectDto { ProjectPath = Path.Combine(m_ProjectPath, m_FilePath) };
                 case "RetrieveProject":
