@@ -161,11 +161,12 @@ namespace CoDeSysPlugin.Tests
             var generator = host.Container.GetExportedValue<IDutObjectGenerator>();
             var entries = new SlotStructEntry { StructEntries = { new SlotStructEntry { Name = "DI0", DataType = "BOOL", Comment = "Start" } } };
 
-            generator.AddDutContent("P_Io", new[] { new Slot { Name = "In", StructName = "P_In", StructDefinition = new SlotStructDefinition { StructEntries = { entries } } }, new Slot { Name = "Raw", NumberOfPins = 3 } });
+            generator.AddDutContent("P_Io", new[] { new Slot { Name = "In", StructName = "P_In", StructDefinition = new SlotStructDefinition { StructEntries = { entries } } }, new Slot { Name = "Raw", NumberOfPins = 3, StructDefinition = new SlotStructDefinition() } });
             generator.Generate(host.Container.GetExportedValue<ICodesysProjectService>().GetPortalFolderNode());
 
             Assert.Equal("TYPE P_Io :\r\nSTRUCT\r\nIn: P_In;\nRaw: ARRAY[0..3] OF WORD;\n\r\nEND_STRUCT\r\nEND_TYPE", Dut(host, "P_Io"));
             Assert.Equal($"TYPE P_In :\r\nSTRUCT\r\n\t// Start{Environment.NewLine}\tDI0: BOOL;{Environment.NewLine}\r\nEND_STRUCT\r\nEND_TYPE", Dut(host, "P_In"));
+            Assert.Equal(2, host.Objects.Count(x => x.ObjectType == typeof(DUTObject)));
         }
 
         [Fact]

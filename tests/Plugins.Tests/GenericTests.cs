@@ -1,13 +1,20 @@
-using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Reflection;
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
+using CoDeSys.Sdk;
 using GenericDeviceTypePlugin;
 using GenericDeviceTypePlugin.Connections;
 using GenericDeviceTypePlugin.Converters;
 using Ix.Tests;
 using TelriRa.AutomationPortal.Api.IOs;
+using TelriRa.CoDeSysPlugin.Services.Channels;
 using Xunit;
 using ContractSlotType = TelriRa.CoDeSysPlugin.Contract.Connection.SlotType;
+using ModbusTcpMasterConnectionDto = TelriRa.CoDeSysPlugin.Contract.Connection.ModbusTcpMasterConnectionDto;
+using Slot = TelriRa.CoDeSysPlugin.Contract.Connection.Slot;
 
 namespace Plugins.Tests
 {
@@ -36,9 +43,21 @@ namespace Plugins.Tests
         }
 
         [Fact]
-        public void ModbusProvidersFindAContractTypeForEachSlotOfTheSlave()
+        public void ModbusSlaveDtoConfiguresItsChannelOnTheCodesysSide()
         {
-            Assert.All(new[] { SlotType.Input, SlotType.Output }, type => Assert.True(Enum.TryParse(type.ToString(), out ContractSlotType _)));
+            var dto = new ModbusTcpMasterConnectionDto { Name = "Slave", ReadOffset = 2, WriteOffset = 8 };
+            dto.Slots.Add(new Slot { Name = Default.InputsSlotName, NumberOfPins = 20, Type = ContractSlotType.Input });
+            dto.Slots.Add(new Slot { Name = Default.OutputsSlotName, NumberOfPins = 16, Type = ContractSlotType.Output });
+            ModbusTcpMasterConnectionDtoProvider.AddStructDefinitions(dto);
+            var connector = new Connector();
+            var slave = new Fake<IMetaObject>(call => new Fake<IDeviceObject>(_ => new List<IConnector> { connector }).Object);
+            var services = new CompositionContainer(new AssemblyCatalog(typeof(IChannelConfigurationService).Assembly)).GetExportedValues<IChannelConfigurationService>();
+
+            services.First(x => x.Supports(dto.GetType())).ConfigureChannels(slave.Object, dto);
+
+            var channel = connector.HostParameterSet.GetParameter(0x0110_0000).SubElements.Select(x => x.Value);
+            Assert.Equal(new[] { "23", "2", "2", "8", "1", "5", "0", "true" }, channel);
+            Assert.Equal(2, connector.HostParameterSet.GetParameter(0x0144_0002).SubElements.Count);
         }
 
         [Fact]

@@ -75,6 +75,8 @@ namespace GenericDeviceTypePlugin.Connections
                 modbusDto.Slots.Add(generatedSlot);
             }
 
+            ModbusTcpMasterConnectionDtoProvider.AddStructDefinitions(modbusDto);
+
             return modbusDto;
         }
     }

@@ -60,7 +60,40 @@ namespace GenericDeviceTypePlugin.Connections
                 modbusDto.Slots.Add(generatedSlot);
             }
 
+            AddStructDefinitions(modbusDto);
+
             return modbusDto;
+        }
+
+        /// <summary>
+        /// Gives the DTO the struct definitions that the CODESYS side reads: the slots are plain word arrays without struct entries,
+        /// and one master channel reads the input words at the read offset and writes the output words at the write offset.
+        /// </summary>
+        internal static void AddStructDefinitions(ModbusMasterConnectionDto modbusDto)
+        {
+            modbusDto.Slots.ForEach(_ => _.StructDefinition = new SlotStructDefinition());
+
+            var readLength = (modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Input).Sum(_ => _.NumberOfPins) + 15) / 16;
+            var writeLength = (modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Output).Sum(_ => _.NumberOfPins) + 15) / 16;
+
+            modbusDto.StructDefinition = new SlotStructDefinition
+            {
+                Channels = new List<ChannelConfiguration>
+                {
+                    new ChannelConfiguration
+                    {
+                        Name = @"Master Channel",
+                        AccessRight = @"ReadWrite",
+                        AccessType = readLength > 0 && writeLength == 0 ? 4 : readLength == 0 && writeLength > 0 ? 16 : 23,
+                        ReadOffset = modbusDto.ReadOffset,
+                        ReadLength = readLength,
+                        WriteOffset = modbusDto.WriteOffset,
+                        WriteLength = writeLength,
+                        Trigger = Trigger.Cycle,
+                        ErrorHandling = true,
+                    }
+                }
+            };
         }
     }
 }

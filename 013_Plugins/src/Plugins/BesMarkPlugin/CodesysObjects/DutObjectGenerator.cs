@@ -78,7 +78,7 @@ namespace TelriRa.CoDeSysPlugin.CodesysObjects
                     content += string.Format("{0}: ARRAY[0..{1}] OF WORD;\n", slot.Name, slot.NumberOfPins);
                 }
 
-                if (slot.StructDefinition != null)
+                if (slot.StructDefinition != null && !string.IsNullOrEmpty(slot.StructName))
                 {
                     AddDutContent(slot.StructName, slot.StructDefinition.StructEntries);
                 }
