@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using BFIDeviceTypePlugin;
+using BFIDeviceTypePlugin.Connections;
 using Ix.Tests;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.CoDeSysDeviceTypePlugin.Api;
@@ -15,7 +16,7 @@ namespace Plugins.Tests
     public class BFIDeviceTypePluginTests
     {
         [Fact]
-        public void DeviceContextReadsTheInitParametersAndAddsTheModbusStructs()
+        public void DeviceContextReadsTheInitParameters()
         {
             var file = Path.GetTempFileName();
             File.WriteAllText(file, "<PropertyDescription><InitParameter><Message><Property>Baudrate</Property><Offset>0x1A</Offset>" +
@@ -29,8 +30,21 @@ namespace Plugins.Tests
             var property = (BFIInitProperty)device.Properties.Single();
             Assert.Equal(("Baudrate", 26, "UINT", 16, "8025", "8025", false),
                 (property.Name, property.Offset, property.Type, property.Bit, property.DefaultValue, property.Value, property.IsBrowsable));
-            Assert.Equal(new[] { "ModbusSerialRTU", "ModbusTCP,ModbusTCP_Master" }, device.StructDefinitions.Select(d => string.Join(",", d.Protocols)));
             Assert.True(device.InitParametersAreAdded);
+        }
+
+        [Fact]
+        public void EachBfiConnectionFindsItsStructAmongTheDefaultOnes()
+        {
+            var provider = new BFIDeviceInformationContextProvider(new Fake<IDeviceResourceService>().Object, null, new Fake<IMessageService>().Object);
+            var device = new BFIDevice();
+
+            provider.AddContextualInformation(device);
+
+            // The protocols that the serial, TCP and EtherCAT DTO providers look the struct up by.
+            var protocols = new[] { "Modbus_Serial_Master_BFI", "Modbus_Tcp_Master_BFI", new EtherCatBFIConnectionDtoProvider().SupportedProtocolName };
+            var structs = protocols.Select(p => device.StructDefinitions.FindIndex(d => d.Protocols.Contains(p)));
+            Assert.Equal(new[] { 0, 1, 1 }, structs);
         }
     }
 }

@@ -291,7 +291,7 @@ namespace BFIDeviceTypePlugin
             {
                 StructEntries = slotStructEntries,
                 Channels = CreateModbusRtuChannelConfigurations(),
-                Protocols = new List<string> { "ModbusSerialRTU" }
+                Protocols = new List<string> { "Modbus_Serial_Master_BFI" }
             };
         }
 
@@ -319,7 +319,7 @@ namespace BFIDeviceTypePlugin
             {
                 StructEntries = slotStructEntries,
                 Channels = CreateModbusTcpChannelConfigurations(),
-                Protocols = new List<string> { "ModbusTCP", "ModbusTCP_Master" }
+                Protocols = new List<string> { "Modbus_Tcp_Master_BFI", "Ethernet" }
             };
         }
 
