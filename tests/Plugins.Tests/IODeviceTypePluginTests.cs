@@ -21,11 +21,23 @@ namespace Plugins.Tests
 
             provider.AddContextualInformation(slot);
 
-            Assert.Equal(new[] { "BEP_ID", "CAN", "BYTE_ID" }, slot.StructDefinitions.Select(d => d.Protocols.Single()));
+            Assert.Equal(new[] { "BEP_ID", "CAN", "BYTE_ID" }, slot.StructDefinitions.Select(d => d.Protocols.First()));
             var channels = slot.StructDefinitions[0].StructEntries.Single().StructEntries;
             Assert.Equal(new[] { "Channel_Input_0", "Channel_Input_1" }, channels.Select(c => c.Name));
             Assert.All(channels, c => Assert.True(c.IsInput && c.BitLen == 16 && c.DataType == "UINT"));
             Assert.Equal(channels, slot.StructDefinitions[2].StructEntries);
+        }
+
+        [Fact]
+        public void ProgrammableIoFindsTheDataStructOfADefaultSlot()
+        {
+            var provider = (IOSlotDeviceInformationContextProvider)FormatterServices.GetUninitializedObject(typeof(IOSlotDeviceInformationContextProvider));
+            var slot = new IOSlotDevice { SlotType = SlotType.Output, NumberOfPins = 2 };
+
+            provider.AddContextualInformation(slot);
+
+            // The protocol that the CODESYS builder sets programmable-IO slots up with, taken as SlotConfigurationService takes it.
+            Assert.Same(slot.StructDefinitions[0], slot.StructDefinitions.First(x => x.Protocols.Any(p => p == "eO")));
         }
     }
 }

@@ -90,7 +90,7 @@ namespace TelriRa.IODeviceTypePlugin
                 }
 
 
-                dataStructDef.Protocols = new List<string> { "BEP_ID" };
+                dataStructDef.Protocols = new List<string> { "BEP_ID", "eO" };
                 ioSlotDevice.StructDefinitions.Add(dataStructDef);
 
                 SlotStructDefinition mappingStructDef = new SlotStructDefinition();
