@@ -6,7 +6,7 @@ namespace TelriRa.BoX2DeviceTypePlugin.Brand.TelriRa
     internal static class PluginBrandTexts
     {
         public const string DefaultBoX2Name = "BoX2";
-        public const string DefaultIxProjectName = "iX";
+        public const string DefaultIxProjectName = "iX.neo";
         public const string IxProjectFileExtension = ".neo";
         public const string GenerateBoX2ConfigFileContextMenuText = "Generate BoX2 configuration file";
         public const string ErrorCouldNotCreateFile = "The BoX2 configuration file '{0}' could not be created.";

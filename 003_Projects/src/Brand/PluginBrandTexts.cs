@@ -12,7 +12,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Brand
         public const string CoDeSysProjectBuilderLoggingText = "CODESYS project '{0}' generated for '{1}'.";
         public const string CoDeSysProjectExtension = ".project";
         public const string CoDeSysProjectFiles = "CODESYS project files";
-        public const string DefaultCoDeSysProjectName = "CODESYS";
+        public const string DefaultCoDeSysProjectName = "CODESYS.project";
     }
 
     /// <summary>

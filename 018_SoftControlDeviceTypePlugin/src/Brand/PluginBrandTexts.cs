@@ -7,8 +7,8 @@ namespace TelriRa.SoftControlDeviceTypePlugin.Brand
     {
         public const string DefaultSoftControlName = "SoftControl";
         public const string DefaultSoftMotionName = "SoftMotion";
-        public const string DefaultIxProjectName = "iX";
-        public const string DefaultCoDeSysProjectName = "CODESYS";
+        public const string DefaultIxProjectName = "iX.neo";
+        public const string DefaultCoDeSysProjectName = "CODESYS.project";
         public const string IxProjectFileExtension = ".neo";
         public const string CatalogProductImage48 = "pack://application:,,,/SoftControlDeviceTypePlugin;component/Images/CatalogProductImage48.png";
     }

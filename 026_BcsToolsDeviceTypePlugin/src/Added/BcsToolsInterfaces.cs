@@ -49,7 +49,7 @@ namespace TelriRa.BcsToolsDeviceTypePlugin.Brand
     {
         public const string BcsProductName = "BCS Tools";
         public const string BcsOpenExternalToolExceptionMessage = "BCS Tools could not be opened.";
-        public const string DefaultBcsToolsProjectName = "BCSTools";
+        public const string DefaultBcsToolsProjectName = "BCSTools.project";
     }
 }
 
