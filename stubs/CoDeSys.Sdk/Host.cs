@@ -38,7 +38,7 @@ namespace CoDeSys.Sdk
 
         public IProject CreateProject(string location, string name, ProjectAttributes[] attributes)
         {
-            return SetPrimary(new Project(this, System.IO.Path.Combine(location, name + ".project")));
+            return SetPrimary(new Project(this, System.IO.Path.Combine(location, name)));
         }
 
         public IProject OpenProject(string path, ProjectAttributes[] attributes)
@@ -86,6 +86,9 @@ namespace CoDeSys.Sdk
 
         internal List<ObjectEntry> Objects { get; } = new List<ObjectEntry>();
 
+        /// <summary>The node selected in the project tree, which commands such as adding an axis work on.</summary>
+        internal ObjectEntry SelectedNode { get; private set; }
+
         public void Save()
         {
             m_Projects.Save(this);
@@ -99,6 +102,7 @@ namespace CoDeSys.Sdk
 
         public void SelectSVNode(ISVNode node, bool expand)
         {
+            SelectedNode = (ObjectEntry)node;
         }
 
         public IPSNode FindNode(Guid objectGuid, bool recursive)
@@ -314,10 +318,14 @@ namespace CoDeSys.Sdk
         }
     }
 
-    /// <summary>Commands run by the plug-in are listed in <see cref="Executed"/>; plugging a device fills the slot it names.</summary>
+    /// <summary>
+    /// Commands run by the plug-in are listed in <see cref="Executed"/>; plugging a device fills the slot it names,
+    /// and adding an axis adds a plain axis device below the node selected in the primary project.
+    /// </summary>
     public class CommandManager : ICommandManager9
     {
         private static readonly Guid PlugDeviceCommand = new Guid("3c9bacd6-cc7d-4ae7-90a6-d35fe7685028");
+        private static readonly Guid AddAxisCommand = new Guid("A9B7850C-B309-4931-838A-BB8C928A2528");
 
         public List<Tuple<Guid, string[]>> Executed { get; } = new List<Tuple<Guid, string[]>>();
 
@@ -351,6 +359,12 @@ namespace CoDeSys.Sdk
                 entry.Object = new DeviceFactory().Create(arguments[2], arguments[3], arguments[4]);
                 entry.Name = arguments[5];
                 new DeviceFactory().ObjectCreated(int.Parse(arguments[0]), entry.ObjectGuid);
+            }
+            else if (command == AddAxisCommand)
+            {
+                var project = (Project)SystemInstances.Engine.Projects.PrimaryProject;
+                var axis = new DeviceDescription(0, string.Empty, string.Empty, "Axis") { Connectors = () => new[] { new Connector() } };
+                project.Add(project.SelectedNode.ObjectGuid, Guid.NewGuid(), new DeviceObject(axis), "Axis", -1);
             }
         }
     }

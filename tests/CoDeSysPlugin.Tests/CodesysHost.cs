@@ -66,7 +66,7 @@ namespace CoDeSysPlugin.Tests
 
         public bool CreateProject()
         {
-            return Service.CreateProject(System.IO.Path.GetTempPath(), "Machine", 4096, "PLC", "1.0", "3.5.16.0", true);
+            return Service.CreateProject(System.IO.Path.GetTempPath(), "Machine.project", 4096, "PLC", "1.0", "3.5.16.0", true);
         }
 
         public IMetaObjectStub this[string name] => Objects.Single(x => x.Name == name);
