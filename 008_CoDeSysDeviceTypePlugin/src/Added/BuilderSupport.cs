@@ -42,9 +42,9 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
     internal static class LoggerDestinationExtensions
     {
-        public static void Info(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Info(message);
+        public static void Info(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Info(message, destination.ToString(), folder.ToString());
 
-        public static void Error(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Error(message);
+        public static void Error(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Error(message, destination.ToString(), folder.ToString());
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace TelriRa.CoDeSysPlugin {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to CODESYS version &apos;{0}&apos; is older than supported version &apos;{1}&apos;..
+        ///   Looks up a localized string similar to The CODESYS device information is missing or invalid..
         /// </summary>
         internal static string CodesysDeviceInfoMissingInvalidMessage {
             get {
