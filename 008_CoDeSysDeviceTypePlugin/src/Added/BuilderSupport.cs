@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using Microsoft.Practices.ServiceLocation;
 using TelriRa.AutomationPortal.Api.Data;
 using TelriRa.AutomationPortal.Api.Logging;
 using TelriRa.CoDeSysDeviceTypePlugin.Api;
 using TelriRa.CoDeSysPlugin.Contract.Connection;
+using TelriRa.Common.Messages;
 
 namespace TelriRa.CoDeSysDeviceTypePlugin
 {
@@ -40,11 +43,32 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
         Message
     }
 
+    /// <summary>
+    /// The builder's log lines: written to the log under their caller, and to the messages pane (the activity log) when it is a destination.
+    /// </summary>
     internal static class LoggerDestinationExtensions
     {
-        public static void Info(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Info(message, destination.ToString(), folder.ToString());
+        public static void Info(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder,
+            [CallerFilePath] string callerFilePath = null, [CallerMemberName] string callerMemberName = null)
+        {
+            logger.Info(message, callerFilePath, callerMemberName);
+            AddToActivityLog(message, destination, LogLevel.Information);
+        }
 
-        public static void Error(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder) => logger.Error(message, destination.ToString(), folder.ToString());
+        public static void Error(this ILoggerFacade logger, string message, LogDestination destination, LogFolder folder,
+            [CallerFilePath] string callerFilePath = null, [CallerMemberName] string callerMemberName = null)
+        {
+            logger.Error(message, callerFilePath, callerMemberName);
+            AddToActivityLog(message, destination, LogLevel.Error);
+        }
+
+        private static void AddToActivityLog(string message, LogDestination destination, LogLevel level)
+        {
+            if (destination.HasFlag(LogDestination.ActivityLog))
+            {
+                ServiceLocator.Current.GetInstance<IMessageService>().AddMessage(MessageCategoryNames.Build, message, level);
+            }
+        }
     }
 
     /// <summary>
