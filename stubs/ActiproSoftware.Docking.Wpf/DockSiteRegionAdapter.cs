@@ -10,7 +10,8 @@ namespace ActiproSoftware.Windows.Prism.Regions
     /// A view that is a <see cref="DockingWindow"/> is added as is; another view is wrapped in a <see cref="ToolWindow"/>
     /// in the region named by the DockSite's RegionManager.RegionName, and in a <see cref="DocumentWindow"/> in any other
     /// region adapted onto the same DockSite. Removed views are closed; activated views are activated; the view of the
-    /// window that the user selects is activated and the view of the one left is deactivated.
+    /// window that the user selects is activated and the view of the one left is deactivated. As one tab is selected at a time,
+    /// a region holds one active view: activating a view deactivates the others before its window is selected.
     /// </summary>
     public class DockSiteRegionAdapter : RegionAdapterBase<DockSite>
     {
@@ -90,7 +91,7 @@ namespace ActiproSoftware.Windows.Prism.Regions
 
         protected override IRegion CreateRegion()
         {
-            return new Region();
+            return new SingleActiveRegion();
         }
     }
 }

@@ -1,10 +1,17 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
+using _3S.CoDeSys.Core.Objects;
+using _3S.CoDeSys.DeviceObject;
 using BFIDeviceTypePlugin;
 using BFIDeviceTypePlugin.Connections;
+using CoDeSys.Sdk;
 using Ix.Tests;
 using TelriRa.AutomationPortal.Api.Devices;
 using TelriRa.CoDeSysDeviceTypePlugin.Api;
+using TelriRa.CoDeSysPlugin.Contract.Connection;
+using TelriRa.CoDeSysPlugin.Services.Channels;
 using TelriRa.Common.Messages;
 using Xunit;
 
@@ -45,6 +52,24 @@ namespace Plugins.Tests
             var protocols = new[] { "Modbus_Serial_Master_BFI", "Modbus_Tcp_Master_BFI", new EtherCatBFIConnectionDtoProvider().SupportedProtocolName };
             var structs = protocols.Select(p => device.StructDefinitions.FindIndex(d => d.Protocols.Contains(p)));
             Assert.Equal(new[] { 0, 1, 1 }, structs);
+        }
+
+        [Fact]
+        public void ModbusTcpBfiReadsItsStatusDataAndWritesItsControlData()
+        {
+            var device = new BFIDevice();
+            new BFIDeviceInformationContextProvider(new Fake<IDeviceResourceService>().Object, null, new Fake<IMessageService>().Object).AddContextualInformation(device);
+            var dto = new ModbusTcpMasterBFIConnectionDto { Name = "Bfi", StructDefinition = device.StructDefinitions.First(d => d.Protocols.Contains("Modbus_Tcp_Master_BFI")) };
+            var connector = new Connector();
+            var slave = new Fake<IMetaObject>(call => new Fake<IDeviceObject>(_ => new List<IConnector> { connector }).Object);
+            var services = new CompositionContainer(new AssemblyCatalog(typeof(IChannelConfigurationService).Assembly)).GetExportedValues<IChannelConfigurationService>();
+
+            services.First(x => x.Supports(dto.GetType())).ConfigureChannels(slave.Object, dto);
+
+            var mapped = connector.HostParameterSet.Cast<IParameter>().Where(p => p.ChannelType != ChannelType.None)
+                .ToDictionary(p => p.ChannelType, p => p.IoMapping.VariableMappings[0].Variable);
+            Assert.Equal("Application.AllBFIs.Bfi.StatusData", mapped[ChannelType.Input]);
+            Assert.Equal("Application.AllBFIs.Bfi.ControlData", mapped[ChannelType.Output]);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Plugins.Tests
     public class GenericTests
     {
         [Fact]
-        public void SlotSizeCreatesOnePinPerBitAddressedUnderTheNode()
+        public void SlotSizeCreatesOnePinPerWordAddressedUnderTheNode()
         {
             var node = new Fake<IIONode>(call => "Slave");
             var slot = new GenericCodesysSlotObject { Name = "Inputs", Parent = node.Object, SlotType = SlotType.Input };
@@ -45,9 +45,9 @@ namespace Plugins.Tests
         [Fact]
         public void ModbusSlaveDtoConfiguresItsChannelOnTheCodesysSide()
         {
-            var dto = new ModbusTcpMasterConnectionDto { Name = "Slave", ReadOffset = 2, WriteOffset = 8 };
-            dto.Slots.Add(new Slot { Name = Default.InputsSlotName, NumberOfPins = 20, Type = ContractSlotType.Input });
-            dto.Slots.Add(new Slot { Name = Default.OutputsSlotName, NumberOfPins = 16, Type = ContractSlotType.Output });
+            var dto = new ModbusTcpMasterConnectionDto { Name = "Slave", ReadOffset = 0x100, WriteOffset = 0x200 };
+            dto.Slots.Add(new Slot { Name = Default.InputsSlotName, NumberOfPins = 3, Type = ContractSlotType.Input });
+            dto.Slots.Add(new Slot { Name = Default.OutputsSlotName, NumberOfPins = 2, Type = ContractSlotType.Output });
             ModbusTcpMasterConnectionDtoProvider.AddStructDefinitions(dto);
             var connector = new Connector();
             var slave = new Fake<IMetaObject>(call => new Fake<IDeviceObject>(_ => new List<IConnector> { connector }).Object);
@@ -56,8 +56,10 @@ namespace Plugins.Tests
             services.First(x => x.Supports(dto.GetType())).ConfigureChannels(slave.Object, dto);
 
             var channel = connector.HostParameterSet.GetParameter(0x0110_0000).SubElements.Select(x => x.Value);
-            Assert.Equal(new[] { "23", "2", "2", "8", "1", "5", "0", "true" }, channel);
-            Assert.Equal(2, connector.HostParameterSet.GetParameter(0x0144_0002).SubElements.Count);
+            Assert.Equal(new[] { "23", "256", "3", "512", "2", "5", "0", "true" }, channel);
+            string[] Mapped(long id) => connector.HostParameterSet.GetParameter(id).SubElements.Select(x => x.IoMapping.VariableMappings[0].Variable).ToArray();
+            Assert.Equal(new[] { "Application.Slave.Inputs[0]", "Application.Slave.Inputs[1]", "Application.Slave.Inputs[2]" }, Mapped(0x0144_0100));
+            Assert.Equal(new[] { "Application.Slave.Outputs[0]", "Application.Slave.Outputs[1]" }, Mapped(0x0184_0200));
         }
 
         [Fact]

@@ -7,8 +7,9 @@ namespace BFIDeviceTypePlugin.Properties
     {
         public const string BfiCatalogImagePath = "pack://application:,,,/BFIDeviceTypePlugin;component/Images/BFI.png";
         public const string CoDeSysBoolAlias = "ARRAY [0..63] OF BOOL";
-        public const string Inputs = "Inputs";
-        public const string Outputs = "Outputs";
+        // The BFI's inputs are the control data that the PLC writes, its outputs the status data that the PLC reads (the members of strBFI).
+        public const string Inputs = "ControlData";
+        public const string Outputs = "StatusData";
 
         public const string File_Response_Code = "File_Response_Code";
         public const string File_Length = "File_Length";

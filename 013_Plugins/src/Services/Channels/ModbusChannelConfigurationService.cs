@@ -62,7 +62,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Channels
 
             foreach (var slot in connectionDto.Slots)
             {
-                var pathToIoVariable = $"Application.{CoDeSysProjectConstants.GetNameWithoutPrefix(connectionDto.Name)}.{slot.Name}.";
+                var pathToIoVariable = $"Application.{CoDeSysProjectConstants.GetNameWithoutPrefix(connectionDto.Name)}.{slot.Name}" + (string.IsNullOrEmpty(slot.StructName) ? string.Empty : ".");
                 IoMappingService.ConfigureIoMapping(
                     pathToIoVariable,
                     dataElement.SubElements.Cast<IDataElement>().ToArray(),

@@ -66,15 +66,25 @@ namespace GenericDeviceTypePlugin.Connections
         }
 
         /// <summary>
-        /// Gives the DTO the struct definitions that the CODESYS side reads: the slots are plain word arrays without struct entries,
+        /// Gives the DTO the struct definitions that the CODESYS side reads: each slot is a word array, a word per pin, mapped element by element,
         /// and one master channel reads the input words at the read offset and writes the output words at the write offset.
         /// </summary>
         internal static void AddStructDefinitions(ModbusMasterConnectionDto modbusDto)
         {
-            modbusDto.Slots.ForEach(_ => _.StructDefinition = new SlotStructDefinition());
+            modbusDto.Slots.ForEach(slot => slot.StructDefinition = new SlotStructDefinition
+            {
+                StructEntries = new List<SlotStructEntry>
+                {
+                    new SlotStructEntry
+                    {
+                        IsInput = slot.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Input,
+                        StructEntries = Enumerable.Range(0, slot.NumberOfPins).Select(i => new SlotStructEntry { Name = $"[{i}]", DataType = @"WORD", BitLen = 16 }).ToList(),
+                    }
+                }
+            });
 
-            var readLength = (modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Input).Sum(_ => _.NumberOfPins) + 15) / 16;
-            var writeLength = (modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Output).Sum(_ => _.NumberOfPins) + 15) / 16;
+            var readLength = modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Input).Sum(_ => _.NumberOfPins);
+            var writeLength = modbusDto.Slots.Where(_ => _.Type == TelriRa.CoDeSysPlugin.Contract.Connection.SlotType.Output).Sum(_ => _.NumberOfPins);
 
             modbusDto.StructDefinition = new SlotStructDefinition
             {

@@ -68,7 +68,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
 
 		void OnDownload(object sender, DownloadEventArgs e)
 		{
-			if (e.Url.AbsoluteUri.Contains("pcm.telrira.com"))
+			if (e.Url.AbsoluteUri.Contains("pcm.telrira.com") || e.Url.AbsoluteUri.StartsWith(m_StoreService.StoreIntegrationLayerBaseUrl, StringComparison.OrdinalIgnoreCase))
 			{
 				var package = m_StorePackagesService.StorePackages.Result.FirstOrDefault(p => p.ContentDownloadUri == e.Url.ToString());
 				var isHtml = e.SuggestedFileName.EndsWith(".html", StringComparison.InvariantCultureIgnoreCase);
