@@ -123,7 +123,10 @@ namespace TelriRa.BoX2DeviceTypePlugin.JsonConfig
                 SelectedPath = DriveInfo.GetDrives().FirstOrDefault(x => x.DriveType == DriveType.Removable)?.Name ?? string.Empty
             };
 
-            folderBrowserDialog.ShowDialog();
+            if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+            {
+                return string.Empty;
+            }
 
             return folderBrowserDialog.SelectedPath;
         }
