@@ -58,7 +58,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api.Logic
                 {
                     this.Issue = new IssueContext(ioObject, this.Ignore);
                     var text = new StringBuilder();
-                    slotObjects.ForEach(o => text.AppendFormat("{0},", o.Device.Name));
+                    slotObjects.ForEach(o => text.AppendFormat("{0},", o.Device?.Name));
                     this.Issue.Message = $"Slot order should be: {text}";
                     return;
                 }
@@ -178,7 +178,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Api.Logic
                 if (slotDevice.SlotType == SlotType.PowerOut)
                 {
                     // A power module that is recommended by any slot covers the following slots.
-                    if (slotObjects.Any(o => ((IOSlotDevice)o.Device).RecommendedPowerModulesBeforeSlot.Any(c => c == slotDevice.Name)))
+                    if (slotObjects.Any(o => (o.Device as IOSlotDevice)?.RecommendedPowerModulesBeforeSlot.Any(c => c == slotDevice.Name) == true))
                         lastOccuranceOk = true;
                     continue;
                 }
