@@ -48,7 +48,7 @@ namespace TelriRa.AutomationPortal.Api.PropertyGrid
                 var propInfo = this.m_displayNameProperty;
                 if (propInfo == null)
                     return null;
-                return propInfo.GetValue(this.m_item).ToString();
+                return propInfo.GetValue(this.m_item)?.ToString();
             }
         }
 
