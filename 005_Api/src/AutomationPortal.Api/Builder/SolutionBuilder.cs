@@ -118,6 +118,7 @@ namespace TelriRa.AutomationPortal.Api.Builder
                     // Undo all the script actions that the solution part member has
                     // performed.
                     scriptRunner.UndoScriptActions(undoScriptActions);
+                    referencedPart.GeneratedScriptActions.Clear();
 
                     referencedPart.IsBuilt = false;
                     portalObject.IsBuilt = false;
