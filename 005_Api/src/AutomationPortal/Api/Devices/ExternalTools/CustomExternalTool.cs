@@ -71,6 +71,7 @@ namespace TelriRa.AutomationPortal.Api.Devices.ExternalTools
                 }
 
                 associatedProcess.Dispose();
+                associatedProcess = null;
             }
         }
 
