@@ -65,6 +65,10 @@ namespace Api.Tests
             Assert.Null(Negotiate(Device(Protocol("Modbus", MasterSlaveMode.Master)), Device(Protocol("Profinet", MasterSlaveMode.Slave))));
             Assert.Null(Negotiate(Device(Protocol("Modbus", MasterSlaveMode.Master)), Device(Protocol("Modbus", MasterSlaveMode.Slave, new ProtocolTarget())), typeof(HmiProtocolTarget)));
             Assert.NotNull(Negotiate(Device(Protocol("Modbus", MasterSlaveMode.Slave)), Device(Protocol("Modbus", MasterSlaveMode.Master, new HmiProtocolTarget())), typeof(HmiProtocolTarget)));
+
+            var disabledOnly = new Node();
+            disabledOnly.AddCommunicationPort(new EthernetPort { PortName = "X1", Enabled = false });
+            Assert.Null(Negotiate(Device(Protocol("Modbus", MasterSlaveMode.Master)), disabledOnly));
         }
 
         [Fact]

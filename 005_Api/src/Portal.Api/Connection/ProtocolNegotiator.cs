@@ -77,7 +77,8 @@ namespace TelriRa.AutomationPortal.Api.Connection.Private.Protocols
         #region GetProtocols
         private static IEnumerable<IProtocol> GetProtocols(IConnectablePortalObject connectablePortalObject, string portName)
         {
-            return connectablePortalObject.CommunicationPorts.OfType<CommunicationPort>().Single(IsMatchingPort).Protocols;
+            return (IEnumerable<IProtocol>)connectablePortalObject.CommunicationPorts.OfType<CommunicationPort>().SingleOrDefault(IsMatchingPort)?.Protocols
+                   ?? Enumerable.Empty<IProtocol>();
 
             // Local function
             bool IsMatchingPort(CommunicationPort c) => c.Enabled && c.PortName == portName;
