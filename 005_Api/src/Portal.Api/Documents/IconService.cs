@@ -17,6 +17,9 @@ namespace TelriRa.AutomationPortal.Api.Data
         static extern int ExtractIconEx(string sFile, int iIndex, IntPtr[] piLargeVersion,
         IntPtr[] piSmallVersion, uint amountIcons);
 
+        [DllImport("User32.dll")]
+        static extern bool DestroyIcon(IntPtr hIcon);
+
         public ImageSource GetIconForFileExtension(string extension, ShellIconSize iconSize)
         {
             return FindIconForFilename(extension, iconSize);
@@ -48,10 +51,17 @@ namespace TelriRa.AutomationPortal.Api.Data
             if (ExtractIconEx(iconLocation[0], iconIndex, iconSize == ShellIconSize.LargeIcon ? iconPointerArray : null,
                 iconSize == ShellIconSize.SmallIcon ? iconPointerArray : null, 1) > 0)
             {
-                return Imaging.CreateBitmapSourceFromHIcon(
-                          iconPointerArray[0],
-                          Int32Rect.Empty,
-                          BitmapSizeOptions.FromEmptyOptions());
+                try
+                {
+                    return Imaging.CreateBitmapSourceFromHIcon(
+                              iconPointerArray[0],
+                              Int32Rect.Empty,
+                              BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    DestroyIcon(iconPointerArray[0]);
+                }
             }
             return null;
         }
