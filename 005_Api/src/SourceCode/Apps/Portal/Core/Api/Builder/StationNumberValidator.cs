@@ -109,7 +109,7 @@ namespace TelriRa.AutomationPortal.Api.Builder
             {
                 while (validNumber < maxLength)
                 {
-                    var resultFound = serialPorts.Any(p => int.Parse(p.StationNumber) == validNumber);
+                    var resultFound = serialPorts.Any(p => int.TryParse(p.StationNumber, out var number) && number == validNumber);
                     if (!resultFound)
                     {
                         return validNumber;
