@@ -87,7 +87,7 @@ namespace TelriRa.AutomationPortal.Api.AutomationSolution.ViewModels
                 {
                     string weblink = this.SolutionPortalObject.Device.DocumentationPath;
                                                 
-                    if (!weblink.StartsWith("http://"))
+                    if (!weblink.StartsWith("http://") && !weblink.StartsWith("https://"))
                     {
                         weblink = "http://" + weblink;
                     }
