@@ -83,8 +83,8 @@ namespace TelriRa.IxDeviceTypePlugin
                 var parseResult = regex.Matches(text);
 
                 resolution = new Size(
-                    int.Parse(parseResult[0].Groups[Resources.regex_resolution_height].Value),
-                    int.Parse(parseResult[0].Groups[Resources.regex_resolution_width].Value));
+                    int.Parse(parseResult[0].Groups[Resources.regex_resolution_width].Value),
+                    int.Parse(parseResult[0].Groups[Resources.regex_resolution_height].Value));
 
                 return resolution;
             });
