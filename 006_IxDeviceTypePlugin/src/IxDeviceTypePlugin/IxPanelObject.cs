@@ -31,6 +31,7 @@ namespace TelriRa.IxDeviceTypePlugin
             ProjectFileHash = string.Empty;
             ((NotifyPropertyChanged)VncSettings).PropertyChanged += SettingsPropertyChanged;
             ((NotifyPropertyChanged)WebServerSettings).PropertyChanged += SettingsPropertyChanged;
+            ((NotifyPropertyChanged)ResolutionSettings).PropertyChanged += SettingsPropertyChanged;
         }
 
         #region DevicePortalObject
