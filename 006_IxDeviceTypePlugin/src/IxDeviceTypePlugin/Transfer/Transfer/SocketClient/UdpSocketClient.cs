@@ -535,6 +535,17 @@ namespace TelriRa.IxDeviceTypePlugin.Transfer.Transfer.SocketClient
 			// start watch thread
 			this.StopThread = false;
 
+			if (IsOSNewerThanXp && this.useBroadcast)
+			{
+				NetworkChange.NetworkAddressChanged -= this.NetworkChangeAddressChanged;
+				NetworkChange.NetworkAvailabilityChanged -= this.NetworkChangeAvailabilityChanged;
+
+				this.UpdateBroadcastInterfaces();
+
+				NetworkChange.NetworkAddressChanged += this.NetworkChangeAddressChanged;
+				NetworkChange.NetworkAvailabilityChanged += this.NetworkChangeAvailabilityChanged;
+			}
+
 			var threadStart = new ThreadStart(ReceiveConnectedTerminalsReply);
 			this.connectedTerminalsReplyThread = new Thread(threadStart) { Name = "UDP Receive Connected Terminals Reply Thread", IsBackground = true };
 
