@@ -162,6 +162,7 @@ namespace TelriRa.IxDeviceTypePlugin
             {
                 try
                 {
+                    apiServiceChannel?.Dispose();
                     apiServiceChannel = new IxApiCommunicationChannel(process.Id, messagePipeName,
                         new InstanceContext(this));
 
@@ -181,6 +182,7 @@ namespace TelriRa.IxDeviceTypePlugin
                         }
 
                         nbAttempt++;
+                        apiServiceChannel?.Dispose();
                         apiServiceChannel = null;
 
                         if (nbAttempt <= maxAttemptsCount)
