@@ -126,19 +126,25 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                 break;
             }
 
+            if (pluginCommunicationChannel != null)
+            {
+                this.pluginCommunicationChannel = pluginCommunicationChannel;
+                this.pluginCommunicationPipe = pipe;
+            }
+
             return pluginCommunicationChannel;
         }
 
         private IPluginCommunicationChannel InitializeChannel(IStartable startable, string pipe, int maxRetries, bool silent)
         {
             bool isConnectionSucceeded = false;
+            IPluginCommunicationChannel channel = null;
             for (int i = 0; !isConnectionSucceeded && i <= maxRetries; i++)
             {
                 try
                 {
-                    this.pluginCommunicationChannel = CreateChannel(pipe);
-                    this.pluginCommunicationChannel.Service.SetNamingPrefix("");
-                    this.pluginCommunicationPipe = pipe;
+                    channel = CreateChannel(pipe);
+                    channel.Service.SetNamingPrefix("");
                     isConnectionSucceeded = true;
                 }
                 catch (Exception)
@@ -149,7 +155,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                         messageService.AddMessage(ResourceStringCache.GetResourceString(19867), msg, LogLevel.Error);
                     }
 
-                    this.pluginCommunicationChannel = null;
+                    channel = null;
 
                     if (i < maxRetries)
                         Thread.Sleep(3000);
@@ -157,7 +163,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             }
 
-            return pluginCommunicationChannel;
+            return channel;
         }
 
         /// <summary>
@@ -331,6 +337,8 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
             {
                 var portalPipeName = PipeNames.GetPortalPipeName(processes.First().ProcessName, processes.First().Id);
                 var reusedChannel = GetPluginCommunicationChannel(startable, portalPipeName, maxRetries: 15);// try to connect to the CoDeSys process for 15 retries
+                if (reusedChannel == null)
+                    return null;
 
                 if (!saveProject)
                 {
@@ -358,7 +366,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
             for (var i = 0; i < processes.Length; i++)
             {
                 var pipeName = PipeNames.GetPortalPipeName(processes[i].ProcessName, processes[i].Id);
-                var channel = GetPluginCommunicationChannel(startable, pipeName,
+                var channel = InitializeChannel(startable, pipeName,
                     0, false);
                 if (channel == null)
                     continue;
@@ -386,7 +394,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             foreach (var process in processes)
             {
-                IPluginCommunicationChannel channel = GetPluginCommunicationChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, false);
+                IPluginCommunicationChannel channel = InitializeChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, false);
                 if (channel == null)
                     continue;
 
@@ -411,7 +419,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             foreach (var process in processes)
             {
-                IPluginCommunicationChannel channel = GetPluginCommunicationChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, false);
+                IPluginCommunicationChannel channel = InitializeChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, false);
                 if (channel == null)
                     continue;
 
@@ -460,7 +468,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
             foreach (var process in processes)
             {
-                IPluginCommunicationChannel channel = GetPluginCommunicationChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, true);
+                IPluginCommunicationChannel channel = InitializeChannel(startable, PipeNames.GetPortalPipeName(process.ProcessName, process.Id), 0, true);
                 if (channel == null)
                     continue;
 
