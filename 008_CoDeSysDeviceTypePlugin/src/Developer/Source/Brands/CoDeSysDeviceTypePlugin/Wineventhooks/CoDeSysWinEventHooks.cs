@@ -17,8 +17,8 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
       var windowTitleText = NativeWin32.GetWindowText(windowHandle);
 
-      if (CloseProgressWindow(windowHandle, windowClassNameText)) return;
-      if (HideConfigurationTool(windowHandle, windowClassNameText)) return;
+      if (CloseProgressWindow(windowHandle, windowTitleText)) return;
+      if (HideConfigurationTool(windowHandle, windowTitleText)) return;
       CloseTheErrorMessageBoxes(windowHandle, windowTitleText);
     }
 
