@@ -722,6 +722,7 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
                     ApiTexts.LogCaption);
 
                 comChannel.Abort();
+                throw new BuildPartException(ex.Message, ex);
             }
             finally
             {
