@@ -52,11 +52,11 @@ namespace TelriRa.AutomationPortal.DeviceVersionSelection.Private
                 devicePortalObject.RelativeDataTemplateKey = keyPart;
             }
 
-            portalObjectMutatorService.MutateOnVersionChangeAsync(portalObject, true);
+            portalObjectMutatorService.MutateOnVersionChangeAsync(portalObject, true).GetAwaiter().GetResult();
 
             portalObject.Device = deviceService.Get(device.Id, true);
 
-            portalObjectMutatorService.MutateOnVersionChangeAsync(portalObject, false);
+            portalObjectMutatorService.MutateOnVersionChangeAsync(portalObject, false).GetAwaiter().GetResult();
 
             var newProperties = device.Properties;
 
