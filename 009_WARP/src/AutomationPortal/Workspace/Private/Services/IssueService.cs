@@ -68,15 +68,26 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Services
                         this.issues.Add((IssueContext)newIssue);
                     }
 
-                    goto case NotifyCollectionChangedAction.Replace;
+                    break;
                 case NotifyCollectionChangedAction.Remove:
                     foreach (var oldIssue in e.OldItems)
                     {
                         this.issues.Remove((IssueContext)oldIssue);
                     }
 
-                    goto case NotifyCollectionChangedAction.Replace;
+                    break;
                 case NotifyCollectionChangedAction.Replace:
+                    foreach (var oldIssue in e.OldItems)
+                    {
+                        this.issues.Remove((IssueContext)oldIssue);
+                    }
+
+                    foreach (var newIssue in e.NewItems)
+                    {
+                        this.issues.Add((IssueContext)newIssue);
+                    }
+
+                    break;
                 case NotifyCollectionChangedAction.Move:
                 case NotifyCollectionChangedAction.Reset:
                     break;
