@@ -23,16 +23,16 @@ namespace TelriRa.AutomationPortal.Workspace.Private.Converters
                 return Visibility.Visible;
             }
 
-            var expanded = (bool) values[0];
+            var expanded = values[0] as bool? ?? false;
 
             if (values.Length >= 2)
             {
-                value = (bool) values[1];
+                value = values[1] as bool? ?? false;
             }
 
             if (values.Length == 3)
             {
-                value = value && (bool) values[2];
+                value = value && (values[2] as bool? ?? false);
             }
 
             return value && expanded ? Visibility.Visible : Visibility.Collapsed;
