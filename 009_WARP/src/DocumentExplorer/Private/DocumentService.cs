@@ -123,6 +123,7 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Private
                                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                                 var hitsStart = 0;
                                 DocumentResponse documentResponse;
+                                var deviceDocuments = new List<Document>();
                                 // We need this loop do handle pagination if we have a lot of results that needs to
                                 //  be returned in multiple JSON responses
                                 do
@@ -140,10 +141,11 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Private
                                         documentResponse = JsonConvert.DeserializeObject<DocumentResponse>(new System.IO.StreamReader(httpResponse.Content.ReadAsStreamAsync().Result).ReadToEnd());
                                         documentsInDevice.AddRange(documentResponse.Hits);
                                         response.AddRange(documentsInDevice);
-                                        _documentCache.AddDocuments(documentContext.DeviceName, documentsInDevice);
+                                        deviceDocuments.AddRange(documentsInDevice);
                                     }
                                 }
                                 while (documentResponse.HitsEnd < documentResponse.TotalHits);
+                                _documentCache.AddDocuments(documentContext.DeviceName, deviceDocuments);
                             }
                         }
 
