@@ -255,7 +255,7 @@ namespace TelriRa.AutomationPortal.Archive.Private.Services
                 var devices = _portalObjectRepository.GetAll()
                     .Where(portalObject => portalObject.Device != null)
                     .Select(portalObject => portalObject.Device)
-                    .Concat(_portalObjectRepository.GetOfType<IHasSubPortalObjects>().SelectMany(folder => folder.SubPortalObjects.Select(portalObject => portalObject.Device)))
+                    .Concat(_portalObjectRepository.GetOfType<IHasSubPortalObjects>().SelectMany(folder => folder.SubPortalObjects.Where(portalObject => portalObject.Device != null).Select(portalObject => portalObject.Device)))
                     .ToArray();
 
                 foreach (var devicePath in devices.Select(device => device.DeviceFilePath).Distinct())
