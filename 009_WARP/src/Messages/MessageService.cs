@@ -101,7 +101,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.Services
 
             if (this.projectPropertiesService.IsProjectOpen && !string.IsNullOrEmpty(this.projectPropertiesService.ProjectPath))
             {
-                this.AppendMessageToFile(string.Format("{0:s},{1},{2},{3}{4}", timeStamp, category, logLevel, text.Replace(Environment.NewLine, Constant.NewLineSubstituteInFile), Environment.NewLine));
+                this.AppendMessageToFile(string.Format("{0:s},{1},{2},{3}{4}", timeStamp, category, logLevel, text.Replace(Environment.NewLine, Constant.NewLineSubstituteInFile).Replace("\n", Constant.NewLineSubstituteInFile).Replace("\r", Constant.NewLineSubstituteInFile), Environment.NewLine));
             }
 
             this.GetOrCreateMessageCategory(category).AddMessage(timeStamp, text, logLevel);
