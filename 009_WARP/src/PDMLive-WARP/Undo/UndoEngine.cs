@@ -180,6 +180,7 @@ namespace TelriRa.AutomationPortal.Undo
             while (IsUndoAvailable())
             {
                 IUndoUnit undoneUnit = Undo();
+                if (undoneUnit == null) break;
             }
         }
         private readonly Stack<IUndoUnit> redoStack;
