@@ -73,6 +73,7 @@ namespace Warp.Tests
         {
             AddToStore("Valve", "1.0");
             AddToStore("Valve", "2.0");
+            AddToStore("Valve", "10.0");
             var resources = Directory.CreateDirectory(Path.Combine(root, "resources", PackageService.PackagesFolderName)).Parent.FullName;
             File.WriteAllText(Path.Combine(resources, PackageService.PackagesFolderName, "Valve.packageinfo"), "info");
             var storePackages = new StorePackagesService(storeService, new Fake<ApiLogger>().Object, new Fake<IMessageService>().Object);
@@ -87,7 +88,7 @@ namespace Warp.Tests
                 new Fake<IMessageBoxService>().Object, new Fake<IProjectOperationsService>().Object);
 
             var valve = Assert.Single(service.Packages, p => p.Name == "Valve");
-            Assert.Equal(new[] { ("2.0", false), ("1.0", true) }, valve.StorePackages.Select(s => (s.Version, s.IsInstalled)));
+            Assert.Equal(new[] { ("10.0", false), ("1.0", true) }, valve.StorePackages.Select(s => (s.Version, s.IsInstalled)));
             Assert.True(valve.HasUpdate);
             Assert.Equal(1, service.PackagesWithUpdatesCount);
         }

@@ -20,7 +20,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
         private readonly PortalPackageModel packageModel;
         private readonly IPackageService packageService;
         private bool showAllVersions;
-        private readonly IEnumerable<StorePackageViewModel> storePackages;
+        private readonly IEnumerable<StorePackageViewModel> storePackages = new List<StorePackageViewModel>();
 
         public PackageViewModel(
             IPackageService packageService, 
@@ -40,7 +40,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
                         package => package.ParentId == packageModel.PimParentId);
 
                 this.storePackages = availablePackages.Where(package => package.ParentId == packageModel.PimParentId)
-                                .OrderByDescending(package => package.Version)
+                                .OrderByDescending(package => ParseVersion(package.Version))
                                 .Select(package => new StorePackageViewModel(portalProjectOperationsService, messageBoxService, packageService, package, () => this.IsInstalled, packageGuiBusyService))
                                 .ToList();
 
@@ -164,7 +164,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
             get
             {
                 var latestVersion =
-                    this.StorePackages.OrderByDescending(viewModel => viewModel.Version).FirstOrDefault();
+                    this.StorePackages.OrderByDescending(viewModel => ParseVersion(viewModel.Version)).FirstOrDefault();
                 
                 if (latestVersion == null)
                 {
@@ -186,6 +186,12 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
         private bool OnlyNewVersion(StorePackageViewModel spvm)
         {
             return this.StorePackages.All(sp => sp.Id != spvm.Id);
+        }
+
+        internal static Version ParseVersion(string version)
+        {
+            Version parsed;
+            return Version.TryParse(version, out parsed) ? parsed : new Version();
         }
 
         private void ExecuteToggleShowAllVersions()
