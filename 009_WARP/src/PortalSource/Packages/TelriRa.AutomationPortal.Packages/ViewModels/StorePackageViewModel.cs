@@ -189,9 +189,19 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
             }
 
             this.IsUninstalling = true;
-            var packageService = ServiceLocator.Current.GetInstance<IPackageService>();
-            await packageService.UninstallPackageAsync(this.storePackage.Id);
-            this.IsUninstalling = false;
+            try
+            {
+                var packageService = ServiceLocator.Current.GetInstance<IPackageService>();
+                await packageService.UninstallPackageAsync(this.storePackage.Id);
+            }
+            catch (Exception ex)
+            {
+                this.messageBoxService.ShowError(ex.Message);
+            }
+            finally
+            {
+                this.IsUninstalling = false;
+            }
         }
     }
 }
