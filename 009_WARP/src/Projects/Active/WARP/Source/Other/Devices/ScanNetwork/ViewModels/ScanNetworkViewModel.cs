@@ -96,7 +96,11 @@ namespace TelriRa.AutomationPortal.Devices.ScanNetwork.ViewModels
             Task tempTask = this.task;
             tempTask.Wait();
 
-            this.devices.Clear();
+            lock (this.locker)
+            {
+                this.devices.Clear();
+            }
+
             foreach (var provider in this.providers)
             {
                 provider.DoScan();
@@ -105,20 +109,27 @@ namespace TelriRa.AutomationPortal.Devices.ScanNetwork.ViewModels
 
         private void ProviderDeviceAdded(object sender, ScannedNetworkDeviceEventArgs e)
         {
-            this.Devices.Add(this.networkDeviceViewModelProvider.Provide(e.ScannedNetworkDevice));
+            IScannedNetworkDevice device = this.networkDeviceViewModelProvider.Provide(e.ScannedNetworkDevice);
+            lock (this.locker)
+            {
+                this.Devices.Add(device);
+            }
         }
 
         private void ProviderDeviceRemoved(object sender, ScannedNetworkDeviceEventArgs e)
         {
             // A device could be "removed" multiple times by multiple providers. 
-            ScannedNetworkDeviceViewModel device = this.Devices.OfType<ScannedNetworkDeviceViewModel>()
-                .FirstOrDefault(d => d.WrappedDevice.Equals(e.ScannedNetworkDevice));
-            if (device == null)
+            lock (this.locker)
             {
-                return;
-            }
+                ScannedNetworkDeviceViewModel device = this.Devices.OfType<ScannedNetworkDeviceViewModel>()
+                    .FirstOrDefault(d => d.WrappedDevice.Equals(e.ScannedNetworkDevice));
+                if (device == null)
+                {
+                    return;
+                }
 
-            this.Devices.Remove(device);
+                this.Devices.Remove(device);
+            }
         }
     }
 }
