@@ -622,7 +622,7 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
 
                 var firstEthernetPort = devicePortalObject.EthernetPorts.FirstOrDefault(b => b.EthernetPortType == EthernetPortType.IpSuiteClient);
 
-                if (firstEthernetPort is null)
+                if (firstEthernetPort is null || string.IsNullOrWhiteSpace(firstEthernetPort.IPAddress))
                     return string.Empty;
 
                 return @"http://" + firstEthernetPort.IPAddress;
@@ -787,24 +787,27 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
         // Helper to handle a newly added solution part.
         private void HandleSolutionPartLink(SolutionPart solutionPart)
         {
-            // handles a potentially new solution. If exists, add the solution part to it.
-            var solution = _solutionsCollection.FirstOrDefault(b => b.SolutionPortalObject == solutionPart.ParentSolutionObject);
-
-            if (solution == null)
+            lock (_solutionsCollectionLock)
             {
-                // It is a new one, create it.
-                solution = new DeviceSolutionViewModel(solutionPart.ParentSolutionObject, _workspaceDevice.PortalObject, _globalCommands, _dataRepository, _solutionsService, _messageBoxService);
+                // handles a potentially new solution. If exists, add the solution part to it.
+                var solution = _solutionsCollection.FirstOrDefault(b => b.SolutionPortalObject == solutionPart.ParentSolutionObject);
 
-                // Add the solution part.
-                solution.SolutionParts.Add(solutionPart);
-                _solutionsCollection.Add(solution);
-            }
+                if (solution == null)
+                {
+                    // It is a new one, create it.
+                    solution = new DeviceSolutionViewModel(solutionPart.ParentSolutionObject, _workspaceDevice.PortalObject, _globalCommands, _dataRepository, _solutionsService, _messageBoxService);
 
-            // Existed
-            else
-            {
-                // Add the solution part.
-                solution.SolutionParts.Add(solutionPart);
+                    // Add the solution part.
+                    solution.SolutionParts.Add(solutionPart);
+                    _solutionsCollection.Add(solution);
+                }
+
+                // Existed
+                else
+                {
+                    // Add the solution part.
+                    solution.SolutionParts.Add(solutionPart);
+                }
             }
         }
 
@@ -823,11 +826,19 @@ namespace TelriRa.AutomationPortal.Workspace.Private.ViewModels
                 return;
             }
 
-            var solution = _solutionsCollection.FirstOrDefault(b => b.SolutionPortalObject == e.SolutionPart.ParentSolutionObject);
-
-            if (solution != null)
+            lock (_solutionsCollectionLock)
             {
-                _solutionsCollection.Remove(solution);
+                var solution = _solutionsCollection.FirstOrDefault(b => b.SolutionPortalObject == e.SolutionPart.ParentSolutionObject);
+
+                if (solution != null)
+                {
+                    solution.SolutionParts.Remove(e.SolutionPart);
+
+                    if (solution.SolutionParts.Count == 0)
+                    {
+                        _solutionsCollection.Remove(solution);
+                    }
+                }
             }
         }
 
