@@ -55,7 +55,7 @@ namespace TelriRa.AutomationPortal.SolutionEditor.ViewModels
     public void AddVariableType(VariableTypeViewModel variableType)
     {
       _variableTypes.Add(variableType);
-      FirePropertyChanged(nameof(_variableTypes));
+      FirePropertyChanged(nameof(VariableTypes));
     }
   }
 }
