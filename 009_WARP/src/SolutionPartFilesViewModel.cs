@@ -96,7 +96,7 @@ namespace TelriRa.AutomationPortal.SolutionEditor.ViewModels
                 // Validate so that we are not trying to copy the same file to the same location 
                 // overwriting it with itself.
                 var destinationAbsolutePath = Path.Combine(_deviceResourceService.ResourcePath, relativeResourcePath);
-                if (_fileDialogService.FileName != destinationAbsolutePath)
+                if (resourcePath != destinationAbsolutePath)
                 {
                     // Copy the folder to the resource location.
                     await _directoryService.CopyAsync(resourcePath, destinationAbsolutePath);
@@ -135,13 +135,13 @@ namespace TelriRa.AutomationPortal.SolutionEditor.ViewModels
                         {
                             await _fileService.CopyAsync(_fileDialogService.FileName, destinationAbsolutePath, false);
                         }
-
-                        // Update part and add it the the parts collection.
-                        var file = new SolutionFile() { RelativeUri = relativeResourcePath, AbsoluteUri = destinationAbsolutePath };
-
-                        _part.Files.Add(file);
-                        _files.Add(new SolutionFileViewModel(file));
                     }
+
+                    // Update part and add it the the parts collection.
+                    var file = new SolutionFile() { RelativeUri = relativeResourcePath, AbsoluteUri = destinationAbsolutePath };
+
+                    _part.Files.Add(file);
+                    _files.Add(new SolutionFileViewModel(file));
                 }
             }
         }
