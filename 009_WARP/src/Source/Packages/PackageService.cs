@@ -461,7 +461,10 @@ namespace TelriRa.AutomationPortal.Packages
               var all = parent.StorePackages.All(spvm => spvm.IsInstalled == false);
 
               if (all)
-                this.Packages.Remove(parent);
+              {
+                lock (this.packagesLock)
+                  this.Packages.Remove(parent);
+              }
             }
 
             this.RaisePackagesWithUpdatesChanged();
@@ -664,7 +667,7 @@ namespace TelriRa.AutomationPortal.Packages
             try
             {
               Thread.Sleep(2000);
-              Application.Current.Shutdown();
+              Application.Current.Dispatcher.Invoke(() => Application.Current.Shutdown());
             }
             catch (Exception)
             {
@@ -740,13 +743,17 @@ namespace TelriRa.AutomationPortal.Packages
     private static void ExtractZipFile(string packageFilePath, string targetDirectory)
     {
       Directory.CreateDirectory(targetDirectory);
+      string rootDirectory = Path.GetFullPath(targetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 
       using (ZipArchive archive = ZipFile.OpenRead(packageFilePath))
       {
         foreach (ZipArchiveEntry entry in archive.Entries)
         {
           string entryName = entry.FullName;
-          string destination = Path.Combine(targetDirectory, entryName);
+          string destination = Path.GetFullPath(Path.Combine(targetDirectory, entryName));
+
+          if (destination.StartsWith(rootDirectory, StringComparison.OrdinalIgnoreCase) == false)
+            throw new InvalidDataException("The package contains an entry outside of the extraction folder.");
 
           if (entryName.EndsWith("/"))
             Directory.CreateDirectory(destination);
