@@ -105,7 +105,9 @@ namespace TelriRa.AutomationPortal.SolutionEditor.Private.ViewModels
 
         private void OnCreateSolution()
         {
-            var item = new EditedDeviceSolutionViewModel(new Solution() { Id = $"Solution_{this.deviceSolutions.Count + 1}" }, solutionsService, resourceService, openFileService, fileService, directoryService);
+            var solution = new Solution() { Id = $"Solution_{this.deviceSolutions.Count + 1}" };
+            selectedDevice.Solutions.Add(solution);
+            var item = new EditedDeviceSolutionViewModel(solution, solutionsService, resourceService, openFileService, fileService, directoryService);
             deviceSolutions.Add(item);
             SelectedItem = item;
         }
