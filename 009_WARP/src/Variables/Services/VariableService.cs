@@ -118,7 +118,7 @@ namespace TelriRa.AutomationPortal.Variables.Services
 
             if (structVariableType != null)
             {
-                return CreateVariable(structVariableType, standardVariableType.Name, string.Empty);
+                return CreateVariable(structVariableType, variableName, solutionPropertyReferenceName);
             }
 
             return new StandardVariable
