@@ -83,7 +83,7 @@ namespace TelriRa.AutomationPortal.Undo.Private
         IUndoService IUndoManager.ActiveUndoService
         {
             get { return activeUndoService; }
-            set { activeUndoService = value; }
+            set { this.ActiveUndoService = value; }
         }
 
         protected IUndoService ActiveUndoService
