@@ -104,7 +104,7 @@ namespace TelriRa.AutomationPortal.Devices.Private
                 if (subProportalObjects.SubPortalObjects == null) continue;
                 foreach (var subPortalObject in subProportalObjects.SubPortalObjects)
                 {
-                    if (Exists(subPortalObject.DeviceId)) continue;
+                    if (subPortalObject.DeviceId == null || Exists(subPortalObject.DeviceId)) continue;
                     yield return subPortalObject;
                 }
             }
