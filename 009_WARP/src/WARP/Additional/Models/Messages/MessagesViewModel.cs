@@ -37,6 +37,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
         private readonly Dictionary<string, Func<DateTime>> filterTimePeriods;
 
         private IMessage selectedItem;
+        private Func<DateTime> selectedFilterTimePeriod;
         private DateTime filterTimeStamp = DateTime.MinValue;
         private bool showInformations;
         private bool showWarnings;
@@ -143,6 +144,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
                     return;
                 }
 
+                selectedFilterTimePeriod = value;
                 filterTimeStamp = value();
 
                 if (!ignoreFilterChanges)
@@ -254,7 +256,7 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
 
             messageService.MessagesReloaded += (s, e) => 
             {
-                filterTimeStamp = messageService.LastGenerateTime;
+                filterTimeStamp = selectedFilterTimePeriod?.Invoke() ?? messageService.LastGenerateTime;
                 RefreshView();
             };
         }
@@ -381,10 +383,12 @@ namespace TelriRa.AutomationPortal.Messages.Private.ViewModels
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:
-                    messages.Clear();
-                    InformationCount = 0;
-                    WarningCount = 0;
-                    ErrorCount = 0;
+                    // Only the cleared category's messages go; its new ones may be in it already, their Add still queued
+                    foreach (var message in messages.Except(messageCategories.SelectMany(cat => cat.Messages)).ToList())
+                    {
+                        messages.Remove(message);
+                    }
+                    RefreshView();
                     break;
             }
         }
