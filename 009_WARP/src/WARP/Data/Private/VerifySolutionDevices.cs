@@ -45,9 +45,20 @@ namespace TelriRa.AutomationPortal.Data.Private
         {
             using (var md5 = MD5.Create())
             {
-                using (var stream = File.OpenRead(device.DeviceFilePath))
+                try
                 {
-                    return BitConverter.ToString(md5.ComputeHash(stream));
+                    using (var stream = File.OpenRead(device.DeviceFilePath))
+                    {
+                        return BitConverter.ToString(md5.ComputeHash(stream));
+                    }
+                }
+                catch (IOException)
+                {
+                    return null;
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    return null;
                 }
             }
         }
