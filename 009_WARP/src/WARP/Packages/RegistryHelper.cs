@@ -38,9 +38,9 @@ namespace TelriRa.AutomationPortal.Packages
                 if (currentUpgradeKey != null)
                 {
                     var valueNames = currentUpgradeKey.GetValueNames();
-                    if (valueNames.Any(p => p.IndexOf(upgradeCodeValue, StringComparison.OrdinalIgnoreCase) >= 0))
+                    if (valueNames.Any() && currentUpgradeKeyName.Equals(upgradeCodeValue, StringComparison.OrdinalIgnoreCase))
                     {
-                        return GetProductCodeFromRegistryString(currentUpgradeKey.Name.Split('\\').LastOrDefault());
+                        return GetProductCodeFromRegistryString(valueNames.First());
                     }
                 }
             }
@@ -57,7 +57,7 @@ namespace TelriRa.AutomationPortal.Packages
         {
             var productCodeValue = GetUpgradeCodeValue(productCode);
 
-            var currentProductCodeKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentInstaller\UserData\S-1-5-18\Products");
+            var currentProductCodeKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UserData\S-1-5-18\Products");
             if (currentProductCodeKey == null)
             {
                 return null;
