@@ -270,7 +270,7 @@ namespace TelriRa.AutomationPortal.Project.Private.Services
             DirectoryInfo directoryInfo = new DirectoryInfo(externalProjectDirectoryPath);
 
             // First check by opened WARP project path.
-            var expectedPath = ProjectPath;
+            var expectedPath = string.IsNullOrEmpty(warpProjectPath) ? ProjectPath : warpProjectPath;
             DirectoryInfo fooParent;
 
             if (!string.IsNullOrEmpty(warpProjectPath))
