@@ -190,6 +190,12 @@ namespace TelriRa.AutomationPortal.Project.Private.Services {
                 throw new InvalidOperationException("No project is open.");
             }
 
+            if (this.buildService.IsBuilding)
+            {
+                this.messageBoxService.ShowError(ApplicationTexts.SaveProjectWhileBuildingError);
+                return false;
+            }
+
             var oldProjectPath = this.projectPropertiesService.ProjectPath;
 
             this.projectPropertiesService.ProjectName = name;
@@ -253,7 +259,7 @@ namespace TelriRa.AutomationPortal.Project.Private.Services {
 
             await this.projectParser.SaveProjectAsync(location, name);
 
-            if (oldProjectPath == null)
+            if (string.IsNullOrEmpty(oldProjectPath))
             {
                 await this.externalToolProjectsService.SaveAll();
             }
