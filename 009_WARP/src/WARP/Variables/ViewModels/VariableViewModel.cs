@@ -212,6 +212,8 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels
     {
       try
       {
+        if (this._variable.IoIsInput ? this.IOMax == this.IOMin : this.VariableMax == this.VariableMin)
+          throw new DivideByZeroException();
         if (this._variable.IoIsInput)
         {
           this.Gain = Math.Round((this.VariableMax - this.VariableMin) / (this.IOMax - this.IOMin), 3);
