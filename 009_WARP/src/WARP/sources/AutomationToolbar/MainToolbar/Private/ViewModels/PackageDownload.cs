@@ -35,7 +35,7 @@ namespace TelriRa.AutomationPortal.MainToolbar.Private.ViewModels
             set
             {
                 m_ProgressMax = value;
-                FirePropertyChanged("ProgressText");
+                FirePropertyChanged("ProgressMax");
                 FirePropertyChanged(() => ProgressText);
             }
         }
