@@ -34,6 +34,7 @@ namespace TelriRa.AutomationPortal.Builder.Private
         private readonly ILoggerFacade logger;
         private readonly ISolutionsService solutionsService;
         private readonly IBusyLockService busyLockService;
+        private bool buildSucceeded;
 
         [ImportingConstructor]
         public BuildService([ImportMany] IEnumerable<IBuilder> builders, IMessageService messageService, ILoggerFacade logger,
@@ -102,6 +103,8 @@ namespace TelriRa.AutomationPortal.Builder.Private
             {
                 using (busyLockService.Get(GetType(), BusyLockArea.Building))
                 {
+                    buildSucceeded = false;
+
                     Application.Current.Dispatcher.InvokeIfRequired(() =>
                     {
                         if (Application.Current.MainWindow?.TaskbarItemInfo != null)
@@ -121,6 +124,8 @@ namespace TelriRa.AutomationPortal.Builder.Private
                     }
 
                     await PerformStuffAsync(buildables, (builder, buildablesWithBuilder) => builder.BuildAsync(buildablesWithBuilder), typesToBuild);
+
+                    buildSucceeded = true;
                 }
             }
             catch (BusyLockException ex)
@@ -174,6 +179,11 @@ namespace TelriRa.AutomationPortal.Builder.Private
             if (buildablesList.Any(b => b.IsBuildRequired))
             {
                 await BuildAsync(buildablesList);
+
+                if (!buildSucceeded)
+                {
+                    return;
+                }
             }
 
             try
