@@ -46,7 +46,7 @@ namespace TelriRa.AutomationPortal.Workspace.Delete.Private
             var connecteds = this.connectionsService.GetAllConnectedObjects((IPortalObject)ioSlot.Parent).OfType<Api.Data.IHasVariables>();
             foreach (var connection in connecteds)
             {
-                foreach (var variable in connection.Variables.SelectMany(v => v.GetAllStandardVariables()).Where(b => !string.IsNullOrEmpty(b.IOAddress) && b.IOAddress.StartsWith(name)).ToArray())
+                foreach (var variable in connection.Variables.SelectMany(v => v.GetAllStandardVariables()).Where(b => !string.IsNullOrEmpty(b.IOAddress) && b.IOAddress.StartsWith(name) && (b.IOAddress.Length == name.Length || !char.IsLetterOrDigit(b.IOAddress[name.Length]))).ToArray())
                 {
                     variable.IOAddress = null;
                 }
