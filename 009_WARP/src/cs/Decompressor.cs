@@ -369,8 +369,13 @@ internal sealed class Decompressor
 
         internal void ReadBytes(byte[] target, int offset, int count)
         {
-            int read = stream.Read(target, offset, count);
-            Position += read << 3;
+            int read;
+            while (count > 0 && (read = stream.Read(target, offset, count)) > 0)
+            {
+                Position += read << 3;
+                offset += read;
+                count -= read;
+            }
         }
     }
 
@@ -404,7 +409,7 @@ internal sealed class Decompressor
 
             if (count >= Size)
             {
-                Array.Copy(data, offset, buffer, 0, Size);
+                Array.Copy(data, offset + count - Size, buffer, 0, Size);
                 position = 0;
                 return;
             }
