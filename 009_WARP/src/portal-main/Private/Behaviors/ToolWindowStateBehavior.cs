@@ -1,6 +1,8 @@
+using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Docking;
 using TelriRa.AutomationPortal.Api.Commands;
 using TelriRa.AutomationPortal.Api.Project;
@@ -38,6 +40,7 @@ namespace TelriRa.AutomationPortal.Main.Private.Behaviors
         public ToolWindowStateBehavior()
         {
             _showHideCommand = new DelegateCommand(ShowHideCommand, CanShowHideCommand);
+            _requerySuggestedHandler = (sender, e) => _showHideCommand.RaiseCanExecuteChanged();
         }
 
         //For unit testing purposes
@@ -84,6 +87,7 @@ namespace TelriRa.AutomationPortal.Main.Private.Behaviors
             }
 
             CompositeCommand.RegisterCommand(_showHideCommand);
+            CommandManager.RequerySuggested += _requerySuggestedHandler;
 
             AssociatedObject.WindowOpened += OnToolWindowOpened;
             AssociatedObject.WindowClosed += OnToolWindowClosed;
@@ -98,6 +102,8 @@ namespace TelriRa.AutomationPortal.Main.Private.Behaviors
                 CompositeCommand.UnregisterCommand(_showHideCommand);
             }
 
+            CommandManager.RequerySuggested -= _requerySuggestedHandler;
+
             AssociatedObject.WindowOpened -= OnToolWindowOpened;
             AssociatedObject.WindowClosed -= OnToolWindowClosed;
 
@@ -105,6 +111,7 @@ namespace TelriRa.AutomationPortal.Main.Private.Behaviors
         }
 
         private readonly DelegateCommand _showHideCommand;
+        private readonly EventHandler _requerySuggestedHandler;
 
         private void ShowHideCommand()
         {
