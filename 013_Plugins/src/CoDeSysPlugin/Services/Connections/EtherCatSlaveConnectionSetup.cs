@@ -70,7 +70,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
                     if (parameters == null || parameters.All(parameter => parameter.ChannelType == ChannelType.Parameter))
                     {
                         parameters = readOnlyEdit.Object.Connectors[0].HostParameterSet.Cast<IParameter>()
-                                    .Where(x => x.VisibleName.StartsWith($"Slot{index}"))
+                                    .Where(x => x.VisibleName.StartsWith($"Slot{index}") && (x.VisibleName.Length == $"Slot{index}".Length || !char.IsDigit(x.VisibleName[$"Slot{index}".Length])))
                                     .Where(x => x.ChannelType == ChannelType.ReadVariable || x.ChannelType == ChannelType.WriteVariable)
                                     .OrderBy(x => x.ChannelType).ToArray();
 
@@ -245,8 +245,8 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
             }
 
             var subModuleInitParameter = hostParameterSet.AddParameter(1627394048 + parameterCount, $"Byte#{parameterOffset}", AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.Parameter, "localTypes:Struct_SDOParameters");
-            subModuleInitParameter.SubElements[0].Value = $"16#{8010 + (slotIndex * 10)}"; // Index
-            subModuleInitParameter.SubElements[1].Value = $"16#0{parameterOffset + 1}"; // SubIndex
+            subModuleInitParameter.SubElements[0].Value = $"16#{0x8010 + (slotIndex * 0x10):X}"; // Index
+            subModuleInitParameter.SubElements[1].Value = $"16#{parameterOffset + 1:X2}"; // SubIndex
             subModuleInitParameter.SubElements[2].Value = parameterValue.Value.ToString();
             subModuleInitParameter.SubElements[3].Value = "8"; // Length
             subModuleInitParameter.SubElements[4].Value = "FALSE"; // Completeaccess
