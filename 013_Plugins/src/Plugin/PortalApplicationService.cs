@@ -400,14 +400,20 @@ namespace TelriRa.CoDeSysPlugin
                     return;
                 }
 
-                var onlineApplicationObject = SystemInstances.ObjectMgr.GetObjectToRead(CurrentProject.Handle, applicationNode.ObjectGuid).Object as IOnlineApplicationObject5;
+                IMetaObject applicationMetaObject = m_CodesysObjectManager.GetToModify(applicationNode.ObjectGuid);
+                var onlineApplicationObject = applicationMetaObject?.Object as IOnlineApplicationObject5;
                 if (onlineApplicationObject == null)
                 {
+                    if (applicationMetaObject != null)
+                    {
+                        m_CodesysObjectManager.Revert(applicationMetaObject);
+                    }
                     m_LogService.LogUser(ErrorMessage, LogLevel.Info);
                     return;
                 }
 
                 onlineApplicationObject.BootApplicationSettings.CreateBootApplicationOnOnlineChange = true;
+                m_CodesysObjectManager.Commit(applicationMetaObject);
             }
             catch
             {
