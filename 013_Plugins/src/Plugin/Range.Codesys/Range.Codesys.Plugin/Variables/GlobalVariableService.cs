@@ -174,7 +174,11 @@ namespace TelriRa.CoDeSysPlugin.Variables
                 return;
             }
 
-            if (!(symbolConfiguration.Object is ISymbolConfigObject4 symbolObject)) return;
+            if (!(symbolConfiguration.Object is ISymbolConfigObject4 symbolObject))
+            {
+                m_CodesysObjectManager.Revert(symbolConfiguration);
+                return;
+            }
 
             var globalSignature = symbolObject.GetAvailableTopLevelSignatures(true).FirstOrDefault(scs => scs.Name == pouName);
             if (globalSignature == null)
@@ -202,6 +206,7 @@ namespace TelriRa.CoDeSysPlugin.Variables
                     var variableToSelect = globalSignature.Variables.FirstOrDefault(variable => variable.Name == variableName);
                     if (variableToSelect == null)
                     {
+                        m_CodesysObjectManager.Revert(symbolConfiguration);
                         throw new Exception($"Did not find variable to select with name {variableName}");
                     }
 
