@@ -111,7 +111,7 @@ namespace CoDeSysPlugin.Tests
             Assert.Equal("[127, 0, 0, 1]", Parameter(host, "P_Ethernet", 1, 0).Value);
             var tcpSlave = host.Object<DeviceObject>("P_Modbus_TCP_Slave_Tcp").Connectors[0].HostParameterSet;
             Assert.Equal(new[] { "[127, 0, 0, 2]", "1" }, new[] { 9102L, 9100 }.Select(x => tcpSlave.GetParameter(x).Value));
-            Assert.Equal(new[] { "5", "8209" }, new[] { 3, 1 }.Select(i => tcpSlave.GetParameter(7100).SubElements[i].Value));
+            Assert.Equal(new[] { "5", "8209" }, new[] { 2, 1 }.Select(i => tcpSlave.GetParameter(7100).SubElements[i].Value));
             var readChannel = tcpSlave.Cast<IParameter>().Single(x => x.ChannelType == ChannelType.Input).SubElements[0];
             Assert.Equal("Application.Tcp.In.DI1", readChannel.SubElements[1].IoMapping.VariableMappings[0].Variable);
             Assert.Equal("'EVEN'", Parameter(host, "P_Modbus_COM2", 1, 9202).Value);

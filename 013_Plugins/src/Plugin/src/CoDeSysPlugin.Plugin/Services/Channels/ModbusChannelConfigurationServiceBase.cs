@@ -104,8 +104,8 @@ namespace TelriRa.CoDeSysPlugin.Services.Channels
             parameter.UserComment = initConfig.Comment;
             parameter.SubElements[0].Value = initConfig.AccessType.ToString(CultureInfo.InvariantCulture);
             parameter.SubElements[1].Value = initConfig.WriteOffset.ToString(CultureInfo.InvariantCulture);
-            parameter.SubElements[2].Value = initConfig.Length.ToString(CultureInfo.InvariantCulture);
-            parameter.SubElements[3].Value = initConfig.DefaultValue.ToString(CultureInfo.InvariantCulture);
+            parameter.SubElements[ModbusSlaveChannelInitDefaultValue].Value = initConfig.DefaultValue.ToString(CultureInfo.InvariantCulture);
+            parameter.SubElements[ModbusSlaveChannelInitLength].Value = initConfig.Length.ToString(CultureInfo.InvariantCulture);
         }
 
         private void ClearMappingConfigurations(IParameterSet hostParameterSet)
