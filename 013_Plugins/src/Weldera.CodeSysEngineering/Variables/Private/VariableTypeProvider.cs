@@ -80,15 +80,13 @@ namespace TelriRa.CoDeSysPlugin.Variables.Private
 
         private bool VariableIsStruct(IVariable variable)
         {
-            return variable.OriginalType.Class.ToString().Equals("Userdef", StringComparison.InvariantCultureIgnoreCase)
-                   || variable.HasFlag(VarFlag.Retain);
+            return variable.OriginalType.Class.ToString().Equals("Userdef", StringComparison.InvariantCultureIgnoreCase);
         }
 
         private bool VariableIsStructArray(IVariable variable)
         {
             return variable.OriginalType.Class == TypeClass.Array
-                    && variable.OriginalType.BaseType.Class.ToString().Equals("Userdef", StringComparison.InvariantCultureIgnoreCase)
-                    || variable.HasFlag(VarFlag.Retain);
+                    && variable.OriginalType.BaseType.Class.ToString().Equals("Userdef", StringComparison.InvariantCultureIgnoreCase);
         }
 
         private void SetupArrayType(IArrayVariableType arrayVariableType, Tuple<ISignature, IVariable> variableTuple)
