@@ -134,9 +134,9 @@ namespace TelriRa.CoDeSysPlugin.Services
 
                 m_ImportedDescriptions.Add(path);
             }
-            catch (Exception)
+            catch (Exception exception)
             {
-                // ignored
+                m_LogService.LogUser($"Error while importing device description file: {path}. {exception.Message}", LogLevel.Error);
             }
             finally
             {
@@ -262,10 +262,14 @@ namespace TelriRa.CoDeSysPlugin.Services
 
                     var subReader = reader.ReadSubtree();
 
-                    while (subReader.Read())
+                    subReader.Read();
+                    while (!subReader.EOF)
                     {
                         if (subReader.NodeType != XmlNodeType.Element)
+                        {
+                            subReader.Read();
                             continue;
+                        }
                         
                         switch (subReader.Name)
                         {
@@ -277,6 +281,9 @@ namespace TelriRa.CoDeSysPlugin.Services
                                 break;
                             case "Version":
                                 version = subReader.ReadInnerXml();
+                                break;
+                            default:
+                                subReader.Read();
                                 break;
                         }
                     }
