@@ -46,9 +46,17 @@ namespace TelriRa.CoDeSysPlugin.Services
                     scanCompleted.Set();
                 },
                 null);
-            scanCompleted.WaitOne(ScanTimeout);
-            m_GatewayService.EndEnumDevices(scan);
-            m_GatewayService.Disconnect();
+            try
+            {
+                if (scanCompleted.WaitOne(ScanTimeout))
+                {
+                    m_GatewayService.EndEnumDevices(scan);
+                }
+            }
+            finally
+            {
+                m_GatewayService.Disconnect();
+            }
             deviceAddress = address;
             deviceName = name;
         }
