@@ -43,7 +43,7 @@ namespace TelriRa.Common.Behaviors
             if (e.NewValue != null)
             {
                 foreach (var behavior in (StyleBehaviors) e.NewValue)
-                    behaviors.Add(behavior);
+                    behaviors.Add((Behavior) behavior.Clone());
             }
         }
 
@@ -70,7 +70,7 @@ namespace TelriRa.Common.Behaviors
             if (e.NewValue != null)
             {
                 foreach (var trigger in (StyleTriggers) e.NewValue)
-                    triggers.Add(trigger);
+                    triggers.Add((System.Windows.Interactivity.TriggerBase) trigger.Clone());
             }
         }
     }
