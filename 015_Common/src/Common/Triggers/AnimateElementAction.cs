@@ -39,6 +39,11 @@ namespace TelriRa.Common.Triggers
                 this.targetElement = FindChild<FrameworkElement>(System.Windows.Application.Current.MainWindow, this.ElementName);
             }
 
+            if (this.targetElement == null)
+            {
+                return;
+            }
+
             if (this.targetElement.RenderTransform == null || this.targetElement.RenderTransform.GetType() != typeof(TranslateTransform))
             {
                 // Make sure FrameworkElement has a render transform so we can apply animations to it
