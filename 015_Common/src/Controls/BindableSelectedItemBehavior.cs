@@ -19,9 +19,29 @@ namespace TelriRa.Common.Controls
 
     private static void OnSelectedItemChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      var item = e.NewValue as TreeViewItem;
+      var item = e.NewValue as TreeViewItem
+        ?? FindContainer((sender as BindableSelectedItemBehavior)?.AssociatedObject, e.NewValue);
 
       item?.SetValue(TreeViewItem.IsSelectedProperty, true);
+    }
+
+    private static TreeViewItem FindContainer(ItemsControl parent, object data)
+    {
+      if (parent == null || data == null)
+        return null;
+
+      var container = parent.ItemContainerGenerator.ContainerFromItem(data) as TreeViewItem;
+      if (container != null)
+        return container;
+
+      foreach (var child in parent.Items)
+      {
+        var found = FindContainer(parent.ItemContainerGenerator.ContainerFromItem(child) as TreeViewItem, data);
+        if (found != null)
+          return found;
+      }
+
+      return null;
     }
 
     #endregion
