@@ -186,6 +186,7 @@ namespace TelriRa.Common.Progress.Private
                     LogLevel.Error);
                 e.Cancel = true;
                 this.ShowProgress = false;
+                this.ShowError = true;
 
                 this.closeCommand.RaiseCanExecuteChanged();
             }
