@@ -42,6 +42,7 @@ namespace TelriRa.SoftControlDeviceTypePlugin.Api
             this.ProjectFileHash = string.Empty;
             this.VncSettings.PropertyChanged += this.OnSettingChanged;
             this.WebServerSettings.PropertyChanged += this.OnSettingChanged;
+            this.ResolutionSettings.PropertyChanged += this.OnSettingChanged;
         }
 
         public List<Variable> Variables { get => this.GetValue(() => this.Variables); set => this.SetValue(value, () => this.Variables); }
