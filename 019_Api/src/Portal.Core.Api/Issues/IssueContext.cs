@@ -230,7 +230,7 @@ namespace TelriRa.AutomationPortal.Api.Issues
 
             if (m_Type != IssueType.WarningWithoutAutoResolve)
             {
-                m_IsResolved = true; // Mark the issue as resolved
+                IsResolved = true; // Mark the issue as resolved
             }
         }
 
