@@ -21,7 +21,7 @@ namespace TelriRa.PackageBuilder.IO
         {
             ConsoleColor currentColor = Console.ForegroundColor;
             Console.ForegroundColor = textColor;
-            Console.Write(value, false);
+            Console.Write(value);
             Console.ForegroundColor = currentColor;
         }
 
