@@ -134,7 +134,7 @@ namespace PackageBuilder.Tests
                 "<Id>6f1c2b3a-0d4e-4f5a-9b8c-7d6e5f4a3b2c</Id><Version>2.1.0.0</Version><Name>BoX2</Name>" +
                 "<Parts><PackagePart xsi:type='ExePackagePart'><FileName>setup.exe</FileName></PackagePart></Parts></PortalPackage>");
             File.WriteAllText(Path.Combine(dir, "BoX2.device"), "<?xml version=\"1.0\"?>\n<BoX2Device><Name>BoX2</Name><Version>2.1</Version></BoX2Device>");
-            File.WriteAllText(Path.Combine(dir, "Lite", "Lite.device"), "<Device><Name>BoX2 Lite</Name><Include path='../Base.include' /></Device>");
+            File.WriteAllText(Path.Combine(dir, "Lite", "Lite.device"), "<?xml version=\"1.0\"?><Device><Name>BoX2 Lite</Name><Include path='../Base.include' /></Device>");
             File.WriteAllText(Path.Combine(dir, "Base.include"), "<Include><Version>1.5</Version></Include>");
             File.WriteAllText(Path.Combine(dir, "Broken.device"), "no device");
             return dir;

@@ -252,7 +252,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
                     if (fileContent.StartsWith("<?xml", StringComparison.InvariantCultureIgnoreCase))
                     {
                         var fileLines = fileContent.Split(new[] { '\n' }, 2);
-                        var newFileContent = fileLines[0] + "\n" + disclaimerSnippet + "\n" + fileLines[1];
+                        var newFileContent = fileLines[0] + "\n" + disclaimerSnippet + "\n" + (fileLines.Length > 1 ? fileLines[1] : string.Empty);
                         File.WriteAllText(filePath, newFileContent);
                     }
                     else
