@@ -138,7 +138,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
 
         private void ExtractEngineExe(string wixToolPath, string msiPath)
         {
-            string arguments = $"-ib {QuoteArgument(msiPath)} -o {Burn}";
+            string arguments = $"-ib {QuoteArgument(msiPath)} -o {QuoteArgument(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(msiPath) ?? string.Empty, Burn))}";
             string insignia = GetInsigniaPath(wixToolPath);
             var processStartInfo = new System.Diagnostics.ProcessStartInfo
             {
@@ -156,7 +156,7 @@ namespace TelriRa.PackageBuilder.PackageBuilder
 
         private void PackEngineExe(string wixToolPath, string msiPath)
         {
-            string arguments = $"-ab {Burn} {QuoteArgument(msiPath)} -o {QuoteArgument(msiPath)}";
+            string arguments = $"-ab {QuoteArgument(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(msiPath) ?? string.Empty, Burn))} {QuoteArgument(msiPath)} -o {QuoteArgument(msiPath)}";
             string insignia = GetInsigniaPath(wixToolPath);
             var processStartInfo = new System.Diagnostics.ProcessStartInfo
             {
