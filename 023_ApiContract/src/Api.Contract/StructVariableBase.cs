@@ -9,9 +9,16 @@ namespace Portal.Api.Contract
     public abstract class StructVariableBase : Variable
     {
         private string _stationNumber;
-        private readonly BindingList<Variable> _variables;
+        private BindingList<Variable> _variables;
 
         protected StructVariableBase()
+        {
+            _variables = new BindingList<Variable>();
+            _variables.ListChanged += VariablesListChanged;
+        }
+
+        [OnDeserializing]
+        private void InitializeVariablesOnDeserializing(StreamingContext context)
         {
             _variables = new BindingList<Variable>();
             _variables.ListChanged += VariablesListChanged;
