@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Interactivity;
@@ -129,13 +131,33 @@ namespace Microsoft.Expression.Interactivity.Core
                 ValidateState(FalseState);
 
                 // Determine whether these conditions are met.
-                bool conditionsAreMet = Object.Equals(Binding, Value);
+                bool conditionsAreMet = AreEqual(Binding, Value);
 
                 // Determine which state to browse to from this.
                 string desiredState = conditionsAreMet ? TrueState : FalseState;
 
                 VisualStateUtilities.GoToState(Target, desiredState, UseTransitions);
             }
+        }
+
+        private static bool AreEqual(object left, object right)
+        {
+            if (left != null && right != null && left.GetType() != right.GetType())
+            {
+                TypeConverter converter = TypeDescriptor.GetConverter(left.GetType());
+                if (converter != null && converter.CanConvertFrom(right.GetType()))
+                {
+                    try
+                    {
+                        right = converter.ConvertFrom(null, CultureInfo.InvariantCulture, right);
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return Object.Equals(left, right);
         }
 
         private void ValidateState(string stateName)
