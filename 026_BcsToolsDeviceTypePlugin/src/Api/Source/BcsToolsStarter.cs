@@ -98,7 +98,7 @@ namespace TelriRa.BcsToolsDeviceTypePlugin
             var psi = new ProcessStartInfo
             {
                 FileName = Path.Combine(Environment.SystemDirectory, "InstallUtil.exe"),
-                Arguments = $" /ProfileInputFile=\"{BcsToolsPath}\" /AcceptEula /IncludeLibraries /UpdateFirmware",
+                Arguments = $" /ProfileInputFile=\"{_bcsToolsProfileService.WarpProfile}\" /AcceptEula /IncludeLibraries /UpdateFirmware",
                 // ReSharper restore StringLiteralTypo
                 UseShellExecute = false
             };
