@@ -22,7 +22,8 @@ namespace TelriRa.CommonSystemServices.Registry
         public Version GetFileVersion([NotNull] string path)
         {
             Assert.IsNotNull(path, nameof(path));
-            return Version.Parse(FileVersionInfo.GetVersionInfo(path).FileVersion);
+            FileVersionInfo info = FileVersionInfo.GetVersionInfo(path);
+            return new Version(info.FileMajorPart, info.FileMinorPart, info.FileBuildPart, info.FilePrivatePart);
         }
 
         public Version GetInstalledVersion(string softwareName, bool requireExactNameMatch = false)
