@@ -108,7 +108,7 @@ namespace TelriRa.CommonSystemServices.IO
                     CreateDirectory(Path.GetDirectoryName(filePath));
                     char[] buffer = new char[4096];
                     using (StringReader reader = new StringReader(text))
-                    using (StreamWriter writer = new StreamWriter(filePath, false, Encoding.Default, 4096))
+                    using (StreamWriter writer = new StreamWriter(filePath, false, new UTF8Encoding(false), 4096))
                     {
                         do
                         {
