@@ -113,7 +113,7 @@ namespace TelriRa.CommonSystemServices.IO
         /// </remarks>
         public void BringToFront()
         {
-            if (cp.WaitForInputIdle())
+            if (cp != null && cp.WaitForInputIdle())
             {
                 SetForegroundWindow(cp.MainWindowHandle);
             }
@@ -171,7 +171,10 @@ namespace TelriRa.CommonSystemServices.IO
         /// </remarks>
         public void WaitForExit()
         {
-            cp.WaitForExit();
+            if (cp != null)
+            {
+                cp.WaitForExit();
+            }
         }
         
         /// <summary>
