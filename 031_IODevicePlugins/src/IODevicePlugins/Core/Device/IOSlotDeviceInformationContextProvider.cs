@@ -94,11 +94,11 @@ namespace TelriRa.IODeviceTypePlugin
                 ioSlotDevice.StructDefinitions.Add(dataStructDef);
 
                 SlotStructDefinition mappingStructDef = new SlotStructDefinition();
-                //Diagnostics slots with fewer than 8 pins map the channel bits directly. With more 
+                //Diagnostics slots with up to 8 pins map the channel bits directly. With more 
                 //than 8 pins, the channels are handled as 2 BYTE-mapped structure entries.
                 if ((ioSlotDevice.SlotType == SlotType.InputDiagnosticsSingleTask ||
                     ioSlotDevice.SlotType == SlotType.InputOutputDiagnosticsSingleTask) &&
-                    ioSlotDevice.NumberOfPins < 8)
+                    ioSlotDevice.NumberOfPins <= 8)
                 {
                     mappingStructDef.StructEntries = dataStructDef.StructEntries
                         .SelectMany(entry => entry.StructEntries)
