@@ -12,14 +12,14 @@ public static class ByteConverter
 
     public static byte BytesToByte(byte one, byte another)
     {
-        return (byte)((one << 4) + (another >> 4) & 0x0F);
+        return (byte)((one << 4) + ((another >> 4) & 0x0F));
     }
 
     public static byte[] ByteToBytes(byte data)
     {
         return new byte[]
         {
-             (byte)((data >> 4) & 0x0F), (byte)(data >> 0x0F)
+             (byte)((data >> 4) & 0x0F), (byte)(data & 0x0F)
         };
     }
 
@@ -27,7 +27,7 @@ public static class ByteConverter
     {
         return new byte[]
         {
-             (byte)((data << 4) +(data2 >> 4) & 0x0F), (byte)(data >> 0x0F)
+             (byte)((data << 4) + ((data2 >> 4) & 0x0F)), (byte)(data & 0x0F)
         };
     }
 
