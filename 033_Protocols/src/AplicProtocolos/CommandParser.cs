@@ -145,7 +145,11 @@ namespace CommunicationServer.Protocols
             if (RootNode == null)
                 return CommandTypes.None;
 
-            return (CommandTypes)Enum.Parse(typeof(CommandTypes), RootNode.GetAttribute(attribute), false);
+            string value = RootNode.GetAttribute(attribute);
+            if (string.IsNullOrEmpty(value))
+                return CommandTypes.None;
+
+            return (CommandTypes)Enum.Parse(typeof(CommandTypes), value, false);
         }
 
         private void SetCommandTypeAttribute(string attribute, CommandTypes value)
