@@ -75,6 +75,12 @@ namespace Protocols.Tests
             Assert.Equal("data.bin", new CommandParser(ref reply).Error);
             Assert.Equal(new[] { "data.bin" }, Directory.GetFiles(target).Select(Path.GetFileName));
             Assert.Equal("old", File.ReadAllText(Path.Combine(target, "data.bin")));
+
+            var memoryFrame = new MemoryStream();
+            ((ITransferObject)new TransferMemoryStreamFile(path)).Send(new BinaryWriter(memoryFrame));
+            receiver.Receive(new MemoryStream(memoryFrame.ToArray(), 0, (int)memoryFrame.Length - 500));
+            reply = receiver.Messages[1].Xml;
+            Assert.Equal("data.bin", new CommandParser(ref reply).Error);
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace CommunicationServer.Protocols
             m_MemoryStream = new MemoryStream();
             m_MemoryStream.SetLength(filelength);
             CopyStream(reader.BaseStream, m_MemoryStream, filelength);
-            return true;
+            return m_MemoryStream.Position == filelength;
         }
 
         MemoryStream ITransferMemoryStreamFile.FileInMemory
