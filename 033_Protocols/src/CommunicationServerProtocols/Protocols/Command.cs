@@ -225,7 +225,7 @@ namespace CommunicationServer.Protocols
             string currentSetting = RegistryHelper.GetStringValueOrDefault(Registry.CurrentUser,
                                                             ProtocolResource.TerminalSettingsKey,
                                                             ProtocolResource.TerminalSettingsValue);
-            if (setting != currentSetting)
+            if (!string.IsNullOrEmpty(setting) && setting != currentSetting)
             {
                 RegistryHelper.RegistrySetValue(Registry.CurrentUser,
                                         ProtocolResource.TerminalSettingsKey,
