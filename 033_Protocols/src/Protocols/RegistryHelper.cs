@@ -167,7 +167,7 @@ namespace CommunicationServer.Protocols
         internal static void RegUpdate(IntPtr hwnd, string targetPath, bool select)
         {
             if (hwnd == IntPtr.Zero) return;
-            string parameters = "dir" + (select ? "" : ",select");
+            string parameters = "dir" + (select ? ",select" : "");
             parameters += targetPath;
             using (Process process = Process.Start("explorer.exe", parameters))
             {
