@@ -36,6 +36,7 @@ namespace TelriRa.BoX2DeviceTypePlugin.Api
             m_WebServerSettings = new WebServerSettings();
             m_WebServerSettings.PropertyChanged += OnSettingsChanged;
             m_ResolutionSettings = new ResolutionSettings();
+            m_ResolutionSettings.PropertyChanged += OnSettingsChanged;
 
             IsIxTarget = true;
         }
