@@ -250,7 +250,7 @@ namespace TelriRa.AutomationPortal.Packages
     {
       get
       {
-        return this.packages.OfType<PackageViewModel>().Count((pvm) => pvm.StorePackages.OrderByDescending((spvm) => spvm.Version).First().CanInstallPackage);
+        return this.packages.OfType<PackageViewModel>().Count((pvm) => pvm.StorePackages.OrderByDescending((spvm) => PackageViewModel.ParseVersion(spvm.Version)).First().CanInstallPackage);
       }
     }
 

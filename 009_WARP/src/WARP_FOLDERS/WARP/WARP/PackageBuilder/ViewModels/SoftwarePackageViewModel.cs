@@ -34,7 +34,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
             DisplayImage = packageModel.Image;
             Description = availablePackages.FirstOrDefault(package => package.ParentId == packageModel.PimParentId)?.Description;
             StorePackages = availablePackages.Where(package => package.ParentId == packageModel.PimParentId)
-                .OrderByDescending(package => package.Version)
+                .OrderByDescending(package => PackageViewModel.ParseVersion(package.Version))
                 .Select(package => new StorePackageViewModel(projectOperationsService, messageBoxService, packageService, package,
                     () => IsPackageInstalled(availablePackages, package.Version), busyLockService, packageModel.CanUninstall))
                 .ToList();
@@ -103,7 +103,7 @@ namespace TelriRa.AutomationPortal.Packages.ViewModels
         {
             get
             {
-                StorePackageViewModel newestPackage = StorePackages.OrderByDescending(v => v.Version).FirstOrDefault();
+                StorePackageViewModel newestPackage = StorePackages.OrderByDescending(v => PackageViewModel.ParseVersion(v.Version)).FirstOrDefault();
 #pragma warning disable S2589 // Boolean expressions should not be gratuitous
                 if (newestPackage == null)
                     return false;
