@@ -17,7 +17,7 @@ using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
 namespace Warp.Tests
 {
-    /// <summary>Jobs 39–43: generate, regenerate and deploy through the build service.</summary>
+    /// <summary>Generate, regenerate and deploy through the build service.</summary>
     public class BuilderTests
     {
         private class PanelBuildable : IBuildable

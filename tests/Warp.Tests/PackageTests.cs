@@ -21,7 +21,7 @@ using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
 namespace Warp.Tests
 {
-    /// <summary>Jobs 24, 26, 28, 31: installed packages, install from file, uninstall, latest device versions.</summary>
+    /// <summary>Installed packages, install from file, uninstall, latest device versions.</summary>
     [Collection("ServiceLocator")]
     public class PackageTests : IDisposable
     {

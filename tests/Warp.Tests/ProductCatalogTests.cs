@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Warp.Tests
 {
-    /// <summary>Job 45: the catalogue's saved region filter (the tree's view models need WPF commands, which Mono lacks).</summary>
+    /// <summary>The catalogue's saved region filter (the tree's view models need WPF commands, which Mono lacks).</summary>
     public class ProductCatalogTests
     {
         [Fact]

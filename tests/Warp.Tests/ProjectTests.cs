@@ -31,7 +31,7 @@ using PrismLogger = Microsoft.Practices.Prism.Logging.ILoggerFacade;
 
 namespace Warp.Tests
 {
-    /// <summary>Jobs 32–38: project operations and properties, archives, restore points, directory backup.</summary>
+    /// <summary>Project operations and properties, archives, restore points, directory backup.</summary>
     public class ProjectTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "warp-shellb-" + Guid.NewGuid().ToString("N"));

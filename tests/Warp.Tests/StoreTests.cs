@@ -29,7 +29,7 @@ using ApiLogger = TelriRa.AutomationPortal.Api.Logging.ILoggerFacade;
 
 namespace Warp.Tests
 {
-    /// <summary>Jobs 29, 30: the store list and the document explorer read from the local store server.</summary>
+    /// <summary>The store list and the document explorer read from the local store server.</summary>
     [Collection("ServiceLocator")]
     public sealed class StoreTests : IDisposable
     {
