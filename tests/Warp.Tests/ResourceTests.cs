@@ -35,7 +35,7 @@ namespace Warp.Tests
                 .Concat(typeof(TelriRa.AutomationPortal.Excel.LanguageConstants).GetFields()
                     .Select(f => (f.Name, TelriRa.AutomationPortal.Excel.LanguageManager.GetValue((string)f.GetValue(null)))))
                 .Concat(typeof(SRID).GetProperties(BindingFlags.Public | BindingFlags.Static).Select(p => (p.Name, SR.Get((SRID)p.GetValue(null)))))
-                .Concat(new[] { 11609, 13892, 13953, 13972, 14007, 14012, 14018, 14077, 19887, 19967, 19983, 20110 }.Select(id => (id.ToString(), ELRepository.fqn(id))))
+                .Concat(new[] { 11609, 13892, 13953, 13972, 14007, 14012, 14018, 14077, 19887, 19967, 19983, 20110 }.Select(id => (id.ToString(), ELRepository.GetString(id))))
                 .ToList();
             Assert.All(texts, text => Assert.False(string.IsNullOrEmpty(text.Item2), text.Item1));
         }
@@ -47,9 +47,9 @@ namespace Warp.Tests
             Assert.Contains("err1", string.Format(TelriRa.AutomationPortal.Texts.PortalTexts.PackageService_FailedToLoadPackages, "\n", "err1", "\n"));
             Assert.Contains("Var2", TelriRa.AutomationPortal.Properties.Resources.RenameDialogTextBuilder("Var1", "Var2"));
             Assert.Contains("device", Strings.ArgumentIsNull("device"));
-            Assert.Contains("2.0", string.Format(ELRepository.fqn(19983), "3.0", "2.0"));
+            Assert.Contains("2.0", string.Format(ELRepository.GetString(19983), "3.0", "2.0"));
             Assert.Contains("Id7", string.Format(SRID.SolutionParametersLogMessage, "Id7", "Name"));
-            Assert.Equal(ELRepository.fqn(14018), ELRepository.fqn(14077));
+            Assert.Equal(ELRepository.GetString(14018), ELRepository.GetString(14077));
         }
 
         /// <summary>A project saved as name + extension is found again by the "*" + extension search; archives agree with ApplicationTexts.</summary>

@@ -1,4 +1,4 @@
-// The string table that the obfuscated callers read by number (re.fqn(id)); ELRepository.resx holds one text per id.
+// The string table that its callers read by number (ELRepository.GetString(id)); ELRepository.resx holds one text per id.
 namespace TelriRa.Rosetta.Repository
 {
     using System.Globalization;
@@ -12,6 +12,6 @@ namespace TelriRa.Rosetta.Repository
 
         public static CultureInfo Culture { get; set; }
 
-        public static string fqn(int id) => ResourceManager.GetString(id.ToString(CultureInfo.InvariantCulture), Culture);
+        public static string GetString(int id) => ResourceManager.GetString(id.ToString(CultureInfo.InvariantCulture), Culture);
     }
 }

@@ -23,12 +23,12 @@ namespace TelriRa.AutomationPortal.Api.Devices
         {
             get
             {
-                return this.GetValue<List<Connection.CommunicationPort>>( global::bj.rs( 26683 ) );
+                return this.GetValue<List<Connection.CommunicationPort>>( global::DeviceStrings.Get( 26683 ) );
             }
 
             set
             {
-                this.SetValue( value, global::bj.rs( 26694 ) );
+                this.SetValue( value, global::DeviceStrings.Get( 26694 ) );
             }
         }
 

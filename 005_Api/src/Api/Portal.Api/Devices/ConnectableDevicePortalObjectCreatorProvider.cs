@@ -25,7 +25,7 @@ namespace TelriRa.AutomationPortal.Api.Devices
         public IPortalObject Create(IDevice device)
         {
             var tempDevice = (Device)device;
-            var name = device.PortalObjectName ?? global::bj.rs(26665);
+            var name = device.PortalObjectName ?? global::DeviceStrings.Get(26665);
 
             var newDevice = tempDevice;
             var path = projectPropertiesService.GetRelativeNewSubprojectPath(name);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using TelriRa.Common.Mvvm;
-using re=TelriRa.Rosetta.Repository.ELRepository;
+using TelriRa.Rosetta.Repository;
 using TelriRa.CommonSystemServices.Assertion;
 
 namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
@@ -21,12 +21,12 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
         {
             _path = path;
             _childrenCollection = new ObservableCollection<ProductCatalogItemViewModel>();
-            Assert.IsNotNullOrWhiteSpace(path, re.fqn(13892));
+            Assert.IsNotNullOrWhiteSpace(path, ELRepository.GetString(13892));
         }
 
         private bool IsTopMostFolder
         {
-            get { return Name.ToLower() == re.fqn(13972); }
+            get { return Name.ToLower() == ELRepository.GetString(13972); }
         }
 
         public void AddChild(ProductCatalogItemViewModel item)
@@ -60,10 +60,10 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
 
         public bool IsExpanded
         {
-            get { return (GetValue<bool>(re.fqn(13953))); }
+            get { return (GetValue<bool>(ELRepository.GetString(13953))); }
             set
             {
-                if (SetValue(value, re.fqn(14012)))
+                if (SetValue(value, ELRepository.GetString(14012)))
                 {
                     FirePropertyChanged(() => IsClosed);
                 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TelriRa.Common.Mvvm;
-using re=TelriRa.Rosetta.Repository.ELRepository;
+using TelriRa.Rosetta.Repository;
 using TelriRa.CommonSystemServices.Assertion;
 
 namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
@@ -12,7 +12,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
 
         protected ProductCatalogItemViewModel(string name)
         {
-            Assert.IsNotNullOrEmpty(name, re.fqn(14007));
+            Assert.IsNotNullOrEmpty(name, ELRepository.GetString(14007));
             _name = name;
         }
 
@@ -23,8 +23,8 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
 
         public virtual bool IsSelected
         {
-            get { return GetValue<bool>(re.fqn(14018)); }
-            set { SetValue(value, re.fqn(14077)); }
+            get { return GetValue<bool>(ELRepository.GetString(14018)); }
+            set { SetValue(value, ELRepository.GetString(14077)); }
         }
 
         public virtual bool IsMatch(string filter, List<string> regions)

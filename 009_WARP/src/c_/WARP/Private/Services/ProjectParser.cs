@@ -12,7 +12,7 @@ using TelriRa.CommonSystemServices.Assertion;
 using TelriRa.CommonSystemServices.IO;
 using TelriRa.Common.Application;
 using Cinch;
-using re = TelriRa.Rosetta.Repository.ELRepository;
+using TelriRa.Rosetta.Repository;
 
 namespace TelriRa.AutomationPortal.Project.Private.Services
 {
@@ -49,7 +49,7 @@ namespace TelriRa.AutomationPortal.Project.Private.Services
 
         public async Task OpenProjectAsync(string projectFilePath)
         {
-            Assert.IsNotNullOrWhiteSpace(projectFilePath, re.fqn(19887));
+            Assert.IsNotNullOrWhiteSpace(projectFilePath, ELRepository.GetString(19887));
 
             if (!await LoadProjectSettingsAsync(projectFilePath))
             {
@@ -65,8 +65,8 @@ namespace TelriRa.AutomationPortal.Project.Private.Services
 
         public async Task SaveProjectAsync(string projectDirectoryPath, string projectName)
         {
-            Assert.IsNotNullOrWhiteSpace(projectDirectoryPath, re.fqn(19967));
-            Assert.IsNotNullOrWhiteSpace(projectName, re.fqn(19967));
+            Assert.IsNotNullOrWhiteSpace(projectDirectoryPath, ELRepository.GetString(19967));
+            Assert.IsNotNullOrWhiteSpace(projectName, ELRepository.GetString(19967));
 
             await SaveProjectSettingsAsync(projectDirectoryPath, projectName);
 
@@ -80,10 +80,10 @@ namespace TelriRa.AutomationPortal.Project.Private.Services
             var settings = await serializationService.DeserializeAsync<ProjectSettings>(projectFilePath);
             if (settings.Version > application.Version)
             {
-                if (messageBoxService.ShowYesNo(string.Format(re.fqn(19983), settings.Version, application.Version), CustomDialogIcons.Question) != CustomDialogResults.Yes)
+                if (messageBoxService.ShowYesNo(string.Format(ELRepository.GetString(19983), settings.Version, application.Version), CustomDialogIcons.Question) != CustomDialogResults.Yes)
                     return false;
             }
-            else if (settings.Version < application.Version && messageBoxService.ShowYesNo(string.Format(re.fqn(20110), settings.Version, application.Version), CustomDialogIcons.Question) != CustomDialogResults.Yes)
+            else if (settings.Version < application.Version && messageBoxService.ShowYesNo(string.Format(ELRepository.GetString(20110), settings.Version, application.Version), CustomDialogIcons.Question) != CustomDialogResults.Yes)
                 return false;
 
             projectPropertiesService.LoadedVersion = settings.Version;

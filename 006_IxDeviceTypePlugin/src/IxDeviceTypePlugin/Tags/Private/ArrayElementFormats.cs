@@ -3,12 +3,12 @@ using System;
 namespace TelriRa.IxDeviceTypePlugin.Common
 {
     /// <summary>
-    /// The string table that the obfuscator left behind (ax.ql): the formats with which NeoVariableAdapter names and
+    /// The formats with which NeoVariableAdapter names and
     /// addresses the elements of arrays and struct arrays ({0}: the array, {1}: the index).
     /// </summary>
-    internal static class ax
+    internal static class ArrayElementFormats
     {
-        internal static string ql(int id)
+        internal static string Get(int id)
         {
             switch (id)
             {

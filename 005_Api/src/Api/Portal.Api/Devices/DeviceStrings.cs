@@ -1,8 +1,8 @@
-// Stands in for the obfuscator's string table that the device classes of this folder read:
+// The string table that the device classes of this folder read:
 // id -> the default portal object name (26656 device, 26665 connectable device) or a property key (26683, 26694).
-internal static class bj
+internal static class DeviceStrings
 {
-    internal static string rs(int id) => id switch
+    internal static string Get(int id) => id switch
     {
         26656 => "Device",
         26665 => "ConnectableDevice",
