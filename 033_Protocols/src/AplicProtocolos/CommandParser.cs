@@ -36,7 +36,7 @@ namespace CommunicationServer.Protocols
 
             // Crear la nueva raíz.
             commandRoot = xmlDocument.CreateElement(c_ElementRoot);
-            xmldecl = xmlDocument.CreateXmlDeclaration(Resources.Strings.awEMEezyj, Resources.Strings.awCOOMV3Y, null);
+            xmldecl = xmlDocument.CreateXmlDeclaration(Resources.Strings.XmlDeclarationVersion, Resources.Strings.XmlDeclarationEncoding, null);
 
             xmlDocument.InsertBefore(xmldecl, xmlDocument.DocumentElement);
 
@@ -70,14 +70,14 @@ namespace CommunicationServer.Protocols
 
         public string Success
         {
-            get { return GetCommand(CommandEnum.Success, Resources.Strings.awGEOzEhrOB); }
-            set { AddCommand(CommandEnum.Success, CommandDataType.Attribute, Resources.Strings.awIkxAyEnO, value); }
+            get { return GetCommand(CommandEnum.Success, Resources.Strings.SuccessMessageAttribute); }
+            set { AddCommand(CommandEnum.Success, CommandDataType.Attribute, Resources.Strings.SuccessMessageAttribute, value); }
         }
 
         public string Error
         {
-            get { return GetCommand(CommandEnum.Error, Resources.Strings.awGUGkmarN); }
-            set { AddCommand(CommandEnum.Error, CommandDataType.Attribute, Resources.Strings.awgBeRXKTlZ, value); }
+            get { return GetCommand(CommandEnum.Error, Resources.Strings.ErrorMessageAttribute); }
+            set { AddCommand(CommandEnum.Error, CommandDataType.Attribute, Resources.Strings.ErrorMessageAttribute, value); }
         }
 
         public void AddCommand(CommandEnum command, CommandDataType dataType, string name, string value)
@@ -119,7 +119,7 @@ namespace CommunicationServer.Protocols
         {
             if (RootNode != null)
             {
-                XmlElement element = RootNode.SelectSingleNode(string.Format(Resources.Strings.awEwXCPrpL, identifier)) as XmlElement;
+                XmlElement element = RootNode.SelectSingleNode(string.Format(Resources.Strings.CommandPartXPath, identifier)) as XmlElement;
 
                 if (element != null)
                     return element.GetAttribute(name);
@@ -172,7 +172,7 @@ namespace CommunicationServer.Protocols
 
         private XmlElement GetXmlElement(string elementName)
         {
-            return RootNode.SelectSingleNode(string.Format(Resources.Strings.awQGEQkTSj, elementName)) as XmlElement;
+            return RootNode.SelectSingleNode(string.Format(Resources.Strings.CommandPartXPath, elementName)) as XmlElement;
         }
 
         private void SetCommand(CommandEnum command, CommandDataType dataType, string name, string value)
@@ -196,7 +196,7 @@ namespace CommunicationServer.Protocols
 
             childElement.InnerXml = childValue;
 
-            childElement.SetAttribute(Resources.Strings.awcKTEuIWW, childName);
+            childElement.SetAttribute(Resources.Strings.ChildNameAttribute, childName);
 
             if (parentElement != null) parentElement.AppendChild(childElement);
 

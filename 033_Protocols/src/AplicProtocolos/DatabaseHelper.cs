@@ -24,7 +24,7 @@ namespace CommunicationServer.Protocols
 
         public static bool IsDatabaseFile(string filePath)
         {
-            return File.Exists(filePath) && Path.GetExtension(filePath).Equals(string.Format(Resources.Strings.awEWWFoAFD, CommunicationServerConstants.DatabaseFileExtension), StringComparison.OrdinalIgnoreCase);
+            return File.Exists(filePath) && Path.GetExtension(filePath).Equals(string.Format(Resources.Strings.FileExtensionFormat, CommunicationServerConstants.DatabaseFileExtension), StringComparison.OrdinalIgnoreCase);
         }
 
         public void AddSystemTablesInfo(XmlElement parentElement)
@@ -33,14 +33,14 @@ namespace CommunicationServer.Protocols
             {
                 string dbName = Path.GetFileName(m_DatabaseFilePath);
 
-                XmlElement info = AddNode(parentElement, SystemTableNodeType, Resources.Strings.awMIAkvyJA, dbName,true);
+                XmlElement info = AddNode(parentElement, SystemTableNodeType, Resources.Strings.DatabaseNameAttribute, dbName,true);
                 FillTableData(info);
             }
         }
 
         private void FillTableData(XmlElement e)
         {
-            using (SqlCeConnection conn = new SqlCeConnection(string.Format(Resources.Strings.awtyDhWBuh, m_DatabaseFilePath)))
+            using (SqlCeConnection conn = new SqlCeConnection(string.Format(Resources.Strings.ConnectionStringFormat, m_DatabaseFilePath)))
             {
                 conn.Open();
                 {
@@ -49,15 +49,15 @@ namespace CommunicationServer.Protocols
                         if (reader == null) return;
                         while (reader.Read())
                         {
-                            string tableID = reader.GetString(reader.GetOrdinal(Resources.Strings.awdhMweZLu));
-                            string tableName = reader.GetString(reader.GetOrdinal(Resources.Strings.awPLPnhUgj));
-                            string rowCount = reader.GetString(reader.GetOrdinal(Resources.Strings.awZyLbwBbx));
+                            string tableID = reader.GetString(reader.GetOrdinal(Resources.Strings.TableIdColumn));
+                            string tableName = reader.GetString(reader.GetOrdinal(Resources.Strings.TableNameColumn));
+                            string rowCount = reader.GetString(reader.GetOrdinal(Resources.Strings.RowCountColumn));
 
-                            XmlElement element = AddNode(e, Resources.Strings.awQarFXPkU, Resources.Strings.awdhMweZLu, tableID, true);
+                            XmlElement element = AddNode(e, Resources.Strings.SystemTableValueNodeType, Resources.Strings.TableIdColumn, tableID, true);
 
-                            AddNodeAttribute(element, Resources.Strings.awZyLbwBbx, rowCount);
+                            AddNodeAttribute(element, Resources.Strings.RowCountColumn, rowCount);
 
-                            AddNodeAttribute(element, Resources.Strings.awPLPnhUgj, tableName);
+                            AddNodeAttribute(element, Resources.Strings.TableNameColumn, tableName);
                         }
                     }
                 }
@@ -68,7 +68,7 @@ namespace CommunicationServer.Protocols
         {
             using (SqlCeCommand cmd = conn.CreateCommand())
             {
-                cmd.CommandText = Resources.Strings.awAXqGBbpb;
+                cmd.CommandText = Resources.Strings.SystemTableName;
                 cmd.CommandType = CommandType.TableDirect;
                 try
                 {

@@ -27,7 +27,7 @@ namespace CommunicationServer.Protocols
 
         private bool TryGetElementValue(XmlElement e)
         {
-            XmlNode selectedNode = e.SelectSingleNode(Resources.Strings.awfDzmKLxu);
+            XmlNode selectedNode = e.SelectSingleNode(Resources.Strings.DatabaseNameXPath);
 
             if (selectedNode == null)
             { 
@@ -42,7 +42,7 @@ namespace CommunicationServer.Protocols
 
         private bool TryGetElementSchemaVersionValue(XmlElement e)
         {
-            XmlNode selectedNode = e.SelectSingleNode(string.Format(Resources.Strings.awSQFPCYxQ, Resources.Strings.awTQVwwbho, Resources.Strings.awFMEeorCo));
+            XmlNode selectedNode = e.SelectSingleNode(string.Format(Resources.Strings.SystemTableValueXPath, Resources.Strings.SchemaVersionTableId, Resources.Strings.RowCountColumn));
 
             if ((selectedNode == null))
             {
@@ -65,7 +65,7 @@ namespace CommunicationServer.Protocols
 
         private bool TryGetElementDataVersionValue(XmlElement e)
         {
-            XmlNode selectedNode = e.SelectSingleNode(string.Format(Resources.Strings.awXiRQtWrI, Resources.Strings.awaSEfpTLv, Resources.Strings.awwOoqyVSR));
+            XmlNode selectedNode = e.SelectSingleNode(string.Format(Resources.Strings.SystemTableValueXPath, Resources.Strings.DataVersionTableId, Resources.Strings.RowCountColumn));
 
             if ((selectedNode == null))
             {
