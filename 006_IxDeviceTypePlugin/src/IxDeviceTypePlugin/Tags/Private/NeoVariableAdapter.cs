@@ -57,9 +57,9 @@ namespace TelriRa.IxDeviceTypePlugin.Tags.Private
           yield return new StandardVariable()
           {
             Type = x.BaseType,
-            Name = string.Format(ArrayElementFormats.Get(421), (object) x.FullName, (object) i),
+            Name = string.Format(ArrayElementFormats.Get(421), x.FullName, i),
             Ix = x.Ix,
-            Address = string.Format(ArrayElementFormats.Get(348), (object) x.FullAddress, (object) i),
+            Address = string.Format(ArrayElementFormats.Get(348), x.FullAddress, i),
             StationNumber = x.StationNumber
           };
         }
@@ -87,8 +87,8 @@ namespace TelriRa.IxDeviceTypePlugin.Tags.Private
         {
           StructVariable y = new StructVariable()
           {
-            Name = string.Format(ArrayElementFormats.Get(343), (object) x.FullName, (object) i),
-            Address = string.Format(ArrayElementFormats.Get(334), (object) x.FullAddress, (object) i),
+            Name = string.Format(ArrayElementFormats.Get(343), x.FullName, i),
+            Address = string.Format(ArrayElementFormats.Get(334), x.FullAddress, i),
             Type = x.BaseType,
             Ix = x.Ix,
             VariableArray = x.VariableArray.Select<Variable, object>((Func<Variable, object>) (v => ((ICloneable) v).Clone())).Cast<Variable>().ToArray<Variable>(),

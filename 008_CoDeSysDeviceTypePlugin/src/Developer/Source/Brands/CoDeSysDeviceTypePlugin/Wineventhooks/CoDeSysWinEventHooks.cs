@@ -13,8 +13,6 @@ namespace TelriRa.CoDeSysDeviceTypePlugin
 
     protected override void OnObjectShow(IntPtr hWinEventHook, IntPtr windowHandle, uint dwEventThread, uint dwmsEventTime)
     {
-      var windowClassNameText = NativeWin32.GetClassName(windowHandle);
-
       var windowTitleText = NativeWin32.GetWindowText(windowHandle);
 
       if (CloseProgressWindow(windowHandle, windowTitleText)) return;
