@@ -144,7 +144,7 @@ namespace TelriRa.CoDeSysPlugin.Services
 						Comment = item.Description
 					};
 
-					int parameterIndex = 7100 + i;
+					int parameterIndex = CoDeSysProjectConstants.SlaveInitHostParameterIndex + i;
 					this.GetChannelConfigurationService(connection).ConfigureParameterChannelInit(parameterIndex, "localTypes:CHANNEL_INIT", hostParameterSet, configuration);
 				}
 			});
@@ -371,7 +371,7 @@ namespace TelriRa.CoDeSysPlugin.Services
 			{
 				if (item is IParameter param)
 				{
-					if (param.Id >= 7100 && param.Id <= 7200)
+					if (param.Id >= CoDeSysProjectConstants.SlaveInitHostParameterIndex && param.Id <= 7200)
 					{
 						paramaterIdsToDelete.Add(param.Id);
 					}
@@ -394,7 +394,7 @@ namespace TelriRa.CoDeSysPlugin.Services
 
 			long offset = GetWriteOffsetValue(slotIndex);
 
-			int parameterIndex = 7100 + nextAvailableSlaveInitParameterIndex++;
+			int parameterIndex = CoDeSysProjectConstants.SlaveInitHostParameterIndex + nextAvailableSlaveInitParameterIndex++;
 			ModbusSlaveInitConfiguration configuration = new ModbusSlaveInitConfiguration
 			{
 				AccessType = WriteMultipleFunctionCode,

@@ -102,8 +102,8 @@ namespace TelriRa.CoDeSysPlugin.Services.Channels
             AccessRight accessRight = (AccessRight)Enum.Parse(typeof(AccessRight), initConfig.AccessRight);
             IParameter parameter = hostParameterSet.AddParameter(parameterId, string.Format("16#{0:X} (={1})", initConfig.WriteOffset, initConfig.WriteOffset), accessRight, accessRight, ChannelType.None, channelType);
             parameter.UserComment = initConfig.Comment;
-            parameter.SubElements[0].Value = initConfig.AccessType.ToString(CultureInfo.InvariantCulture);
-            parameter.SubElements[1].Value = initConfig.WriteOffset.ToString(CultureInfo.InvariantCulture);
+            parameter.SubElements[ModbusSlaveChannelInitAccessType].Value = initConfig.AccessType.ToString(CultureInfo.InvariantCulture);
+            parameter.SubElements[ModbusSlaveChannelInitWriteOffset].Value = initConfig.WriteOffset.ToString(CultureInfo.InvariantCulture);
             parameter.SubElements[ModbusSlaveChannelInitDefaultValue].Value = initConfig.DefaultValue.ToString(CultureInfo.InvariantCulture);
             parameter.SubElements[ModbusSlaveChannelInitLength].Value = initConfig.Length.ToString(CultureInfo.InvariantCulture);
         }
