@@ -30,58 +30,58 @@ internal class EmbeddedStreamDecoder
 
 	public static Stream Decode(Stream input)
 	{
-		DESCryptoServiceProvider desCryptoServiceProvider = new DESCryptoServiceProvider();
+		DESCryptoServiceProvider cryptProvider = new DESCryptoServiceProvider();
 		BinaryReader binaryReader = new BinaryReader(input);
-		int num = (int)binaryReader.ReadUInt16();
-		byte[] array = new byte[num];
-		binaryReader.Read(array, 0, num);
+		int headerLength = binaryReader.ReadUInt16();
+		byte[] header = new byte[headerLength];
+		binaryReader.Read(header, 0, headerLength);
 		byte[] mask = new byte[4];
 		binaryReader.Read(mask, 0, 4);
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < headerLength; i++)
 		{
-			array[i] ^= mask[i % 4];
+			header[i] ^= mask[i % 4];
 		}
-		BinaryReader binaryReader2 = new BinaryReader(new MemoryStream(array, false));
-		binaryReader2.ReadString();
-		bool flag = binaryReader2.ReadBoolean();
-		bool flag2 = binaryReader2.ReadBoolean();
-		int count = binaryReader2.ReadInt32();
-		byte[] signature = new byte[count];
-		binaryReader2.Read(signature, 0, count);
-		bool flag3 = binaryReader2.ReadBoolean();
-		int count2 = (int)binaryReader2.ReadByte();
-		byte[] array3 = new byte[count2];
-		RSACryptoServiceProvider rsacryptoServiceProvider = null;
-		if (!flag3)
+		BinaryReader headerReader = new BinaryReader(new MemoryStream(header, false));
+		headerReader.ReadString();
+		bool encrypted = headerReader.ReadBoolean();
+		bool compressed = headerReader.ReadBoolean();
+		int signatureLength = headerReader.ReadInt32();
+		byte[] signature = new byte[signatureLength];
+		headerReader.Read(signature, 0, signatureLength);
+		bool keyInHeader = headerReader.ReadBoolean();
+		int keyLength = headerReader.ReadByte();
+		byte[] key = new byte[keyLength];
+		RSACryptoServiceProvider rsa = null;
+		if (!keyInHeader)
 		{
 			byte[] publicKey = Assembly.GetExecutingAssembly().GetName().GetPublicKey();
 			if (publicKey == null || publicKey.Length != 160)
 			{
 				throw new InvalidOperationException();
 			}
-			Buffer.BlockCopy(publicKey, 12, array3, 0, count2);
-			array3[5] |= 128;
-			rsacryptoServiceProvider = new RSACryptoServiceProvider();
-			rsacryptoServiceProvider.ImportParameters(EmbeddedStreamDecoder.ReadRsaParameters(publicKey));
+			Buffer.BlockCopy(publicKey, 12, key, 0, keyLength);
+			key[5] |= 128;
+			rsa = new RSACryptoServiceProvider();
+			rsa.ImportParameters(EmbeddedStreamDecoder.ReadRsaParameters(publicKey));
 		}
-		if (flag)
+		if (encrypted)
 		{
-			if (flag3)
+			if (keyInHeader)
 			{
-				binaryReader2.Read(array3, 0, count2);
+				headerReader.Read(key, 0, keyLength);
 			}
-			int count3 = (int)binaryReader2.ReadByte();
-			byte[] array4 = new byte[count3];
-			binaryReader2.Read(array4, 0, count3);
-			desCryptoServiceProvider.IV = array4;
-			desCryptoServiceProvider.Key = array3;
+			int ivLength = headerReader.ReadByte();
+			byte[] iv = new byte[ivLength];
+			headerReader.Read(iv, 0, ivLength);
+			cryptProvider.IV = iv;
+			cryptProvider.Key = key;
 		}
 		MemoryStream memoryStream = new MemoryStream();
-		if (flag)
+		if (encrypted)
 		{
-			using (CryptoStream cryptoStream = new CryptoStream(binaryReader.BaseStream, desCryptoServiceProvider.CreateDecryptor(), CryptoStreamMode.Read))
+			using (CryptoStream cryptoStream = new CryptoStream(binaryReader.BaseStream, cryptProvider.CreateDecryptor(), CryptoStreamMode.Read))
 			{
-				if (flag2)
+				if (compressed)
 				{
 					av.kt(cryptoStream, memoryStream);
 				}
@@ -91,7 +91,7 @@ internal class EmbeddedStreamDecoder
 				}
 			}
 		}
-		else if (flag2)
+		else if (compressed)
 		{
 			av.kt(binaryReader.BaseStream, memoryStream);
 		}
@@ -99,10 +99,10 @@ internal class EmbeddedStreamDecoder
 		{
 			EmbeddedStreamDecoder.CopyStream(binaryReader.BaseStream, memoryStream);
 		}
-		if (rsacryptoServiceProvider != null)
+		if (rsa != null)
 		{
 			memoryStream.Position = 0L;
-			if (!EmbeddedStreamDecoder.VerifySignature(rsacryptoServiceProvider, memoryStream, signature))
+			if (!EmbeddedStreamDecoder.VerifySignature(rsa, memoryStream, signature))
 			{
 				throw new InvalidOperationException();
 			}
@@ -117,9 +117,9 @@ internal class EmbeddedStreamDecoder
 		{
 			return null;
 		}
-		byte[] array = new byte[length];
-		Array.Copy(source, offset, array, 0, length);
-		return array;
+		byte[] slice = new byte[length];
+		Array.Copy(source, offset, slice, 0, length);
+		return slice;
 	}
 
 	private static void CopyStream(Stream source, Stream destination)
@@ -127,63 +127,63 @@ internal class EmbeddedStreamDecoder
 		byte[] buffer = new byte[4096];
 		for (;;)
 		{
-			int num = source.Read(buffer, 0, buffer.Length);
-			if (num <= 0)
+			int read = source.Read(buffer, 0, buffer.Length);
+			if (read <= 0)
 			{
 				break;
 			}
-			destination.Write(buffer, 0, num);
+			destination.Write(buffer, 0, read);
 		}
 	}
 
 	private static RSAParameters ReadRsaParameters(byte[] key)
 	{
-		bool flag = key.Length == 160;
-		if (flag && !EmbeddedStreamDecoder.MatchesAt(key, EmbeddedStreamDecoder.PublicKeyMagic, 20))
+		bool publicOnly = key.Length == 160;
+		if (publicOnly && !EmbeddedStreamDecoder.MatchesAt(key, EmbeddedStreamDecoder.PublicKeyMagic, 20))
 		{
 			return default(RSAParameters);
 		}
-		if (!flag && !EmbeddedStreamDecoder.MatchesAt(key, EmbeddedStreamDecoder.PrivateKeyMagic, 8))
+		if (!publicOnly && !EmbeddedStreamDecoder.MatchesAt(key, EmbeddedStreamDecoder.PrivateKeyMagic, 8))
 		{
 			return default(RSAParameters);
 		}
 		RSAParameters result = default(RSAParameters);
-		int num2 = flag ? 20 : 8;
-		num2 += 8;
-		int num = 4;
-		result.Exponent = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		int startIndex = publicOnly ? 20 : 8;
+		startIndex += 8;
+		int count = 4;
+		result.Exponent = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.Exponent);
-		num2 += num;
-		num = 128;
-		result.Modulus = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 128;
+		result.Modulus = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.Modulus);
-		if (flag)
+		if (publicOnly)
 		{
 			return result;
 		}
-		num2 += num;
-		num = 64;
-		result.P = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 64;
+		result.P = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.P);
-		num2 += num;
-		num = 64;
-		result.Q = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 64;
+		result.Q = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.Q);
-		num2 += num;
-		num = 64;
-		result.DP = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 64;
+		result.DP = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.DP);
-		num2 += num;
-		num = 64;
-		result.DQ = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 64;
+		result.DQ = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.DQ);
-		num2 += num;
-		num = 64;
-		result.InverseQ = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 64;
+		result.InverseQ = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.InverseQ);
-		num2 += num;
-		num = 128;
-		result.D = EmbeddedStreamDecoder.CopyBytes(key, num2, num);
+		startIndex += count;
+		count = 128;
+		result.D = EmbeddedStreamDecoder.CopyBytes(key, startIndex, count);
 		Array.Reverse(result.D);
 		return result;
 	}
