@@ -44,8 +44,8 @@ namespace GenericDeviceTypePlugin.Converters
                 {
                     hexString = hexString.Substring(2);
                 }
-                int value1 = int.Parse(hexString, NumberStyles.HexNumber, culture);
-                return value1.ToString();
+                int number = int.Parse(hexString, NumberStyles.HexNumber, culture);
+                return number.ToString();
             }
             return base.ConvertFrom(context, culture, value);
         }

@@ -230,8 +230,8 @@ namespace TelriRa.AutomationPortal.DocumentExplorer.Private.ViewModels
         {
             if (_openFileService != null)
             {
-                bool? flag = _openFileService.ShowDialog(Application.Current.MainWindow);
-                if (!flag.GetValueOrDefault())
+                bool? fileChosen = _openFileService.ShowDialog(Application.Current.MainWindow);
+                if (!fileChosen.GetValueOrDefault())
                 {
                     return;
                 }
