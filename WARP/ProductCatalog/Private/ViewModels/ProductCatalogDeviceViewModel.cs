@@ -284,7 +284,7 @@ namespace TelriRa.AutomationPortal.ProductCatalog.Private.ViewModels
             string highestVersion = packageService.PortalPackages
                 .Where(p => p.DeviceIds != null && p.DeviceIds.Contains(_device.Id))
                 .Select(p => p.Version)
-                .OrderByDescending(s => { System.Version v; return System.Version.TryParse(s, out v) ? v : null; })
+                .OrderByDescending(s => System.Version.TryParse(s, out var v) ? v : null)
                 .ThenByDescending(s => s)
                 .FirstOrDefault();
             if (highestVersion == null)
