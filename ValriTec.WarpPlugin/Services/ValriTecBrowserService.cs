@@ -57,7 +57,7 @@ namespace TelriRa.ValriTec.WarpPlugin.Services
                 return;
             }
 
-            var filteredByNamespaceUri = new Uri(uri, $"?auth={accessToken}#/c/tags?NS={namespaceId}");
+            var filteredByNamespaceUri = new Uri(uri, $"?auth={Uri.EscapeDataString(accessToken)}#/c/tags?NS={namespaceId}");
             this.browserService.Value.OpenExternal(filteredByNamespaceUri);
         }
     }

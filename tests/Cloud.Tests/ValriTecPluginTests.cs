@@ -21,6 +21,7 @@ using TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Providers;
 using TelriRa.ValriTec.WarpPlugin.ValriTecParameters.Services;
 using TelriRa.ValriTec.WarpPlugin.Wrappers.AdminCenterClient;
 using Valvilio.IXExtension.CloudConfigurationContract;
+using Warp.Tests;
 using Xunit;
 
 namespace Cloud.Tests
@@ -150,6 +151,20 @@ namespace Cloud.Tests
             var exception = await Assert.ThrowsAsync<ValriTecException>(() => m_Tags.UploadCloudTagsAsync(m_Server.BaseUri, Token, Device("Temperature"), Guid.Empty, hall));
 
             Assert.Equal("Uploading the tags failed: CloudTagAlreadyExists : cloudTags[0].name", exception.Message);
+        }
+
+        [Fact]
+        public void CloudTagsTabOfTheNamespaceOpensWithTheTokenEscaped()
+        {
+            var hall = Guid.NewGuid();
+            var parameters = new Fake<IValriTecParametersService>().On("GetBaseUri", _ => new Uri("http://127.0.0.1:5080/"));
+            var namespaces = new Fake<INamespaceService>().On("GetNamespace", _ => new CloudNamespaceDto { Id = hall });
+            var browser = new Fake<IBrowserService>();
+
+            ((IValriTecBrowserService)new ValriTecBrowserService(Lazy(parameters.Object), Lazy(namespaces.Object), Lazy(browser.Object)))
+                .OpenExternalValriTecCloudTagsTabFilteredByNamespace(null, null, "a+b/c=");
+
+            Assert.Equal($"http://127.0.0.1:5080/?auth=a%2Bb%2Fc%3D#/c/tags?NS={hall}", ((Uri)browser.Calls.Single().Args[0]).AbsoluteUri);
         }
 
         private static Lazy<T> Lazy<T>(T value) => new Lazy<T>(() => value);
