@@ -101,18 +101,18 @@ namespace TelriRa.CoDeSysDeviceTypePlugin.Connections
         {
             try
             {
-                if (value.StartsWith("#X"))
-                {
-                    return ulong.Parse(value.Remove(0, 3), System.Globalization.NumberStyles.HexNumber);
-                }
-                if (value.StartsWith("16#") || value.StartsWith("0x"))
-                {
-                    return ulong.Parse(value.Remove(0, 2), System.Globalization.NumberStyles.HexNumber);
-                }
                 if (string.IsNullOrEmpty(value))
                 {
                     _messageService.AddMessage(string.Format(PluginTexts.LocalizedString12, name), LogLevel.Warning);
                     return 0UL;
+                }
+                if (value.StartsWith("16#"))
+                {
+                    return ulong.Parse(value.Remove(0, 3), System.Globalization.NumberStyles.HexNumber);
+                }
+                if (value.StartsWith("#X") || value.StartsWith("0x"))
+                {
+                    return ulong.Parse(value.Remove(0, 2), System.Globalization.NumberStyles.HexNumber);
                 }
                 return ulong.Parse(value);
             }
