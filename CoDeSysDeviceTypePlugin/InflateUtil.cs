@@ -349,8 +349,13 @@ internal sealed class InflateUtil
 
         internal void ReadBytes(byte[] buffer, int offset, int count)
         {
-            int read = stream.Read(buffer, offset, count);
-            position += read << 3;
+            int read;
+            while (count > 0 && (read = stream.Read(buffer, offset, count)) > 0)
+            {
+                position += read << 3;
+                offset += read;
+                count -= read;
+            }
         }
     }
 

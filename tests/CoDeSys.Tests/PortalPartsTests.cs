@@ -127,5 +127,23 @@ namespace CoDeSys.Tests
             Assert.Empty(editor.ProjectFiles);
             Assert.False(File.Exists(path));
         }
+
+        [Fact]
+        public void AStoredBlockIsInflatedWholeFromAStreamThatHandsOutOneByteAtATime()
+        {
+            var data = System.Text.Encoding.ASCII.GetBytes("CODESYS");
+            var output = new MemoryStream();
+
+            InflateUtil.Inflate(new OneByteAtATime(new byte[] { 0x03, (byte)(data.Length ^ 0x0C), 0x3D }.Concat(data).ToArray()), output);
+
+            Assert.Equal(data, output.ToArray());
+        }
+
+        private sealed class OneByteAtATime : MemoryStream
+        {
+            public OneByteAtATime(byte[] buffer) : base(buffer) { }
+
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 1));
+        }
     }
 }
