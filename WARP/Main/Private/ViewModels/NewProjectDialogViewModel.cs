@@ -28,6 +28,7 @@ namespace TelriRa.AutomationPortal.Main.Private.ViewModels
             Path = DefaultProjectPath;
 
             AddRule(new NoSpecialCharacterRule(() => Name));
+            AddRule(new ProjectNameLengthRule(() => Name));
             AddRule(new ProjectPathCanNotContainInvalidCharactersRule(() => Name));
             AddRule(new ProjectPathCanNotContainInvalidCharactersRule(() => Path));
             AddRule(new UniqueProjectNameRule(directoryService));
