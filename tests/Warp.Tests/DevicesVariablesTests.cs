@@ -21,6 +21,7 @@ using TelriRa.AutomationPortal.Variables;
 using TelriRa.AutomationPortal.Variables.Interfaces;
 using TelriRa.AutomationPortal.Variables.Services;
 using TelriRa.AutomationPortal.Variables.ViewModels;
+using TelriRa.AutomationPortal.Variables.ViewModels.Contexts;
 using TelriRa.Common.Dialogs.Interfaces;
 using TelriRa.CommonSystemServices.IO;
 using Xunit;
@@ -83,6 +84,22 @@ namespace Warp.Tests
             Assert.True(rule.IsConnectionValid(Connector("EN"), Connector("EN")));
             Assert.True(rule.IsConnectionValid(Connector("OnOff"), Connector("Analog")));
             Assert.False(rule.IsConnectionValid(Connector("Serial"), Connector("OnOff")));
+        }
+
+        [Fact]
+        public void OverwritingAStructMemberReplacesItInTheStructAndInItsContext()
+        {
+            NoWpfBindings.Install();
+            var model = new StructVariable { Name = "Pump" };
+            model.Variables.Add(new StandardVariable { Name = "Speed", Type = "INT" });
+            var context = new StructVariableContext(model, null);
+            context.AddVariablesSorted(model.Variables);
+            var imported = new StandardVariable { Name = "Speed", Type = "INT", Comment = "rpm" };
+
+            var overwritten = context.OverwriteVariable(context.Variables.Single(), imported);
+
+            Assert.Same(imported, model.Variables.Single());
+            Assert.Same(overwritten, context.Variables.Single());
         }
 
         [Fact]

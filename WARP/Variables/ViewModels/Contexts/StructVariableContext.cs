@@ -19,7 +19,7 @@ namespace TelriRa.AutomationPortal.Variables.ViewModels.Contexts
         public override VariableViewModel OverwriteVariable(VariableViewModel existingVariable, Variable newVariable)
         {
             model.OverwriteVariable(existingVariable.Model, newVariable);
-            DeleteVariable(existingVariable);
+            Variables.Remove(existingVariable);
             return AddVariable(newVariable);
         }
     }
