@@ -115,7 +115,8 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
             // and create IOMappings for non-empty structentries
             foreach (var structEntry in slot.StructDefinition.StructEntries)
             {
-                var ioMapping = this.GetIoMapping(parameters, structEntry.Index, structEntry.SubIndex)
+                var variableName = $"Application.{CoDeSysProjectConstants.GetNameWithoutPrefix(connectionDto.Name)}.{slot.Name}.{structEntry.Name}";
+                var ioMapping = this.GetIoMapping(parameters, structEntry.Index, structEntry.SubIndex, variableName)
                                 ?? this.GetParameter(parameters, slot, int.Parse(structEntry.Index));
 
                 if (ioMapping == null)
@@ -125,7 +126,6 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
                     continue;
                 }
 
-                var variableName = $"Application.{CoDeSysProjectConstants.GetNameWithoutPrefix(connectionDto.Name)}.{slot.Name}.{structEntry.Name}";
                 this.AddVariableMapping(ioMapping.VariableMappings, variableName);
             }
         }
@@ -143,7 +143,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
             }
         }
 
-        private IIoMapping GetIoMapping(IParameter[] parameters, string index, string subIndex)
+        private IIoMapping GetIoMapping(IParameter[] parameters, string index, string subIndex, string variableName)
         {
             var parameter = parameters.FirstOrDefault(x => x.HasSubElements && x.SubElements.Cast<IDataElement>().Any(y => y.Identifier == "Index" && y.Value == index)
                                                            && x.SubElements.Cast<IDataElement>().Any(y => y.Identifier == "SubIndex" && y.Value == subIndex));
@@ -153,7 +153,7 @@ namespace TelriRa.CoDeSysPlugin.Services.Connections.EtherCat
             }
 
             return parameters.ToArray().Where(x => x.VisibleName == parameter.VisibleName && x.ChannelType != ChannelType.Parameter)
-                .First(x => x.IoMapping.VariableMappings.Count == 0).IoMapping;
+                .First(x => x.IoMapping.VariableMappings.Count == 0 || x.IoMapping.VariableMappings[0].Variable == variableName).IoMapping;
         }
 
         private IIoMapping GetParameter(IParameter[] parameters, Slot slot, int pinIndex)
