@@ -93,6 +93,10 @@ namespace TelriRa.IODeviceTypePlugin
                 dataStructDef.Protocols = new List<string> { "BEP_ID", "eO" };
                 ioSlotDevice.StructDefinitions.Add(dataStructDef);
 
+                //A plain slot's pins are its channels, a diagnostics slot's the bits of its diagnostics word.
+                var pins = ioSlotDevice.SlotType == SlotType.Input || ioSlotDevice.SlotType == SlotType.Output
+                    ? channelsEntry.StructEntries
+                    : channelsEntry.StructEntries.SelectMany(entry => entry.StructEntries).ToList();
                 SlotStructDefinition mappingStructDef = new SlotStructDefinition();
                 //Diagnostics slots with up to 8 pins map the channel bits directly. With more 
                 //than 8 pins, the channels are handled as 2 BYTE-mapped structure entries.
@@ -114,14 +118,14 @@ namespace TelriRa.IODeviceTypePlugin
                             BitLen = 8,
                             DataType = "BYTE",
                             StructEntries =
-                                dataStructDef.StructEntries[0].StructEntries[0].StructEntries.Take(8).ToList()
+                                pins.Take(8).ToList()
                         },
                         new SlotStructEntry
                         {
                             BitLen = 8,
                             DataType = "BYTE",
                             StructEntries =
-                                dataStructDef.StructEntries[0].StructEntries[0].StructEntries.Skip(8).ToList()
+                                pins.Skip(8).ToList()
                         }
                     };
                 }
@@ -147,14 +151,14 @@ namespace TelriRa.IODeviceTypePlugin
                             BitLen = 8,
                             DataType = "BYTE",
                             StructEntries =
-                                dataStructDef.StructEntries[0].StructEntries[0].StructEntries.Take(8).ToList()
+                                pins.Take(8).ToList()
                         },
                         new SlotStructEntry
                         {
                             BitLen = 8,
                             DataType = "BYTE",
                             StructEntries =
-                                dataStructDef.StructEntries[0].StructEntries[0].StructEntries.Skip(8).ToList()
+                                pins.Skip(8).ToList()
                         }
                     };
                 }

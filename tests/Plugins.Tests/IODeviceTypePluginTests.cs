@@ -29,6 +29,22 @@ namespace Plugins.Tests
         }
 
         [Fact]
+        public void PlainSlotWithMoreThanEightPinsMapsItsChannelsIntoTwoBytes()
+        {
+            var provider = (IOSlotDeviceInformationContextProvider)FormatterServices.GetUninitializedObject(typeof(IOSlotDeviceInformationContextProvider));
+            var slot = new IOSlotDevice { SlotType = SlotType.Input, NumberOfPins = 10 };
+
+            provider.AddContextualInformation(slot);
+
+            var channels = slot.StructDefinitions[0].StructEntries.Single().StructEntries;
+            foreach (var bytes in new[] { slot.StructDefinitions[1].StructEntries, slot.StructDefinitions[2].StructEntries })
+            {
+                Assert.Equal(channels.Take(8), bytes[0].StructEntries);
+                Assert.Equal(channels.Skip(8), bytes[1].StructEntries);
+            }
+        }
+
+        [Fact]
         public void ProgrammableIoFindsTheDataStructOfADefaultSlot()
         {
             var provider = (IOSlotDeviceInformationContextProvider)FormatterServices.GetUninitializedObject(typeof(IOSlotDeviceInformationContextProvider));
